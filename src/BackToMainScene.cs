@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class BackToMainScene : MonoBehaviour
+{
+	private void Start()
+	{
+	}
+
+	private void Update()
+	{
+		if (Input.GetKeyDown(KeyCode.Escape))
+		{
+			this.buttonSound.PlaySoundAndLoadScene("MainMenu");
+		}
+	}
+
+	public ButtonSound buttonSound;
+}

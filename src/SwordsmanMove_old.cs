@@ -1,0 +1,44 @@
+using DG.Tweening;
+using UnityEngine;
+
+public class SwordsmanMove_old : MonoBehaviour
+{
+	E_hp hp;
+	public AudioClip[] attack_sounds;
+	public float walk_speed;
+	public float run_speed;
+	void Start()
+	{
+		hp = transform.GetComponent<E_hp>();
+		StartMove();
+	}
+	private void StartMove()
+	{
+		float time = 45.5f / run_speed;
+		transform.DOMoveX(-15.5f, time).SetEase(Ease.Linear).OnComplete(Attack);
+	}
+	private void Attack()
+	{
+		if (SingleGameController_1.instance.isPlayerDead)
+		{
+			transform.DOMoveX(-30f, 2f).SetEase(Ease.Linear).OnComplete(Attack);
+			return;
+		}
+		if (GlobalVariables.sound == true)
+		{
+			AudioSource.PlayClipAtPoint(attack_sounds[Random.Range(0, attack_sounds.Length)], Vector3.zero);
+		}
+		if (Random.value > 0.5f)
+		{
+			hp.anim.SetTrigger("attack_1");
+		}
+		else
+		{
+			hp.anim.SetTrigger("attack_2");
+		}
+	}
+	public void StopMove()
+	{
+		transform.DOKill();
+	}
+}

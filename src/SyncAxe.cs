@@ -1,0 +1,71 @@
+/*
+ * Carries a single Vector3, syncPos, across the network under dirty bit 1. The NetworksyncPos
+ * setter marks the bit through SetSyncVar. OnSerialize writes either the bare value for a full
+ * state, or the dirty mask followed by the value when bit 1 is set. OnDeserialize reads in the
+ * same order.
+ */
+using System.Runtime.InteropServices;
+using UnityEngine;
+using UnityEngine.Networking;
+
+public partial class SyncAxe : NetworkBehaviour {
+    [SerializeField] private Transform myTransform;
+
+    [SerializeField] float lertRate;
+
+    void UNetVersion()
+    {
+        
+    }
+
+    public Vector3 NetworksyncPos
+    {
+        get {return syncPos; }
+        [param: In]set {SetSyncVar(value, ref syncPos, 1u); }
+    }
+
+    /// <summary>
+    /// Returns true only for a full state or when bit 1 is dirty; otherwise it still writes the
+    /// zero-bit mask so the reader finds one.
+    /// </summary>
+    public override bool OnSerialize(NetworkWriter writer, bool forceAll)
+    {
+        if(forceAll)
+        {
+            writer.Write(syncPos);
+            return true;
+        }
+        bool flag = false;
+        if((base.syncVarDirtyBits& 1u) != 0u)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(base.syncVarDirtyBits);
+                flag = true;
+            }
+            writer.Write(syncPos);
+        }
+        if (!flag)
+        {
+            writer.WritePackedUInt32(base.syncVarDirtyBits);
+        }
+        return flag;
+
+    }
+
+    public override void OnDeserialize(NetworkReader reader, bool initialState)
+    {
+        if(initialState)
+        {
+            syncPos = reader.ReadVector3();
+            return;
+        }
+        // The mask is read first because the writer puts it ahead of the value in every
+        // non-initial update.
+        int num = (int)reader.ReadPackedUInt32();
+        if((num &1) != 0)
+        {
+            syncPos = reader.ReadVector3();
+        }
+    }
+}

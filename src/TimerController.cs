@@ -1,0 +1,23 @@
+/*
+ * Empty MonoBehaviour; its Start and Update do nothing.
+ */
+using UnityEngine;
+
+public class TimerController : MonoBehaviour {
+    
+
+    // Use this for initialization
+    void Start () {
+
+
+
+    }
+	
+	// Update is called once per frame
+	void Update () {
+
+
+    }
+
+    
+}
