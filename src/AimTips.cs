@@ -10,6 +10,9 @@ using UnityEngine;
 
 public partial class AimTips : MonoBehaviour
 {
+	Vector2 previous_directionVector;
+	Vector2 force;
+	Vector3 start_pos;
 	public GameObject point_1;
 	public GameObject point_2;
 

@@ -2,6 +2,7 @@ using UnityEngine;
 using DG.Tweening;
 
 public partial class AimingVikingsPlayerOne : MonoBehaviour {
+    Vector2 fingerVector, previous_fingerVector, vDistance, directionVector, force;
     public static AimingVikingsPlayerOne Instance;
 
     public Transform r_arm_part;

@@ -5,6 +5,7 @@ using DG.Tweening;
 
 public partial class AimingVikingsPlayerOne_Net : NetworkBehaviour
 {
+    Vector2 fingerVector, previous_fingerVector, vDistance, directionVector;
 
     public Transform r_arm_part, head, body, r_arm_rotate;
     public bool isAiming = false;

@@ -3,6 +3,7 @@ using UnityEngine;
 
 public partial class AimingVikingsPlayerTwo : MonoBehaviour
 {
+    Vector2 fingerVector, previous_fingerVector, vDistance, directionVector, force;
     public static AimingVikingsPlayerTwo Instance;
 
     public Transform r_arm_part, head, body, r_arm_rotate;

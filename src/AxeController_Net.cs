@@ -615,4 +615,10 @@ public class AxeController_Net : NetworkBehaviour
 
 	[SyncVar]
 	public int player;
+
+	public int Networkplayer
+	{
+		get { return player; }
+		set { SetSyncVar(value, ref player, 1u); }
+	}
 }

@@ -13,6 +13,7 @@ using Assets.All_Scripts;
 
 public partial class Canvas_Invitation_Controller : MonoBehaviour
 {
+    public Vector3 start_pos;
 
     /// <summary>
     /// Set by the first Awake; any later copy destroys its own GameObject.

@@ -64,7 +64,7 @@ public class CurrentWeapon : MonoBehaviour
 			if (player_weapons.player_have_spear)
 			{
 				player_weapon_controller.ChangeWeaponType();
-				if (player_weapon_controller.current_weapon_type == WeaponType.arrow)
+				if (player_weapon_controller.current_weapon_type == PlayerWeaponController.weapons_type.bow)
 				{
 					first_weapon_slot_img.sprite = arrow_img;
 				}

@@ -19,11 +19,11 @@ public class E_Dead_K : MonoBehaviour
     void Start()
     {
         hp = GetComponent<E_HP_K>();
-        if (hp.enemy_type == E_HP_K.Enemy_type.player && GetComponent<Player_Aiming_K>())//ссылка на прицеливание игрока
+        if (hp.enemy_type == E_HP_K.types_of_enemies.archer && GetComponent<Player_Aiming_K>())//ссылка на прицеливание игрока
         {
             enemy_aiming = GetComponent<Player_Aiming_K>();
         }
-        else if (hp.enemy_type == E_HP_K.Enemy_type.player && GetComponent<Player_Two_Aiming_K>())
+        else if (hp.enemy_type == E_HP_K.types_of_enemies.archer && GetComponent<Player_Two_Aiming_K>())
         {
             enemy_two_aiming = GetComponent<Player_Two_Aiming_K>();
         }
@@ -69,11 +69,11 @@ public class E_Dead_K : MonoBehaviour
         Vector2 pos = new Vector2(transform.position.x, transform.position.y + 6);//позиция
         Effects.instance.SpawnPlusOne(pos);
         SoundEffects.instance.PlayDeadSounds();
-        if (hp.enemy_type == E_HP_K.Enemy_type.player && GetComponent<Player_Aiming_K>())
+        if (hp.enemy_type == E_HP_K.types_of_enemies.archer && GetComponent<Player_Aiming_K>())
         {
             enemy_aiming.KillPlayer();
         }
-        else if (hp.enemy_type == E_HP_K.Enemy_type.player && GetComponent<Player_Two_Aiming_K>())
+        else if (hp.enemy_type == E_HP_K.types_of_enemies.archer && GetComponent<Player_Two_Aiming_K>())
         {
             enemy_two_aiming.KillPlayer();
         }

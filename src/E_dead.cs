@@ -78,6 +78,7 @@ public class E_dead : MonoBehaviour
 
         AddMoney();
         ScoreController.instance.AddPoint();
+        SingleGameController_1.instance.firs_enemy_was_killed = true;
         KillHelmet();
 
         enemy_platform.DestroyAfterTime();

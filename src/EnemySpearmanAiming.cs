@@ -13,6 +13,7 @@ using UnityEngine;
 
 public partial class EnemySpearmanAiming : MonoBehaviour
 {
+    Vector2 directionVector;
     public Transform r_arm_part;
     public Transform head;
     public Transform body;

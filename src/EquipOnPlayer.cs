@@ -40,7 +40,7 @@ public class EquipOnPlayer : MonoBehaviour
 
     GameObject shield;
 
-    public PlayerAimingSpear_0 player_aiming_spear_0;
+    public PlayerAimingSpear player_aiming_spear_0;
 
     void Start()
     {

@@ -4,6 +4,7 @@ using DG.Tweening;
 
 public partial class EquipOnPlayer1 : MonoBehaviour
 {
+    Vector3 player_helmet_coords;
     #region Hat Variables
     [Header("Helmets")]
     public GameObject player_helmet;

@@ -2,6 +2,7 @@ using UnityEngine;
 
 public partial class Multi_Touch_System_K : MonoBehaviour
 {
+    Vector2 pos1, pos2, pos3, pos4;
     int fid1;
     int fid2;
     bool firsttap;

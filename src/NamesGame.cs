@@ -10,9 +10,8 @@ public class NamesGame : MonoBehaviour
 
     public Text textGame;
 
-    void Start()
+    void Awake()
     {
-        // Instance is assigned in Start, so calls made before then find it unset.
         Instance = this;    
     }
 

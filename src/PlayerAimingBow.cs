@@ -4,6 +4,7 @@ using UnityEngine;
 
 public partial class PlayerAimingBow : MonoBehaviour
 {
+    Vector2 fingerVector, previous_fingerVector, vDistance, directionVector, force;
     //aiming  
     public Transform R_arm;          //right arm nodes
     public Transform L_arm;

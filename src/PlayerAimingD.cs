@@ -2,6 +2,8 @@ using UnityEngine;
 
 public partial class PlayerAimingD : MonoBehaviour
 {
+    Vector2 pos1, pos2;
+    Vector2 fingerVector, previous_fingerVector, vDistance, directionVector, force;
     public Transform R_arm;            // Передняя рука
     public Transform L_arm;            // Задняя рука
     public Transform R_arm_part;       // Кисть передней руки

@@ -4,6 +4,7 @@ using UnityEngine;
 
 public partial class PlayerAimingSpear : MonoBehaviour
 {
+    Vector2 fingerVector, previous_fingerVector, vDistance, directionVector, force;
     //aiming  
     
     public Transform r_arm_part;     // right arm parts

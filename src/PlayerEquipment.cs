@@ -3,6 +3,7 @@ using UnityEngine.UI;
 
 public partial class PlayerEquipment : MonoBehaviour
 {
+    Vector3 player_helmet_coords;
     public static PlayerEquipment instance { get; private set; }
     public GameObject player_helmet;
     public GameObject snow;

@@ -3,6 +3,7 @@ using UnityEngine.Networking;
 
 public partial class PlayerEquipmentMultiplayer : NetworkBehaviour
 {
+    Vector3 player_helmet_coords;
     public static PlayerEquipmentMultiplayer instance { get; private set; }
 
     public GameObject player_helmet;

@@ -2,6 +2,7 @@ using UnityEngine;
 
 public partial class PlayerEquipmentTwoPlayersMode : MonoBehaviour
 {
+    Vector3 player_helmet_coords;
     public static PlayerEquipmentTwoPlayersMode instance { get; private set; }
 
     public GameObject player_helmet;

@@ -7,7 +7,7 @@ public class PlayerSkills : MonoBehaviour
 {
     public EnergyShield energy_shield;
     public BowShield bow_shield;
-    public FlyingShield flying_shield;
+    public Flying_Shield_K flying_shield;
 
     bool is_flying_shield_reload = false;
 

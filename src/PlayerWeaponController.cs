@@ -3,6 +3,7 @@ using DG.Tweening;
 
 public partial class PlayerWeaponController : MonoBehaviour
 {
+    Vector2 pos1, pos2;
 
     public enum weapons_type {bow, spear, shuriken}
 

@@ -4,6 +4,7 @@ using UnityEngine.EventSystems;
 
 public partial class PlayerWeaponController_0 : MonoBehaviour
 {
+	Vector2 pos1, pos2;
 
 	public enum weapons_type
 	{
@@ -26,8 +27,8 @@ public partial class PlayerWeaponController_0 : MonoBehaviour
 	bool isAiming = false;
 	//===
 
-	PlayerAimingBow_0 player_aiming_bow;
-	PlayerAimingSpear_0 player_aiming_spear;
+	PlayerAimingBow player_aiming_bow;
+	PlayerAimingSpear player_aiming_spear;
 
 	bool first_weapon_was_saved  = false;
 
@@ -51,8 +52,8 @@ public partial class PlayerWeaponController_0 : MonoBehaviour
 
 	void Start()
 	{
-		player_aiming_bow   = GetComponent<PlayerAimingBow_0>();
-		player_aiming_spear = GetComponent<PlayerAimingSpear_0>();
+		player_aiming_bow   = GetComponent<PlayerAimingBow>();
+		player_aiming_spear = GetComponent<PlayerAimingSpear>();
 		//-------------
 		player_aiming_bow.Init();
 		player_aiming_spear.Init();

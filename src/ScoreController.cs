@@ -37,7 +37,7 @@ public class ScoreController : MonoBehaviour
     public RectTransform money;
     public RectTransform rewarted_button;
     public RectTransform Rewarted_button_20_coins;
-    bool coins_less_20 = false;
+    public bool coins_less_20 = false;
 
 
     // Scores for two-player-mode
@@ -164,6 +164,11 @@ public class ScoreController : MonoBehaviour
             }
 
         }
+    }
+
+    void ShowShareButton()
+    {
+        share_button.SetActive(true);
     }
 
     public void ShowRewardVideo()

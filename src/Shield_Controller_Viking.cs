@@ -29,6 +29,12 @@ public partial class Shield_Controller_Viking : MonoBehaviour
   
 
     List<SpriteSlicer2DSliceInfo> m_SlicedSpriteInfo = new List<SpriteSlicer2DSliceInfo>();
+    public Vector3 sizeShield;
+
+    void Awake()
+    {
+        sizeShield = transform.localScale;
+    }
 
     void Start()
     {

@@ -10,6 +10,8 @@ using UnityEngine;
 
 
 public partial class SpearAiming : MonoBehaviour {
+    Vector2 pos1, pos2;
+    Vector2 fingerVector, previous_fingerVector, vDistance, directionVector;
 
     public Transform r_arm_part;
     public Transform head;

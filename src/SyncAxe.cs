@@ -13,6 +13,9 @@ public partial class SyncAxe : NetworkBehaviour {
 
     [SerializeField] float lertRate;
 
+    [SyncVar]
+    Vector3 syncPos;
+
     void UNetVersion()
     {
         

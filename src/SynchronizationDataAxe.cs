@@ -13,6 +13,8 @@ public partial class SynchronizationDataAxe : NetworkBehaviour
 {
     [SyncVar]
     int playerId; // номер игрока
+    [SyncVar]
+    Vector2 force;
 
     public AxeController_Net axeController;
 

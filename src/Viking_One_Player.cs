@@ -11,6 +11,8 @@ using DG.Tweening;
 
 public partial class Viking_One_Player : MonoBehaviour
 {
+	Vector2 pos1, pos2;
+	Vector2 fingerVector, previous_fingerVector, vDistance, directionVector, force;
 	public static Viking_One_Player Instance;
 	public Transform r_arm_part;
 

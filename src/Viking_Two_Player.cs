@@ -13,6 +13,8 @@ using DG.Tweening;
 using UnityEngine.UI;
 
 public partial class Viking_Two_Player : MonoBehaviour {
+	Vector2 pos1, pos2;
+	Vector2 fingerVector, previous_fingerVector, vDistance, directionVector, force;
 
 	/// <summary>
 	/// Assigned in Start, so it is only valid after this fighter's Start has run.

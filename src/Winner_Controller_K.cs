@@ -8,6 +8,7 @@ using UnityEngine.Advertisements;
 using UnityEngine.UI;
 
 public partial class Winner_Controller_K : MonoBehaviour {
+    public Transform pos1, pos2;
 
     public static Winner_Controller_K Instance { get; set; }
     public ParticleSystem playerOneParticleWin;
