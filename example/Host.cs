@@ -128,7 +128,11 @@ public static partial class Host
         analytics.AddComponent<My_GoogleAnalytics>().googleAnalytics = analytics.GetComponent<GoogleAnalyticsV4>();
         Add<Start_Admob>("Start_Admob");
         Add<Unity_PurchaiseIAP>("Unity_PurchaiseIAP");
+        BuildInvitationOverlay();
     }
+
+    // The challenge invitation overlay (Scenes/Online.cs).
+    static partial void BuildInvitationOverlay();
 
     /// <summary>A scene's camera, tagged MainCamera, orthographic.</summary>
     public static Camera MainCamera()

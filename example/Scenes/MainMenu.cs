@@ -42,6 +42,15 @@ public static partial class Host
             statistics.kills = Label("Kills", stats);
             statistics.deaths = Label("Deaths", stats);
             statistics.money_earned = Label("MoneyEarned", stats);
+
+            BuildShop(canvas, shopPanel);
+            BuildMenuServices(canvas);
+            BuildMenuDuel();
         });
     }
+
+    // The shop panels (Scenes/Shop.cs), the services' objects (Scenes/Services.cs), the background duel (Scenes/MenuDuel.cs).
+    static partial void BuildShop(Transform canvas, GameObject shopPanel);
+    static partial void BuildMenuServices(Transform canvas);
+    static partial void BuildMenuDuel();
 }
