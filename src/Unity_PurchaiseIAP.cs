@@ -1,8 +1,10 @@
 using UnityEngine;
+using UnityEngine.Purchasing;
 
 /*
  * The game's in-app purchases. Status_Admob_Purchase is true while ads are on, so the menu offers
- * the No-Ads button; Bouth_ADS (a bought or restored No-Ads) turns them off for good.
+ * the No-Ads button; Bouth_ADS (a bought or restored No-Ads) turns them off for good. Buy_Coins
+ * sells a coin pack through the store; paid coins go to Unity_SavedGame, which keeps them in the cloud.
  */
 public class Unity_PurchaiseIAP : MonoBehaviour
 {
@@ -29,5 +31,14 @@ public class Unity_PurchaiseIAP : MonoBehaviour
         GlobalVariables.SetBool("no_ads", true);
         if (MainMenu.Instance != null)
             MainMenu.Instance.Set_Active_No_Ads_Button(false);
+    }
+
+    public void Buy_Coins(int count)
+    {
+        Billing.Store.Purchase("coins_" + count, paid =>
+        {
+            if (paid)
+                Unity_SavedGame.Instance.Buy_CoinsPlayerPref(count);
+        });
     }
 }
