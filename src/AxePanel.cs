@@ -48,11 +48,13 @@ public class AxePanel : MonoBehaviour
         if(sl == 2)
         {
             PlayerInventory.current_axe_slot2_id = 0;
+            PlayerPrefs.SetInt("current_axe_slot2_id", 0);
             slot2.transform.Find("Axe").GetComponent<Image>().sprite = null;
             slot2.transform.Find("Axe").GetComponent<Image>().color = Color.clear;
         } else if(sl == 3)
         {
             PlayerInventory.current_axe_slot3_id = 0;
+            PlayerPrefs.SetInt("current_axe_slot3_id", 0);
             slot3.transform.Find("Axe").GetComponent<Image>().sprite = null;
             slot3.transform.Find("Axe").GetComponent<Image>().color = Color.clear;
         }
