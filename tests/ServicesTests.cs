@@ -79,13 +79,15 @@ public class ServicesTests : GameTest
         Assert.Equal(0, PromoContent.childCount);
     }
 
-    [Fact(Skip = "needs the shop's ShopInventoryPanel (BuildShop)")]
+    [Fact]
     public void BoughtCoinsAreSavedInTheCloudAndRestoredAfterAReinstall()
     {
         Billing.Store = new PaidStore();
         Load("MainMenu");
         Engine.Step(1f);
-        Host.Click("Canvas/MainPanel/Coins/Buy1000");
+        Host.Click("Canvas/MainPanel/Shop");
+        Host.Click("Canvas/ShopPanel/CoinPacks/Buy1000");
+        Assert.Equal("1000", Text("Canvas/ShopPanel/Coins"));
         Assert.Equal(1000, PlayerPrefs.GetInt("money_count"));
 
         PlayerPrefs.DeleteAll();
@@ -119,7 +121,8 @@ public class ServicesTests : GameTest
     {
         Load("MainMenu");
         Engine.Step(1f);
-        Host.Click("Canvas/MainPanel/Coins/Buy1000");
+        Host.Click("Canvas/MainPanel/Shop");
+        Host.Click("Canvas/ShopPanel/CoinPacks/Buy1000");
         Assert.Equal(0, PlayerInventory.money_count);
         Assert.False(File.Exists(PlayGamesPlatform.SavedGamePath("AutosavedTheVikings")));
         Assert.Contains("Billing: coins_1000 not paid", log);

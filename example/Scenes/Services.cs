@@ -4,8 +4,8 @@ using Promo;
 using UnityEngine;
 using UnityEngine.UI;
 
-// Scene "MainMenu", the services' part: Play Games sign-in and the cloud save of bought coins, the coin packs
-// (sold through the billing stand-in), and the cross-promotion canvas, shown by a toggle, whose list of games
+// Scene "MainMenu", the services' part: Play Games sign-in and the cloud save of bought coins, the shop's coin
+// packs (sold through the billing stand-in), and the cross-promotion canvas, shown by a toggle, whose list of games
 // comes from promo.json beside the program (a file: URL).
 public static partial class Host
 {
@@ -14,7 +14,7 @@ public static partial class Host
         Add<GPGS_Init>("GPGS_Init");
         Add<Unity_SavedGame>("Unity_SavedGame");
 
-        Transform coins = Go("Coins", canvas.Find("MainPanel")).transform;
+        Transform coins = Go("CoinPacks", canvas.Find("ShopPanel")).transform;
         foreach (int pack in new[] { 1000, 5000 })
             Button("Buy" + pack, coins, () => Unity_PurchaiseIAP.Instance.Buy_Coins(pack));
 
