@@ -14,6 +14,9 @@ public class LoadInventory : MonoBehaviour
 
     private void LoadPlayerGoods()
     {
+        // Every visit of the menu loads the lists anew rather than appending to them.
+        foreach (var list in new[] { PlayerInventory.weapon_slots, PlayerInventory.weapon_counts, PlayerInventory.helmets, PlayerInventory.bows, PlayerInventory.axes, PlayerInventory.axe_count, PlayerInventory.shield, PlayerInventory.spears, PlayerInventory.protective_skills })
+            list.Clear();
         PlayerInventory.money_count = PlayerPrefs.GetInt("money_count");
 
         //weapon slots
