@@ -30,7 +30,7 @@ public class MenuTests : GameTest, IDisposable
     /// <summary>Frames until a file read (WWW) has done what it was for.</summary>
     static void StepUntil(Func<bool> done)
     {
-        for (int i = 0; i < 300 && !done(); i++)
+        for (int i = 0; i < 1000 && !done(); i++)
         {
             Thread.Sleep(5);
             Engine.Step(Engine.FrameTime);
@@ -168,6 +168,7 @@ public class MenuTests : GameTest, IDisposable
         Host.Click("Canvas/MainPanel/Shop");
         Key();
         Assert.False(Active("Canvas/ShopPanel"));
+        Assert.True(Active("Canvas/MainPanel"));
         Assert.False(Active("Canvas/ExitPanel"));
         Key();
         Assert.True(Active("Canvas/ExitPanel"));

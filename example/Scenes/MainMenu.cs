@@ -56,7 +56,6 @@ public static partial class Host
             Button play = Button("Play", mainPanel.transform, menu.Play);
             play.onClick.AddListener(play.gameObject.AddComponent<ResetButton>().Reset);
             play.onClick.AddListener(() => sound.PlaySoundAndLoadScene("level0"));
-            Button("Shop", mainPanel.transform, () => shopPanel.SetActive(true));
 
             Transform stats = Go("Statistics", mainPanel.transform).transform;
             MainMenuStatistics statistics = Add<MainMenuStatistics>("MainMenuStatistics");
