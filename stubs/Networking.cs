@@ -40,7 +40,8 @@ namespace UnityEngine.Networking.Match
 
     /// <summary>
     /// The matchmaker. Every NetworkMatch of the process shares one in-memory list of matches;
-    /// each request answers at once, calling its callback before it returns.
+    /// each request is served at once and, as Unity's matchmaker answers asynchronously, its callback
+    /// comes on the next frame (a NetworkMatch destroyed by then gets no answer).
     /// </summary>
     public class NetworkMatch : MonoBehaviour
     {
@@ -51,11 +52,22 @@ namespace UnityEngine.Networking.Match
         public static readonly List<MatchInfoSnapshot> matches = new List<MatchInfoSnapshot>();
         static ulong lastNetworkId;
         static ushort lastNodeId;
+        static readonly List<Tuple<NetworkMatch, int, Action>> answers = new List<Tuple<NetworkMatch, int, Action>>();
 
         static NetworkMatch()
         {
-            Engine.Cleared += () => { matches.Clear(); lastNetworkId = 0; lastNodeId = 0; };
+            Engine.Cleared += () => { matches.Clear(); answers.Clear(); lastNetworkId = 0; lastNodeId = 0; };
+            Engine.FrameTick += (dt, unscaledDt) =>
+            {
+                foreach (var a in answers.Where(a => a.Item2 < Time.frameCount).ToList())
+                {
+                    answers.Remove(a);
+                    if (a.Item1) a.Item3();
+                }
+            };
         }
+
+        void Answer(Action callback) { answers.Add(Tuple.Create(this, Time.frameCount, callback)); }
 
         static MatchInfoSnapshot Find(NetworkID id) => matches.FirstOrDefault(m => m.networkId == id);
 
@@ -70,7 +82,8 @@ namespace UnityEngine.Networking.Match
                 currentSize = 1, advertised = matchAdvertise
             };
             matches.Add(match);
-            callback?.Invoke(true, string.Empty, new MatchInfo(match.networkId, (NodeID)(++lastNodeId)));
+            var info = new MatchInfo(match.networkId, (NodeID)(++lastNodeId));
+            Answer(() => callback?.Invoke(true, string.Empty, info));
         }
 
         /// <summary>Answers one page of the advertised matches whose name contains the filter.</summary>
@@ -82,7 +95,7 @@ namespace UnityEngine.Networking.Match
                 .Where(m => m.advertised && (string.IsNullOrEmpty(matchNameFilter) || m.name.Contains(matchNameFilter)))
                 .Skip(startPageNumber * resultPageSize).Take(resultPageSize)
                 .Select(m => m.Copy()).ToList();
-            callback?.Invoke(true, string.Empty, page);
+            Answer(() => callback?.Invoke(true, string.Empty, page));
         }
 
         /// <summary>Takes a place in the match; fails if it is gone or full.</summary>
@@ -91,16 +104,17 @@ namespace UnityEngine.Networking.Match
             DataResponseDelegate<MatchInfo> callback)
         {
             var match = Find(netId);
-            if (match == null) { callback?.Invoke(false, "Match not found", null); return; }
-            if (match.currentSize >= match.maxSize) { callback?.Invoke(false, "Match is full", null); return; }
+            if (match == null) { Answer(() => callback?.Invoke(false, "Match not found", null)); return; }
+            if (match.currentSize >= match.maxSize) { Answer(() => callback?.Invoke(false, "Match is full", null)); return; }
             match.currentSize++;
-            callback?.Invoke(true, string.Empty, new MatchInfo(match.networkId, (NodeID)(++lastNodeId)));
+            var info = new MatchInfo(match.networkId, (NodeID)(++lastNodeId));
+            Answer(() => callback?.Invoke(true, string.Empty, info));
         }
 
         public void DestroyMatch(NetworkID netId, int requestDomain, BasicResponseDelegate callback)
         {
             bool found = matches.Remove(Find(netId));
-            callback?.Invoke(found, found ? string.Empty : "Match not found");
+            Answer(() => callback?.Invoke(found, found ? string.Empty : "Match not found"));
         }
 
         /// <summary>Gives a place in the match back.</summary>
@@ -108,7 +122,7 @@ namespace UnityEngine.Networking.Match
         {
             var match = Find(netId);
             if (match != null && match.currentSize > 0) match.currentSize--;
-            callback?.Invoke(match != null, match != null ? string.Empty : "Match not found");
+            Answer(() => callback?.Invoke(match != null, match != null ? string.Empty : "Match not found"));
         }
     }
 }
