@@ -254,7 +254,7 @@ public partial class Canvas_Invitation_Controller : MonoBehaviour
         {
             status_run_panels = true;
             Panel_Blocker.SetActive(!status_run_panels);
-            isSingl_Plaer_Scene(true);
+            isSingl_Plaer_Scene(false);
             panel_2.DOLocalMove(start_pos, 0.2f).SetEase(Ease.OutBounce);
         }
     }

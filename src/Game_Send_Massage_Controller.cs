@@ -17,7 +17,7 @@ public class Game_Send_Massage_Controller : MonoBehaviour
         Restart
     }
 
-    static readonly List<Game_Send_Massage_Controller> peers = new List<Game_Send_Massage_Controller>();
+    static List<Game_Send_Massage_Controller> peers = new List<Game_Send_Massage_Controller>();
 
     void OnEnable()
     {

@@ -1,7 +1,7 @@
 /*
  * HUD of the invited match: the player's lives bar and the two score counters. Change_Live_Scrol
  * moves the bar up (true) or down (false) by an amount of its 0..1 range; Set_Scores gives a point
- * to the first (true) or the second (false) counter and shows it.
+ * to the first (true) or the second (false) counter and shows it. The round reset fills the bar again.
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -20,6 +20,22 @@ public class Game_UI_Button_Controller : MonoBehaviour
     void Awake()
     {
         Instance = this;
+    }
+
+    // The round reset (Kill_all_arrow) that gives the player full hp again also fills the bar.
+    void OnEnable()
+    {
+        Game_Send_Massage_Controller.Kill_all_arrow += Fill_Live_Scrol;
+    }
+
+    void OnDisable()
+    {
+        Game_Send_Massage_Controller.Kill_all_arrow -= Fill_Live_Scrol;
+    }
+
+    void Fill_Live_Scrol()
+    {
+        live_scrol.value = live_scrol.maxValue;
     }
 
     public void Change_Live_Scrol(bool increase, float amount)

@@ -313,6 +313,7 @@ public class NetworkMgr : NetworkManager {
         {
             Debug.Log("Join match succeeded");
             nodeId = (uint)matchInfo.nodeId;
+            netid = matchInfo.networkId;
             chState(NetworkCtrlState.JOINED);
             OnMatchJoined(success, extendedInfo, matchInfo);
             blacklist.Add(joining_match_name);
@@ -397,8 +398,8 @@ public class NetworkMgr : NetworkManager {
                    players ++;
                 }
                 if(players < 2){
+                    chState(NetworkCtrlState.REJOINING_NEW_GAME);
                     onDC();
-                    onMP();
                 }
             }
         }

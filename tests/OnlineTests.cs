@@ -1,0 +1,172 @@
+using System.Linq;
+using Assets.All_Scripts;
+using UnityEngine;
+using UnityEngine.Networking.Match;
+using UnityEngine.UI;
+using Xunit;
+
+public class OnlineTests : GameTest
+{
+    /// <summary>Scene "Online": this device hosts (Canvas/Match), then the other device finds and joins the match.</summary>
+    void HostAndJoin()
+    {
+        Load("Online");
+        Host.Click("Canvas/Match");
+        Engine.Step(0.1f);
+        Host.Click("Canvas/Opponent");
+        Engine.Step(0.1f);
+    }
+
+    static GameObject Net(string name) { return GameObject.Find(name + "(Clone)"); }
+
+    [Fact]
+    public void OnlineDuelHostJoinThrowKillScoreRespawnAndTimeUpWinner()
+    {
+        HostAndJoin();
+        Assert.NotNull(Net("Player_One_Net"));
+        GameObject two = Net("Player_Two_Net");
+        Assert.True(GameObject.Find("Canvas/Clock").GetComponent<Text>().enabled);
+        Assert.True(Camera.main.orthographicSize < 0f && two.transform.localScale.y < 0f);
+
+        Engine.Step(3.2f);
+        Assert.Equal("Canvas/Loading: not active", Text("Canvas/Loading"));
+        Assert.Equal(-0.67f, two.transform.position.y, 2);
+        Host.Drag(new Vector2(500f, 400f), new Vector2(700f, 358f), 0.5f);
+        Engine.Step(0.7f);
+        Assert.Equal(1, two.GetComponentsInChildren<AxeController_Net>().Single().player);
+        Assert.Equal("1", Text("Canvas/ScoreOne"));
+        Assert.Equal("0", Text("Canvas/ScoreTwo"));
+
+        Engine.Step(2.5f);
+        Assert.False(two);
+        Assert.NotNull(Net("Player_Two_Net"));
+
+        Engine.Step(16.5f);
+        Assert.True(GameObject.Find("Canvas/WinnerOne"));
+        Engine.Step(5f);
+        Assert.Equal("You Won!", Text("Canvas/GameOver/Text"));
+    }
+
+    [Fact]
+    public void OpponentLeavingMakesTheHostWinAndFreesItsSeatThenTheHostDropsTheMatch()
+    {
+        HostAndJoin();
+        Host.Click("Canvas/OpponentDisconnect");
+        Engine.Step(2.1f);
+        Assert.Equal("You Won!", Text("Canvas/GameOver/Text"));
+        Assert.Null(Net("Player_Two_Net"));
+        Assert.Equal(1, NetworkMatch.matches.Single().currentSize);
+
+        Host.Click("Canvas/Disconnect");
+        Engine.Step(0.1f);
+        Assert.Empty(NetworkMatch.matches);
+        Assert.Equal("DISCONNECTED", Text("Canvas/NetworkStateText"));
+    }
+
+    [Fact]
+    public void JoinedLobbyThatTimesOutDropsTheMatchAndLooksForANewOne()
+    {
+        HostAndJoin();
+        Engine.Step(41f);
+        Assert.Contains("Join game timeout", log);
+        Assert.Contains(log, l => l.StartsWith("Skipping blacklisted match"));
+        Assert.Equal(2, NetworkMatch.matches.Count);
+    }
+
+    [Fact]
+    public void JoinedLobbyWithFewerThanTwoPlayersDropsTheMatchAndLooksForANewOne()
+    {
+        HostAndJoin();
+        Object.Destroy(Net("Player_One_Net"));
+        Engine.Step(5.1f);
+        Assert.DoesNotContain("Join game timeout", log);
+        Assert.Contains(log, l => l.StartsWith("Skipping blacklisted match"));
+        Assert.Equal(2, NetworkMatch.matches.Count);
+    }
+
+    [Fact]
+    public void BothNetVikingsWearTheSavedHelmet()
+    {
+        PlayerInventory.current_helmet_id = 3;
+        HostAndJoin();
+        Engine.Step(0.1f);
+        foreach (string name in new[] { "Player_One_Net", "Player_Two_Net" })
+        {
+            HelmetController helmet = Net(name).GetComponentInChildren<HelmetController>();
+            Assert.Equal("head", helmet.transform.parent.name);
+            Assert.Equal(name == "Player_One_Net" ? 1 : 2, helmet.GetComponent<DetectPlayer>().IdPlayer);
+        }
+    }
+
+    // J26: the challenge overlay of every scene.
+
+    [Fact]
+    public void AcceptingANamedChallengeLoadsMainWithTheInvitationFlags()
+    {
+        Load("MainMenu");
+        Canvas_Invitation_Controller.Instance.Show_Canvas_invitation(true, "PlayerNameLong1");
+        Engine.Step(0.3f);
+        Assert.Equal("PlayerNam... challenges you!", Text("Canvas_Invitation/Panel_1/Text"));
+        Assert.Equal(Vector3.zero, GameObject.Find("Canvas_Invitation/Panel_1").transform.localPosition);
+
+        Host.Click("Canvas_Invitation/Panel_1/Play");
+        Assert.Equal("Main", Engine.ActiveScene);
+        Assert.True(Status_Scene.Inst.status_order_invitation && Status_Scene.Inst.status_create_inv_native_rezult);
+        Assert.Single(Object.FindObjectsOfType<Canvas_Invitation_Controller>());
+        Assert.Equal("Canvas_Invitation/Wait: active", Text("Canvas_Invitation/Wait"));
+    }
+
+    [Fact]
+    public void ShowingTheInvitationsCountLoadsMain()
+    {
+        Load("MainMenu");
+        Canvas_Invitation_Controller.Instance.Show_More_invitation(true, 3);
+        Engine.Step(0.3f);
+        Assert.Equal("You have 3 invitations!", Text("Canvas_Invitation/Panel_2/Text"));
+        Host.Click("Canvas_Invitation/Panel_2/Show");
+        Engine.Step(0.3f);
+        Assert.Equal("Main", Engine.ActiveScene);
+    }
+
+    [Fact(Skip = "needs level1")]
+    public void AChallengePausesLevel1AndClosingEitherPanelResumesIt()
+    {
+        Load("level1");
+        Host.Click("Canvas_Invitation/Test");
+        Engine.Step(1.2f);
+        Assert.True(PauseGame.instance.isPaused);
+        Assert.Equal(0f, Time.timeScale);
+        Host.Click("Canvas_Invitation/Panel_1/Close");
+        Assert.False(PauseGame.instance.isPaused);
+        Assert.Equal(1f, Time.timeScale);
+
+        Canvas_Invitation_Controller.Instance.Show_More_invitation(true, 0);
+        Engine.Step(1.2f);
+        Assert.Equal("You have a lot of invitations!", Text("Canvas_Invitation/Panel_2/Text"));
+        Host.Click("Canvas_Invitation/Panel_2/Close");
+        Engine.Step(1.5f);
+        Assert.False(PauseGame.instance.isPaused);
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    // J27: the invited match's player in "Main".
+
+    [Fact]
+    public void InvitedPlayerLosesLivesDiesScoresAndTheOpponentResetsTheRound()
+    {
+        Load("Main");
+        Slider lives = GameObject.Find("Canvas/Lives").GetComponent<Slider>();
+        PlayerHP player = PlayerHP.Instance;
+        player.TakeDamage(2f);
+        Assert.Equal(0.5f, lives.value);
+        player.TakeDamage(2f);
+        Assert.Equal(0f, lives.value);
+
+        player.Call_Dead_INET();
+        Assert.Equal("1", Text("Canvas/ScoreOne"));
+        Assert.False(player.body_rgd.isKinematic);
+        Assert.All(player.rgd_bodies, b => Assert.False(b.freezeRotation));
+        Assert.Equal(4f, player.hp);
+        Assert.Equal(1f, lives.value);
+    }
+}
