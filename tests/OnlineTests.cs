@@ -98,6 +98,22 @@ public class OnlineTests : GameTest
         }
     }
 
+    [Fact]
+    public void PlayManagersAlsoHostAndJoin()
+    {
+        Load("Online");
+        Play host = Host.Add<Play>("PlayHost"), joiner = Host.Add<Play>("PlayJoiner");
+        Engine.Step(0.1f);
+        host.play();
+        Engine.Step(0.1f);
+        joiner.play();
+        Engine.Step(0.1f);
+        Assert.Contains("Match Created", log);
+        Assert.Contains("Match Joined", log);
+        Assert.NotNull(Net("Player_One_Net"));
+        Assert.NotNull(Net("Player_Two_Net").GetComponent<AimingVikingsPlayerOne_Net>().spear_bullet);
+    }
+
     // J26: the challenge overlay of every scene.
 
     [Fact]

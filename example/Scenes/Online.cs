@@ -46,6 +46,7 @@ public static partial class Host
             fall.isTrigger = true;
             fall.size = new Vector2(200f, 2f);
 
+            Add<Multiplayer_Spawner>("Multiplayer_Spawner");
             AimTips tips = Add<AimTips>("AimTips");
             tips.isMultiplayer = true;
             tips.numOfTrajectoryPoints = 60;
