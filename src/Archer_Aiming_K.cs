@@ -4,7 +4,7 @@
  * lifting it shoots an Arrrow_Controller_K arrow owned by that side. While countArrow is above 0 the
  * shot is the side's special arrow (bullets[current weapon id], bullets[0] is the plain arrow); it
  * counts down on the side's slot HUD. Player two is player one's mirror image: side is -1, the drag
- * and the world angles are mirrored on x, and its prefab is flipped on x.
+ * and the shot are mirrored on x, and its prefab is flipped on x (so the arms turn by the same angles).
  */
 using UnityEngine;
 
@@ -173,22 +173,22 @@ public abstract class Archer_Aiming_K : MonoBehaviour
 
         if (angle < 25f && angle > -25f)
         {
-            head.rotation = Quaternion.AngleAxis(angle * side, Vector3.forward);
+            head.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
         }
         else if (angle > 25f)
         {
-            head.rotation = Quaternion.AngleAxis(25f * side, Vector3.forward);
+            head.rotation = Quaternion.AngleAxis(25f, Vector3.forward);
         }
         else
         {
-            head.rotation = Quaternion.AngleAxis(-25f * side, Vector3.forward);
+            head.rotation = Quaternion.AngleAxis(-25f, Vector3.forward);
         }
 
-        R_arm.rotation = Quaternion.AngleAxis((angle + 90f) * side, Vector3.forward);
+        R_arm.rotation = Quaternion.AngleAxis(angle + 90f, Vector3.forward);
         D = k * Mathf.Sin(angle * Mathf.Deg2Rad);
         deg = Mathf.Asin(D) * Mathf.Rad2Deg;
         required_angle = 180f - deg - angle + 90f;
-        L_arm.rotation = Quaternion.AngleAxis(-required_angle * side, Vector3.forward);
+        L_arm.rotation = Quaternion.AngleAxis(-required_angle, Vector3.forward);
         bow.localRotation = Quaternion.Euler(new Vector3(0f, 0f, -(90f + deg)));
 
         directionVector = new Vector2(Mathf.Cos(angle * Mathf.Deg2Rad), Mathf.Sin(angle * Mathf.Deg2Rad));
@@ -271,6 +271,8 @@ public abstract class Archer_Aiming_K : MonoBehaviour
         ResetBowString();
         R_arm_part.localPosition = new Vector2(0f, -0.76f);
         R_arm_spr_rnd.enabled = true;
+
+        RefreshArrowSlot(0);//the special arrows go with the dead archer
 
         Invoke("ReleaseBowAfterDeath", Random.Range(0.1f, 0.3f));
         Invoke("ReleaseArrowAfterDeath", Random.Range(0.1f, 0.3f));

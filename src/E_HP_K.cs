@@ -55,6 +55,7 @@ public class E_HP_K : MonoBehaviour
 
                 enemy_aiming = transform.GetComponent<Player_Aiming_K>();
                 slider_life = GameObject.Find("Slider_HP_Player_One").GetComponent<Slider>();
+                slider_life.value = hp;
                 DOVirtual.DelayedCall(0.1f, () =>
                 {
                     if (Player_Spawner_K.Instance.OnePLayer)
@@ -68,6 +69,7 @@ public class E_HP_K : MonoBehaviour
             {
                 enemy_aiming_two = transform.GetComponent<Player_Two_Aiming_K>();
                 slider_life = GameObject.Find("Slider_HP_Player_Two").GetComponent<Slider>();
+                slider_life.value = hp;
                 DOVirtual.DelayedCall(0.1f, () =>
                 {
                     if (Player_Spawner_K.Instance.TwoPlayer)

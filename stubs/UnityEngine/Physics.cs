@@ -1,5 +1,6 @@
 // Stand-in for Unity's 2D physics: bodies move by velocity under gravity; circle and box colliders around their
-// transform report new overlaps (OnTriggerEnter2D / OnTriggerStay2D / OnCollisionEnter2D) and answer queries.
+// transform report new overlaps (OnTriggerEnter2D / OnTriggerStay2D / OnCollisionEnter2D), but for layers the
+// collision matrix keeps apart, and answer queries.
 // No collision response, joints or friction.
 using System;
 using System.Collections.Generic;
@@ -151,7 +152,15 @@ namespace UnityEngine
     {
         public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
         static readonly HashSet<Tuple<Collider2D, Collider2D>> touching = new HashSet<Tuple<Collider2D, Collider2D>>();
+        static readonly HashSet<Tuple<int, int>> ignoredLayers = new HashSet<Tuple<int, int>>();
         const float MaxMove = 0.1f;
+
+        /// <summary>The layer collision matrix (project settings): objects on the two layers make no contacts.</summary>
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            var pair = Tuple.Create(Math.Min(layer1, layer2), Math.Max(layer1, layer2));
+            if (ignore) ignoredLayers.Add(pair); else ignoredLayers.Remove(pair);
+        }
 
         static List<Collider2D> Colliders()
         {
@@ -186,6 +195,7 @@ namespace UnityEngine
                     Collider2D a = all[i], b = all[j];
                     Rigidbody2D ra = a.attachedRigidbody, rb = b.attachedRigidbody;
                     if ((ra == null && rb == null) || ra == rb || !a.Overlaps(b)) continue;
+                    if (ignoredLayers.Contains(Tuple.Create(Math.Min(a.gameObject.layer, b.gameObject.layer), Math.Max(a.gameObject.layer, b.gameObject.layer)))) continue;
                     now.Add(Tuple.Create(a, b));
                 }
             foreach (var pair in now.ToList())
