@@ -174,7 +174,12 @@ namespace UnityEngine
     public static class Resources
     {
         public static Object Load(string path) { return Engine.Resource(path); }
-        public static Object Load(string path, Type type) { return Engine.Resource(path) ?? Placeholder(type, path); }
+        public static Object Load(string path, Type type)
+        {
+            Object o = Engine.Resource(path);
+            if (o is GameObject go && typeof(Component).IsAssignableFrom(type)) return go.GetComponent(type);
+            return o ?? Placeholder(type, path);
+        }
         public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
 
         /// <summary>Art that the host did not register is a blank placeholder, never null.</summary>
