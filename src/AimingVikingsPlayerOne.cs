@@ -209,7 +209,8 @@ public partial class AimingVikingsPlayerOne : MonoBehaviour {
             CancelInvoke("FindAngleAndPower");
             CancelInvoke("LaunchingArrow");
 
-            Multi_Score_Conroller.Instance.AddScore("two");
+            if (!Multi_Score_Conroller.Instance.over_Game)
+                Multi_Score_Conroller.Instance.AddScore("two");
 
             gameObject.transform.
                 DOMoveY(-21f, 1f).

@@ -207,7 +207,8 @@ public partial class AimingVikingsPlayerTwo : MonoBehaviour
         {
             is_Dead = true;
             anim.enabled = false;
-            Multi_Score_Conroller.Instance.AddScore("one");
+            if (!Multi_Score_Conroller.Instance.over_Game)
+                Multi_Score_Conroller.Instance.AddScore("one");
 
             transform.DOMoveY(-21, 1f).SetDelay(1f).OnComplete(() =>
             {

@@ -12,7 +12,8 @@ public class ME_Spawner : MonoBehaviour {
 	public GameObject[] enemies;
 
 	void Start () {
-
+		Spawn(true);
+		Spawn(false);
 	}
 
 	public void SpawnNewEnemy(bool is_left_enemy) {
@@ -20,10 +21,15 @@ public class ME_Spawner : MonoBehaviour {
 	}
 
 	void Spawn(bool is_left_enemy) {
+		GameObject enemy;
 		if (is_left_enemy)
-			Instantiate (enemies [0], new Vector3 (-18, -9.75f, 0), transform.rotation);
+			enemy = Instantiate (enemies [0], new Vector3 (-18, -9.75f, 0), transform.rotation);
 		else
-			Instantiate (enemies [1], new Vector3 (18, -9.75f, 0), transform.rotation);
+			enemy = Instantiate (enemies [1], new Vector3 (18, -9.75f, 0), transform.rotation);
+		ME_Aiming aiming = enemy.GetComponentInChildren<ME_Aiming> ();
+		aiming.is_left_enemy = is_left_enemy;
+		aiming.target_x = -enemy.transform.position.x;
+		aiming.target_y = enemy.transform.position.y;
 	}
 
 }
