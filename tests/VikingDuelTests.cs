@@ -75,6 +75,7 @@ public class VikingDuelTests : GameTest
         GameObject axe = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Axe/axe_0"), onto + Vector2.up * 3f, Quaternion.identity);
         axe.GetComponentInChildren<AxeController>().tag = tag;
         Engine.Step(1f);
+        Object.Destroy(axe);
     }
 
     [Fact]
@@ -150,6 +151,48 @@ public class VikingDuelTests : GameTest
         Host.Click("Canvas/GameOver/Menu");
         Engine.Step(0.2f);
         Assert.Equal("MainMenu", Engine.ActiveScene);
+    }
+
+    [Fact]
+    public void WhileTheDuelIsPausedTouchesThrowNothing()
+    {
+        LoadDuel();
+        Host.Click("Canvas/Pause");
+        Assert.Null(GameObject.Find("Canvas/HeartsOne"));
+        Drag(Aim(AimingVikingsPlayerOne.Instance, Head(AimingVikingsPlayerTwo.Instance)));
+        Host.Click("Canvas/PausePanel/Resume");
+        Engine.Step(0.5f);
+        Assert.Empty(Object.FindObjectsOfType<AxeController>());
+        Assert.True(Host.Find("Canvas/HeartsOne").activeSelf);
+    }
+
+    [Fact]
+    public void AnOlderVikingPlacedInTheDuelThrowsWhereItAimsAndDodgesWithACooldown()
+    {
+        LoadDuel();
+        Host.Add<SingleGameController_1>("SingleGameController");
+        Viking_One_Player viking = Host.Add<Viking_One_Player>("OldViking");
+        viking.anim = viking.gameObject.AddComponent<Animator>();
+        viking.head = Host.Go("head", viking.transform).transform;
+        viking.body = Host.Go("body", viking.transform).transform;
+        viking.spear = Host.Go("spear", viking.transform);
+        viking.spears = new[] { Resources.Load<GameObject>("Prefabs/Axe/axe_0") };
+        viking.spear_throw_anim = new AnimationClip();
+        Engine.Step(0.1f);
+        viking.RotateAimingBlog(Vector3.zero, new Vector3(-2f, -2f));
+        Assert.Equal(45f, viking.body.eulerAngles.z, 2);
+        viking.LaunchSpear();
+        Engine.Step(0.3f);
+        Vector2 velocity = Object.FindObjectsOfType<AxeController>().Single().rgb.velocity;
+        Assert.Equal(4800f * 0.02f / 4.04f * Mathf.Cos(Mathf.PI / 4f), velocity.x, 2);
+        viking.Dodge("jump");
+        viking.Dodge("crouch");
+        Engine.Step(0.1f);
+        Assert.Equal("jump", viking.anim.state);
+        Assert.Equal(0f, viking.body.eulerAngles.z, 2);
+        Engine.Step(0.7f);
+        viking.Dodge("crouch");
+        Assert.Equal("crouch", viking.anim.state);
     }
 
     [Fact]
