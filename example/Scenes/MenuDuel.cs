@@ -11,13 +11,13 @@ public static partial class Host
         ME_Spawner spawner = Add<ME_Spawner>("ME_Spawner");
         spawner.enemies = new[] { Engine.Asset(() => MenuArcher(1f, arrow)), Engine.Asset(() => MenuArcher(-1f, arrow)) };
 
-        Box("Ground", null, new Vector2(0f, -12f), new Vector2(80f, 1f)).tag = "Ground";
-        Box("Bounds", null, new Vector2(0f, -40f), new Vector2(200f, 2f)).AddComponent<ME_Destroyer>();
-        Box("EnemyDestroyer", null, new Vector2(0f, -30f), new Vector2(200f, 2f));
+        TriggerShape("Ground", null, new Vector2(0f, -12f), new Vector2(80f, 1f)).tag = "Ground";
+        TriggerShape("Bounds", null, new Vector2(0f, -40f), new Vector2(200f, 2f)).AddComponent<ME_Destroyer>();
+        TriggerShape("EnemyDestroyer", null, new Vector2(0f, -30f), new Vector2(200f, 2f));
     }
 
     /// <summary>A trigger box (or circle, given a radius) at a local place.</summary>
-    static GameObject Box(string name, Transform parent, Vector2 at, Vector2 size, float radius = 0f, params System.Type[] components)
+    static GameObject TriggerShape(string name, Transform parent, Vector2 at, Vector2 size, float radius = 0f, params System.Type[] components)
     {
         GameObject go = Go(name, parent, components);
         go.transform.localPosition = at;
@@ -28,19 +28,19 @@ public static partial class Host
     }
 
     /// <summary>A kinematic body, as a ragdoll's parts are until death.</summary>
-    static Rigidbody2D Body(GameObject go)
+    static Rigidbody2D KinematicPart(GameObject go)
     {
         Rigidbody2D body = go.GetComponent<Rigidbody2D>() ?? go.AddComponent<Rigidbody2D>();
         body.isKinematic = true;
         return body;
     }
 
-    static GameObject Particle(string name)
+    static GameObject ParticlePrefab(string name)
     {
         return Engine.Asset(() => Go(name, null, typeof(ParticleSystem), typeof(ParticleController)));
     }
 
-    static AudioClip[] Clips() { return new[] { new AudioClip() }; }
+    static AudioClip[] OneClip() { return new[] { new AudioClip() }; }
 
     // The archer's arrow: the blade's trigger (tag Arrow) is ahead of the body, the point at the tip.
     static GameObject MenuArrow()
@@ -49,13 +49,13 @@ public static partial class Host
         arrow.bulletRigidbody = arrow.gameObject.AddComponent<Rigidbody2D>();
         arrow.bulletRigidbody.mass = 3.9f;
         arrow.isFollowTrajectory = true;
-        GameObject blade = Box("blade", arrow.transform, new Vector2(0.6f, 0f), new Vector2(0.4f, 0.1f), 0f, typeof(SpriteRenderer));
+        GameObject blade = TriggerShape("blade", arrow.transform, new Vector2(0.6f, 0f), new Vector2(0.4f, 0.1f), 0f, typeof(SpriteRenderer));
         blade.tag = "Arrow";
         arrow.blade = blade.transform;
         arrow.blade_spr_rnd = blade.GetComponent<SpriteRenderer>();
         arrow.point = Go("point", arrow.transform).transform;
         arrow.point.localPosition = new Vector2(0.9f, 0f);
-        arrow.mini_explosion = Particle("mini_explosion");
+        arrow.mini_explosion = ParticlePrefab("mini_explosion");
         return arrow.gameObject;
     }
 
@@ -67,18 +67,18 @@ public static partial class Host
         hp.enemy_aiming = aiming;
         hp.hp = 100f;
         hp.head_shot_sound = new AudioClip();
-        hp.impact_sounds = hp.dead_sounds = aiming.lunching_arrow_sound = Clips();
-        GameObject body = Box("body", aiming.transform, Vector2.zero, new Vector2(1.6f, 3f), 0f, typeof(ME_CriticalPoint), typeof(ME_Enemy_Destroyer));
-        GameObject head = Box("head", body.transform, new Vector2(0f, 2f), Vector2.zero, 0.5f, typeof(ME_CriticalPoint));
+        hp.impact_sounds = hp.dead_sounds = aiming.lunching_arrow_sound = OneClip();
+        GameObject body = TriggerShape("body", aiming.transform, Vector2.zero, new Vector2(1.6f, 3f), 0f, typeof(ME_CriticalPoint), typeof(ME_Enemy_Destroyer));
+        GameObject head = TriggerShape("head", body.transform, new Vector2(0f, 2f), Vector2.zero, 0.5f, typeof(ME_CriticalPoint));
         foreach (GameObject part in new[] { body, head })
         {
             part.tag = "Enemy";
-            Body(part);
+            KinematicPart(part);
             ME_CriticalPoint point = part.GetComponent<ME_CriticalPoint>();
             point.hp = hp;
             point.damage = 100f;
             point.sound_type = part == head ? 1 : 2;
-            point.blood_particle = Particle("blood");
+            point.blood_particle = ParticlePrefab("blood");
         }
         hp.body_rgd = body.GetComponent<Rigidbody2D>();
         aiming.head = head.transform;
@@ -94,7 +94,7 @@ public static partial class Host
         aiming.arrow = Go("arrow", aiming.transform);
         aiming.arrow.transform.localPosition = new Vector2(1.5f * side, 0.5f);
         aiming.arrow.transform.localRotation = Quaternion.Euler(0f, 0f, side > 0f ? 0f : 180f);
-        foreach (Transform t in new[] { aiming.R_arm_part, aiming.L_arm_part, aiming.bow, aiming.arrow.transform }) Body(t.gameObject);
+        foreach (Transform t in new[] { aiming.R_arm_part, aiming.L_arm_part, aiming.bow, aiming.arrow.transform }) KinematicPart(t.gameObject);
         aiming.bullet = bullet;
         return aiming.gameObject;
     }

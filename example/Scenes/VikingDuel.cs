@@ -24,14 +24,14 @@ public static partial class Host
             cameraController.colors = new[] { Color.white };
             BackgroundMusic music = Add<BackgroundMusic>("BackgroundMusic");
             music.audio = music.gameObject.AddComponent<AudioSource>();
-            Box("Ground", null, new Vector2(0f, -19.5f), new Vector2(80f, 1f)).tag = "Ground";
+            TriggerShape("Ground", null, new Vector2(0f, -19.5f), new Vector2(80f, 1f)).tag = "Ground";
             Transform canvas = Go("Canvas", null, typeof(Canvas)).transform;
 
             Effects effects = Add<Effects>("Effects");
-            effects.sparks = Particle("sparks");
-            effects.wood_chips_1_3 = effects.wood_chips_4_8 = Particle("wood_chips");
+            effects.sparks = ParticlePrefab("sparks");
+            effects.wood_chips_1_3 = effects.wood_chips_4_8 = ParticlePrefab("wood_chips");
             SoundEffects sounds = Add<SoundEffects>("SoundEffects");
-            sounds.dead_sounds = sounds.metal_impact_sounds = Clips();
+            sounds.dead_sounds = sounds.metal_impact_sounds = OneClip();
             sounds.bonus_hp_sound = new AudioClip();
 
             Add<Multi_Touch_System_K>("Multi_Touch");
@@ -46,17 +46,17 @@ public static partial class Host
             }
 
             Multi_Score_Conroller score = Add<Multi_Score_Conroller>("Multi_Score");
-            score.heart_One_Player = Hearts("HeartsOne", canvas);
-            score.heart_Two_Player = Hearts("HeartsTwo", canvas);
-            GameObject heart = Box("Bonus_Heart", null, Vector2.zero, Vector2.zero, 1f, typeof(SpriteRenderer), typeof(Bonus_Heart_MultiPlayer));
+            score.heart_One_Player = DuelHearts("HeartsOne", canvas);
+            score.heart_Two_Player = DuelHearts("HeartsTwo", canvas);
+            GameObject heart = TriggerShape("Bonus_Heart", null, Vector2.zero, Vector2.zero, 1f, typeof(SpriteRenderer), typeof(Bonus_Heart_MultiPlayer));
             heart.GetComponent<Collider2D>().enabled = heart.GetComponent<SpriteRenderer>().enabled = false;
-            heart.GetComponent<Bonus_Heart_MultiPlayer>().impactSounds = Clips();
-            heart.GetComponent<Bonus_Heart_MultiPlayer>().bonusHP_Particle = Particle("bonusHP").GetComponent<ParticleSystem>();
+            heart.GetComponent<Bonus_Heart_MultiPlayer>().impactSounds = OneClip();
+            heart.GetComponent<Bonus_Heart_MultiPlayer>().bonusHP_Particle = ParticlePrefab("bonusHP").GetComponent<ParticleSystem>();
 
             Multi_Spawn_Controller spawn = Add<Multi_Spawn_Controller>("Multi_Spawn");
-            spawn.Player_One = Engine.Asset(() => Viking(1));
-            spawn.Player_Two = Engine.Asset(() => Viking(2));
-            spawn.blocks = new[] { Engine.Asset(BlockLevel) };
+            spawn.Player_One = Engine.Asset(() => DuelViking(1));
+            spawn.Player_Two = Engine.Asset(() => DuelViking(2));
+            spawn.blocks = new[] { Engine.Asset(DuelBlockLevel) };
 
             ButtonSound click = Add<ButtonSound>("ButtonSound");
             click.audio = click.gameObject.AddComponent<AudioSource>();
@@ -92,12 +92,12 @@ public static partial class Host
         for (int id = 0; id < 10; id++)
         {
             int n = id;
-            Engine.RegisterResource("Prefabs/Axe/axe_" + n, () => Axe("axe_" + n));
-            Engine.RegisterResource("Prefabs/Shield/shield_" + n, () => Shield("shield_" + n));
+            Engine.RegisterResource("Prefabs/Axe/axe_" + n, () => DuelAxe("axe_" + n));
+            Engine.RegisterResource("Prefabs/Shield/shield_" + n, () => DuelShield("shield_" + n));
         }
     }
 
-    static GameObject[] Hearts(string name, Transform canvas)
+    static GameObject[] DuelHearts(string name, Transform canvas)
     {
         Transform row = Go(name, canvas).transform;
         var hearts = new GameObject[5];
@@ -111,36 +111,36 @@ public static partial class Host
 
     // A viking standing at its root: body and head are hit zones; the held axe and the throw point are ahead of it
     // (to the right for player 1, to the left for player 2), the shield further ahead.
-    static GameObject Viking(int player)
+    static GameObject DuelViking(int player)
     {
         float side = player == 1 ? 1f : -1f;
         GameObject root = Go(player == 1 ? "Player_One" : "Player_Two", null, typeof(Animator), typeof(PlayerEquipmentTwoPlayersMode), typeof(PlayerHPD));
-        GameObject body = Box("body", root.transform, Vector2.zero, new Vector2(1.6f, 3f), 0f, typeof(PlayerCriticalPointD), typeof(DetectPlayer));
-        GameObject head = Box("head", body.transform, new Vector2(0f, 2f), Vector2.zero, 0.6f, typeof(PlayerCriticalPointD), typeof(DetectPlayer));
+        GameObject body = TriggerShape("body", root.transform, Vector2.zero, new Vector2(1.6f, 3f), 0f, typeof(PlayerCriticalPointD), typeof(DetectPlayer));
+        GameObject head = TriggerShape("head", body.transform, new Vector2(0f, 2f), Vector2.zero, 0.6f, typeof(PlayerCriticalPointD), typeof(DetectPlayer));
         PlayerHPD hp = root.GetComponent<PlayerHPD>();
         hp.hp = 100f;
-        hp.body_rgd = Body(body);
+        hp.body_rgd = KinematicPart(body);
         hp.MainPlayerHp = root;
-        hp.heal_Particle = Particle("heal").GetComponent<ParticleSystem>();
+        hp.heal_Particle = ParticlePrefab("heal").GetComponent<ParticleSystem>();
         hp.head_shot_sound = hp.heal_sound = new AudioClip();
-        hp.impact_sounds = Clips();
+        hp.impact_sounds = OneClip();
         foreach (GameObject part in new[] { body, head })
         {
             part.tag = "Player";
-            Body(part);
+            KinematicPart(part);
             part.GetComponent<DetectPlayer>().IdPlayer = player;
             PlayerCriticalPointD point = part.GetComponent<PlayerCriticalPointD>();
             point.hp = hp;
             point.damage_multiplier = part == head ? 2f : 1f;
             point.sound_type = part == head ? 1 : 2;
-            point.blood_particles = new[] { Particle("blood") };
+            point.blood_particles = new[] { ParticlePrefab("blood") };
         }
         Transform arm = Go("r_arm_rotate", body.transform).transform;
-        Body(arm.gameObject);
+        KinematicPart(arm.gameObject);
         GameObject spear = Go("spear", root.transform, typeof(SpriteRenderer));
         GameObject arrow = Go("arrow", root.transform);
         spear.transform.localPosition = arrow.transform.localPosition = new Vector2(1.5f * side, 1f);
-        Body(spear);
+        KinematicPart(spear);
         GameObject shieldController = Go("shieldController", root.transform);
         shieldController.transform.localScale = new Vector3(-side, 1f, 1f);
         GameObject win = Go("WinnerText", root.transform, typeof(Text));
@@ -162,7 +162,7 @@ public static partial class Host
             aiming.head = head.transform; aiming.body = body.transform; aiming.r_arm_rotate = aiming.r_arm_part = arm;
             aiming.spear = spear; aiming.arrow = arrow; aiming.shieldController = shieldController; aiming.win_Player = win;
             aiming.spear_throw_anim = clip;
-            aiming.lunching_arrow_sound = Clips();
+            aiming.lunching_arrow_sound = OneClip();
         }
         else
         {
@@ -172,19 +172,19 @@ public static partial class Host
             aiming.head = head.transform; aiming.body = body.transform; aiming.r_arm_rotate = aiming.r_arm_part = arm;
             aiming.spear = spear; aiming.arrow = arrow; aiming.shieldController = shieldController; aiming.win_Player = win;
             aiming.spear_throw_anim = clip;
-            aiming.lunching_arrow_sound = Clips();
+            aiming.lunching_arrow_sound = OneClip();
         }
         return root;
     }
 
     // A thrown axe: the body flies, its second child (the AxeController, tag Arrow) spins and hits.
-    static GameObject Axe(string name)
+    static GameObject DuelAxe(string name)
     {
         GameObject root = Go(name);
         Rigidbody2D body = root.AddComponent<Rigidbody2D>();
         body.mass = 4.04f;
         GameObject handle = Go("handle", root.transform, typeof(SpriteRenderer));
-        GameObject axe = Box("axe", root.transform, Vector2.zero, Vector2.zero, 0.4f, typeof(SpriteRenderer), typeof(AxeController));
+        GameObject axe = TriggerShape("axe", root.transform, Vector2.zero, Vector2.zero, 0.4f, typeof(SpriteRenderer), typeof(AxeController));
         axe.tag = "Arrow";
         AxeController controller = axe.GetComponent<AxeController>();
         controller.isAxe = true;
@@ -198,27 +198,27 @@ public static partial class Host
         return root;
     }
 
-    static GameObject Shield(string name)
+    static GameObject DuelShield(string name)
     {
         GameObject shield = Go(name, null, typeof(SpriteRenderer), typeof(DetectPlayer), typeof(Shield_Controller_Viking));
         shield.AddComponent<PolygonCollider2D>().size = new Vector2(0.6f, 2.4f);
         shield.tag = "shield";
-        Body(shield);
+        KinematicPart(shield);
         Shield_Controller_Viking controller = shield.GetComponent<Shield_Controller_Viking>();
         controller.hp = 150f;
-        controller.impact_sounds = Clips();
+        controller.impact_sounds = OneClip();
         controller.break_sound = new AudioClip();
         return shield;
     }
 
     // The block level: a low wall in the middle, raised one block after another.
-    static GameObject BlockLevel()
+    static GameObject DuelBlockLevel()
     {
         Spawn_Block_Vikings_Controller level = Add<Spawn_Block_Vikings_Controller>("BlockLevel");
         level.blocks = new GameObject[4];
         for (int i = 0; i < 4; i++)
         {
-            level.blocks[i] = Box("block_" + i, level.transform, new Vector2(0f, i * 1.2f), new Vector2(2f, 1.2f), 0f, typeof(Block_Controller));
+            level.blocks[i] = TriggerShape("block_" + i, level.transform, new Vector2(0f, i * 1.2f), new Vector2(2f, 1.2f), 0f, typeof(Block_Controller));
             level.blocks[i].tag = "block";
             level.blocks[i].SetActive(false);
         }
