@@ -98,6 +98,7 @@ public class VikingDuelTests : GameTest
     [Fact]
     public void AVikingsShieldTakesAnAxeAndShattersUnderTheNext()
     {
+        PlayerInventory.current_shield_id = 1;
         LoadDuel();
         AimingVikingsPlayerOne one = AimingVikingsPlayerOne.Instance;
         AimingVikingsPlayerTwo two = AimingVikingsPlayerTwo.Instance;

@@ -4,25 +4,13 @@ using UnityEngine;
 using UnityEngine.UI;
 
 // The shop of scene "MainMenu": the coins, the bow, axe, shield, arrow and skill panels, the preview figure;
-// and the prefabs that the shop and the game load by path (axes, spears, shields, helmets), as blank placeholders.
+// and the prefabs that the shop and the game load by path (spears, helmets), as blank placeholders; the axes and
+// shields are the duel's (Scenes/VikingDuel.cs).
 public static partial class Host
 {
     static void RegisterShopPrefabs()
     {
-        for (int i = 0; i < 6; i++) Prefab("Prefabs/Axe/axe_" + i, true);
         for (int i = 0; i < 12; i++) Prefab("Prefabs/Spears/spear_" + i, false);
-        for (int i = 0; i < 16; i++)
-        {
-            string name = "shield_" + i;
-            Engine.RegisterResource("Prefabs/Shield/" + name, () =>
-            {
-                GameObject shield = Go(name, null, typeof(Rigidbody2D), typeof(PolygonCollider2D), typeof(DetectPlayer), typeof(Shield_Controller_Viking));
-                shield.GetComponent<Rigidbody2D>().isKinematic = true;
-                shield.GetComponent<Shield_Controller_Viking>().hp = 3;
-                shield.GetComponent<Shield_Controller_Viking>().impact_sounds = new[] { new AudioClip() };
-                return shield;
-            });
-        }
         for (int i = 0; i < 36; i++)
         {
             string name = "Helmet_" + i;

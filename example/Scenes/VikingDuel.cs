@@ -89,10 +89,10 @@ public static partial class Host
     // The axes and shields the vikings put on by the inventory's ids.
     static void RegisterDuelPrefabs()
     {
-        for (int id = 0; id < 10; id++)
+        for (int id = 0; id < 16; id++)
         {
             int n = id;
-            Engine.RegisterResource("Prefabs/Axe/axe_" + n, () => DuelAxe("axe_" + n));
+            if (n < 10) Engine.RegisterResource("Prefabs/Axe/axe_" + n, () => DuelAxe("axe_" + n));
             Engine.RegisterResource("Prefabs/Shield/shield_" + n, () => DuelShield("shield_" + n));
         }
     }
@@ -198,10 +198,11 @@ public static partial class Host
         return root;
     }
 
+    // shield_0 is the bare arm: nothing to hit.
     static GameObject DuelShield(string name)
     {
         GameObject shield = Go(name, null, typeof(SpriteRenderer), typeof(DetectPlayer), typeof(Shield_Controller_Viking));
-        shield.AddComponent<PolygonCollider2D>().size = new Vector2(0.6f, 2.4f);
+        if (name != "shield_0") shield.AddComponent<PolygonCollider2D>().size = new Vector2(0.6f, 2.4f);
         shield.tag = "shield";
         KinematicPart(shield);
         Shield_Controller_Viking controller = shield.GetComponent<Shield_Controller_Viking>();

@@ -45,7 +45,7 @@ namespace UnityEngine
             scenes.Clear(); resourceMakers.Clear(); resources.Clear();
             assetMode = deferring = 0; inFrame = false; pendingScene = null; fixedAccumulator = 0f;
             ActiveScene = ""; QuitRequested = false; Log = null;
-            Time.Reset(); Input.Reset(); PlayerPrefs.Reload(); Screen.Reset();
+            Time.Reset(); Input.Reset(); PlayerPrefs.Reload(); Screen.Reset(); Animator.Clear(); Physics2D.Clear();
             Cleared?.Invoke();
         }
 
