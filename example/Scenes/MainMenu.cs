@@ -5,11 +5,21 @@ using UnityEngine.UI;
 
 // Scene "MainMenu": inventory and statistics loading, the main panel with the No-Ads button and the GDPR
 // toggles, the lifetime statistics, settings, rating, other apps, remote flags, Escape and exit.
-// Scene "level0": the scene between the menu and the games, left with Escape.
+// Scene "level0": the scene between the menu and the games (one button a game), left with Escape.
 public static partial class Host
 {
     /// <summary>CheckValue's UrlJson (an Inspector setting): the remote flags, a file of this machine.</summary>
     public static string CheckValueUrl = new Uri(Path.Combine(AppContext.BaseDirectory, "CheckValue.json")).AbsoluteUri;
+
+    /// <summary>The click sound that buttons play before a scene load or quit (0.3 s).</summary>
+    static ButtonSound ClickSound()
+    {
+        AudioSource click = Add<AudioSource>("ButtonSound");
+        click.clip = new AudioClip { length = 0.3f };
+        ButtonSound sound = click.gameObject.AddComponent<ButtonSound>();
+        sound.audio = click;
+        return sound;
+    }
 
     static void RegisterMainMenu()
     {
@@ -26,10 +36,7 @@ public static partial class Host
             music.loop = true;
             music.Play();
             music.gameObject.AddComponent<BackgroundMusic>().audio = music;
-            AudioSource click = Add<AudioSource>("ButtonSound");
-            click.clip = new AudioClip { length = 0.3f };
-            ButtonSound sound = click.gameObject.AddComponent<ButtonSound>();
-            sound.audio = click;
+            ButtonSound sound = ClickSound();
             Background background = Add<Background>("Background");
             background.backgrounds = new[] { Go("Background1", background.transform), Go("Background2", background.transform) };
             Transform canvas = Go("Canvas", null, typeof(Canvas)).transform;
@@ -107,6 +114,11 @@ public static partial class Host
             Persistent();
             MainCamera();
             Add<ExitScript>("ExitScript");
+            ButtonSound sound = ClickSound();
+            // The games: single player, the two local duels and the online duel.
+            Transform canvas = Go("Canvas", null, typeof(Canvas)).transform;
+            foreach (string[] mode in new[] { new[] { "SinglePlayer", "level1" }, new[] { "Vikings", "level_tower" }, new[] { "Archers", "ArcherDuel" }, new[] { "Online", "Online" } })
+                Button(mode[0], canvas, () => sound.PlaySoundAndLoadScene(mode[1]));
         });
     }
 
