@@ -13,6 +13,7 @@ public class E_dead : MonoBehaviour
     EnemyAimingD enemy_aiming;
     SwordsmanMove swordsman_move;
     E_mageAttack mage_attack;
+    EnemySpearmanAiming spearman_aiming;
     public Transform apple;
     public HelmetController helmet;
 
@@ -35,6 +36,9 @@ public class E_dead : MonoBehaviour
 
         if (hp.enemy_type == E_hp.types_of_enemies.mage)
             mage_attack = transform.GetComponent<E_mageAttack>();
+
+        if (hp.enemy_type == E_hp.types_of_enemies.spearman)
+            spearman_aiming = transform.GetComponent<EnemySpearmanAiming>();
 
         for (int i = 0; i < rgd_bodies.Length; i++)
         {
@@ -74,6 +78,10 @@ public class E_dead : MonoBehaviour
         {
             hp.anim.enabled = false;
             mage_attack.KillEnemy();
+        }
+        else if (hp.enemy_type == E_hp.types_of_enemies.spearman)
+        {
+            spearman_aiming.KillEnemy();
         }
 
         AddMoney();

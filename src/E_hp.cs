@@ -3,7 +3,7 @@ using UnityEngine;
 public class E_hp : MonoBehaviour
 {
     public enum states { normal, on_fire, frozen, poisoned}
-    public enum types_of_enemies { archer, swordsman, mage}
+    public enum types_of_enemies { archer, swordsman, mage, spearman}
 
     public types_of_enemies enemy_type;
 

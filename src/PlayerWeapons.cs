@@ -196,5 +196,9 @@ public class PlayerWeapons : MonoBehaviour
                 PlayerPrefs.SetInt("weapon_count_" + PlayerInventory.weapon_slots[i], PlayerInventory.weapon_counts[PlayerInventory.weapon_slots[i]]);
             }
         }
+        for (int i = 0; i < PlayerInventory.axe_count.Count; i++)
+        {
+            PlayerPrefs.SetInt("axe_count_" + i, PlayerInventory.axe_count[i]);
+        }
     }
 }

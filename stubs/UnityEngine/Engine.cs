@@ -291,7 +291,7 @@ namespace UnityEngine
                 foreach (Transform child in go.transform.children.ToList()) DestroyNow(child.gameObject);
                 foreach (Component c in go.components.Where(c => !(c is Transform)).ToList()) DestroyNow(c);
                 go.transform.parentField?.children.Remove(go.transform);
-                go.destroyed = true;
+                go.destroyed = go.transformField.destroyed = true;
                 objects.Remove(go);
             }
             else if (obj is Transform) { DestroyNow(((Transform)obj).gameObject); }

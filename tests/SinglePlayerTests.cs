@@ -1,0 +1,268 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class SinglePlayerTests : GameTest
+{
+    // The battle, reached as a run of the game reaches it (the menu first). Only the named enemies stay: the
+    // others shoot at moments of their own choosing. Then the time the player's weapon takes to come to hand.
+    void Battle(params string[] enemies)
+    {
+        Load("MainMenu");
+        Load("level1");
+        foreach (string e in new[] { "Archer", "Swordsman", "Mage", "Spearman", "Flyer" }.Except(enemies))
+            Object.Destroy(GameObject.Find(e));
+        Engine.Step(0.35f);
+    }
+
+    // A slingshot drag from the middle of the screen (24 px a world unit); the throw goes the other way.
+    static void Throw(float dx, float dy, float seconds = 0.1f)
+    {
+        Host.Drag(new Vector2(640, 360), new Vector2(640 + dx, 360 + dy), seconds);
+    }
+
+    // Frames until the condition holds; false if it did not within the time.
+    static bool Until(Func<bool> done, float seconds = 3f)
+    {
+        for (float t = 0; t < seconds && !done(); t += Engine.FrameTime) Engine.Step(Engine.FrameTime);
+        return done();
+    }
+
+    static T The<T>(string name) { return GameObject.Find(name).GetComponent<T>(); }
+    static PlayerHPD Player { get { return The<PlayerHPD>("Player"); } }
+    static AxeController Thrown() { return Object.FindObjectsOfType<AxeController>().FirstOrDefault(a => a.CompareTag("Arrow")); }
+
+    // Throws that hit the archer's head or body, from where the player stands, at once.
+    static void Headshot() { Throw(-136, -88); }
+    static void BodyShot() { Throw(-136, -66); }
+
+    // Axes bought in the shop and put in the first battle slot; the next run loads them.
+    void Owned(int axe, int count)
+    {
+        PlayerPrefs.SetInt("axe_" + axe, 1);
+        PlayerPrefs.SetInt("axe_count_" + axe, count);
+        PlayerPrefs.SetInt("current_axe_slot2_id", axe);
+        NewProcess();
+    }
+
+    [Fact]
+    public void DragAimsWithAHintAndReleaseThrowsWithTheDragsForce()
+    {
+        Battle();
+        AimTips tips = The<AimTips>("AimTips");
+        Engine.Touch(0, new Vector2(640, 360));
+        Engine.Step(0.05f);
+        Engine.Touch(0, new Vector2(580, 324));
+        Engine.Step(0.05f);
+        Assert.True(tips.trajectoryPoints[0].activeSelf);
+        Assert.Equal(31f, GameObject.Find("Player/body").transform.eulerAngles.z, 0);
+        Engine.Release(0);
+        Assert.True(Until(() => Thrown() != null));
+        Assert.False(tips.trajectoryPoints[0].activeSelf);
+
+        // A drag of (2.5, 1.5) units: its length² × 142 / 202 units a second along the aim, as the hint drew it.
+        Vector2 velocity = Thrown().rgb.velocity;
+        Assert.Equal(8.5f * 142 / 202, velocity.magnitude, 2);
+        Assert.Equal(31f, Mathf.Atan2(velocity.y, velocity.x) * Mathf.Rad2Deg, 0);
+        Assert.Equal(1, Player_statistics.arrows_count);
+    }
+
+    [Fact]
+    public void SlotsSwitchWeaponsEachThrowSpendsAndSpentAxesStaySpent()
+    {
+        Owned(1, 2);
+        Battle();
+        Assert.Equal("2", Text("Canvas/Inventory/Weapons/Slot1/Count"));
+        Host.Click("Canvas/Inventory/Weapons/Slot1");
+        Engine.Step(0.25f);
+        Assert.Equal(1, CurrentWeapon.instance.current_weapon_id);
+        BodyShot();
+        Assert.True(Until(() => Thrown() != null));
+        Assert.Equal("axe_1(Clone)", Thrown().transform.root.name);
+        Assert.Equal("1", Text("Canvas/Inventory/Weapons/Slot1/Count"));
+        Engine.Step(0.5f);
+        Throw(-100, -20);
+        Engine.Step(0.3f);
+        Assert.Equal("0", Text("Canvas/Inventory/Weapons/Slot1/Count"));
+        Assert.Equal(0, CurrentWeapon.instance.current_weapon_id);
+
+        Host.Click("Canvas/Pause");
+        Host.Click("Canvas/PausePanel/Exit");
+        NewProcess();
+        Load("MainMenu");
+        Assert.Equal(0, PlayerInventory.axe_count[1]);
+    }
+
+    [Fact]
+    public void ALongHoldWithAnOwnedSpearThrowsThePowerSpear()
+    {
+        PlayerPrefs.SetInt("current_spear_id", 10);
+        NewProcess();
+        Battle();
+        Throw(-100, -60, 1.2f);
+        Assert.True(Until(() => GameObject.Find("p_spear_10(Clone)") != null));
+        Engine.Step(0.5f);
+        Throw(-100, -60);
+        Assert.True(Until(() => GameObject.Find("axe_0(Clone)") != null));
+    }
+
+    // An older stand-alone aimer, put on the player in place of the weapon controller and its aimers, with their links.
+    static MonoBehaviour Aimer(Type type)
+    {
+        GameObject player = GameObject.Find("Player");
+        MonoBehaviour aimer = (MonoBehaviour)player.AddComponent(type);
+        foreach (MonoBehaviour old in new MonoBehaviour[] { player.GetComponent<PlayerAimingBow>(), player.GetComponent<PlayerAimingSpear>() })
+            foreach (var f in type.GetFields().Where(f => old.GetType().GetField(f.Name)?.FieldType == f.FieldType))
+                f.SetValue(aimer, old.GetType().GetField(f.Name).GetValue(old));
+        Object.Destroy(player.GetComponent<PlayerWeaponController>());
+        Object.Destroy(player.GetComponent<PlayerAimingSpear>());
+        Engine.Step(0.1f);
+        return aimer;
+    }
+
+    [Fact]
+    public void TheOldBowAimerShootsAndWithAnOwnedBowAHoldShootsThePowerVolley()
+    {
+        PlayerPrefs.SetInt("current_bow_id", 1);
+        NewProcess();
+        Battle();
+        Aimer(typeof(PlayerAimingD));
+        Throw(-100, -60);
+        Assert.Single(Object.FindObjectsOfType<ArrowControllerD>());
+        Throw(-100, -60, 1.2f);
+        Assert.Equal(3, Object.FindObjectsOfType<ArrowControllerD>().Count(a => a.name == "power_arrow(Clone)"));
+    }
+
+    [Theory]
+    [InlineData(typeof(SpearAiming))]
+    [InlineData(typeof(SpearAiming_0))]
+    public void TheOldSpearAimersThrowOnTheThrowAnimation(Type type)
+    {
+        Battle();
+        GameObject axe = GameObject.Find("Player").GetComponent<PlayerAimingSpear>().spear_bullet;
+        type.GetField("spears").SetValue(Aimer(type), new[] { axe });
+        Throw(-100, -60);
+        Assert.True(Until(() => Thrown() != null, 1f));
+        Assert.True(Thrown().rgb.velocity.x > 0);
+    }
+
+    [Fact]
+    public void AnAxeSticksWhereItHitsAndDamagesByBodyPart()
+    {
+        Battle("Archer");
+        BodyShot();
+        Assert.True(Until(() => Thrown() != null && Thrown().isStack));
+        Assert.Equal("body", Thrown().transform.parent.name);
+        Assert.Equal(1f, The<E_hp>("Archer").hp);
+        Assert.Equal(1, Player_statistics.number_of_hits);
+        Assert.Equal(0, Player_statistics.headshots_count);
+    }
+
+    [Fact]
+    public void AnAxeBreaksTheShieldAndKnocksOffTheHelmetWhichHealsOrPays()
+    {
+        Battle("Swordsman");
+        Throw(-110, -42);
+        Engine.Step(1.5f);
+        SwordsmanMove swordsman = The<SwordsmanMove>("Swordsman");
+        Assert.False(swordsman.with_shield);
+        Assert.False(swordsman.shield_rgb.gameObject.activeSelf);
+
+        Battle("Swordsman");
+        int coins = GameInventoryPanel.instance.money_count;
+        Throw(-118, -46);
+        HelmetController helmet = The<E_dead>("Swordsman").helmet;
+        Assert.True(Until(() => helmet.transform.parent == null));
+        Assert.False(helmet.GetComponent<Rigidbody2D>().isKinematic);
+        Assert.Equal(coins + 5, GameInventoryPanel.instance.money_count);
+    }
+
+    [Fact]
+    public void AnAxeArrivingHandleFirstBouncesOffUnharmed()
+    {
+        Battle("Archer");
+        GameObject axe = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Axe/axe_0"), new Vector3(2f, 0f), Quaternion.identity);
+        AxeController head = axe.GetComponentInChildren<AxeController>();
+        head.transform.localRotation = Quaternion.Euler(0f, 0f, 180f);
+        head.angleBlade = 0f;
+        head.rgb.velocity = new Vector2(6f, 0f);
+        Assert.True(Until(() => head.isHandle, 1f));
+        Assert.Equal(Vector2.zero, head.rgb.velocity);
+        Engine.Step(0.5f);
+        Assert.Equal(2f, The<E_hp>("Archer").hp);
+        Assert.NotEqual("body", head.transform.parent.name);
+    }
+
+    [Fact]
+    public void ABrokenBlockDropsItsStoneOnTheBlockBelow()
+    {
+        Battle();
+        Throw(-144, -20);
+        Assert.True(Until(() => GameObject.Find("Block_1") == null));
+        Assert.NotNull(GameObject.Find("Block_0"));
+        Assert.True(Until(() => GameObject.Find("Block_0") == null, 2f));
+        Assert.NotEmpty(Object.FindObjectsOfType<FadeAndDestroy>());
+    }
+
+    [Fact]
+    public void AHeadshotKillsTheEnemyWhichFallsPaysScoresDropsItsHelmetAndLosesItsPlatform()
+    {
+        Battle("Archer");
+        Headshot();
+        E_hp archer = The<E_hp>("Archer");
+        Assert.True(Until(() => archer.isDead));
+        Engine.Step(Engine.FrameTime);
+        Assert.False(archer.body_trs.GetComponent<Rigidbody2D>().isKinematic);
+        Assert.Null(archer.GetComponent<E_dead>().helmet.transform.parent);
+        Assert.Equal("1", Text("Canvas/Score"));
+        // A headshot kill pays (headshots in a row + 1) × 2 × the reward.
+        Assert.Equal("4", Text("Canvas/Inventory/Coins"));
+        string[] texts = GameObject.Find("Canvas").GetComponentsInChildren<FloatingText>().Select(t => t.damageText.text).ToArray();
+        Assert.Equal(new[] { "HEADSHOT", "+1", "+4" }, texts);
+        Assert.Equal(1, Player_statistics.headshots_count);
+        Assert.True(SingleGameController_1.instance.firs_enemy_was_killed);
+        EnemyPlatform platform = archer.GetComponent<E_dead>().enemy_platform;
+        Engine.Step(3.8f);
+        Assert.True(platform != null);
+        Engine.Step(0.3f);
+        Assert.True(platform == null);
+    }
+
+    [Theory]
+    [InlineData(1, E_hp.states.on_fire, true, E_hp.states.on_fire)]
+    [InlineData(2, E_hp.states.frozen, false, E_hp.states.normal)]
+    [InlineData(3, E_hp.states.poisoned, true, E_hp.states.normal)]
+    public void FireIceAndPoisonAxesPutTheEnemyInTheirState(int axe, E_hp.states state, bool diesOfIt, E_hp.states after)
+    {
+        Owned(axe, 1);
+        Battle("Archer");
+        Host.Click("Canvas/Inventory/Weapons/Slot1");
+        Engine.Step(0.25f);
+        BodyShot();
+        E_hp archer = The<E_hp>("Archer");
+        Assert.True(Until(() => archer.current_state == state));
+        Assert.Equal(1f, archer.hp, 1);
+        Engine.Step(2.2f);
+        Assert.Equal(diesOfIt, archer.isDead);
+        Assert.Equal(after, archer.current_state);
+    }
+
+    [Theory]
+    [InlineData(4)]
+    [InlineData(5)]
+    public void ExplosiveAndBlackHoleAxesKillWhatIsInTheirRadius(int axe)
+    {
+        Owned(axe, 1);
+        Battle("Archer");
+        Host.Click("Canvas/Inventory/Weapons/Slot1");
+        Engine.Step(0.25f);
+        BodyShot();
+        E_hp archer = The<E_hp>("Archer");
+        Assert.True(Until(() => archer.isDead));
+        Engine.Step(0.2f);
+        Assert.Equal(axe == 5, archer.GetComponent<E_dead>().enemy_platform == null);
+    }
+}
