@@ -104,7 +104,7 @@ public class VikingDuelTests : GameTest
         AimingVikingsPlayerTwo two = AimingVikingsPlayerTwo.Instance;
         Shield_Controller_Viking shield = two.GetComponentInChildren<Shield_Controller_Viking>();
         Drag(Aim(one, shield.transform.position));
-        Assert.True(Until(() => shield.hp < 150f, 5f));
+        Assert.True(Until(() => shield.hp < 2.5f, 5f));
         Assert.True(shield);
         Drag(Aim(one, shield.transform.position));
         Assert.True(Until(() => !shield, 5f));

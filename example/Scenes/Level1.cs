@@ -34,8 +34,8 @@ public static partial class Host
             for (int i = 0; i < 6; i++) { int id = i; Engine.RegisterResource("Prefabs/Axe/axe_" + id, () => Projectile("axe_" + id, id)); }
             for (int i = 0; i < 12; i++) { int id = i; Engine.RegisterResource("Prefabs/Spears/spear_" + id, () => Projectile("spear_" + id, -1)); }
             for (int i = 10; i < 12; i++) { int id = i; Engine.RegisterResource("Prefabs/Spears/PowerSpears/p_spear_" + id, () => Projectile("p_spear_" + id, -1)); }
-            for (int i = 0; i < 16; i++) { int id = i; Engine.RegisterResource("Prefabs/Shield/shield_" + id, () => ShieldPrefab(id)); }
-            for (int i = 1; i < 36; i++) { int id = i; Engine.RegisterResource("Prefabs/Helmets/Helmet_" + id, () => HelmetPrefab("Helmet_" + id, 0)); }
+            for (int i = 0; i < 16; i++) { int id = i; Engine.RegisterResource("Prefabs/Shield/shield_" + id, () => DuelShield("shield_" + id)); }
+            for (int i = 0; i < 36; i++) { int id = i; Engine.RegisterResource("Prefabs/Helmets/Helmet_" + id, () => HelmetPrefab("Helmet_" + id, 0)); }
             Engine.RegisterScene("level1", Build);
         }
 
@@ -132,6 +132,8 @@ public static partial class Host
         {
             GameObject root = Go(name);
             Rigidbody2D rb = Body(root, false, mass);
+            // The duels take the axe as the root's second child (AimingVikingsPlayerOne: GetChild(1)).
+            if (axeId >= 0) At("trail", root.transform, 0f, 0f, typeof(SpriteRenderer));
             GameObject head = axeId >= 0 ? At("axe", root.transform, 0f, 0f) : root;
             if (axeId >= 0) Body(head);
             head.AddComponent<SpriteRenderer>();
@@ -159,9 +161,9 @@ public static partial class Host
                     Circle(hole, 1.5f, true);
                     return hole;
                 }));
-            GameObject handle = At("handle", head.transform, -0.5f, 0f);
+            GameObject handle = At("handle", head.transform, -0.7f, 0f);
             Body(handle);
-            Box<BoxCollider2D>(handle, 1f, 0.15f, true, tag);
+            Box<BoxCollider2D>(handle, 0.6f, 0.15f, true, tag);
             HabdleRicoshet ricochet = handle.AddComponent<HabdleRicoshet>();
             ricochet.controllerD = axe;
             ricochet.blade = blade;

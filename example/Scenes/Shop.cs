@@ -3,43 +3,11 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
-// The shop of scene "MainMenu": the coins, the bow, axe, shield, arrow and skill panels, the preview figure;
-// and the prefabs that the shop and the game load by path (spears, helmets), as blank placeholders; the axes and
-// shields are the duel's (Scenes/VikingDuel.cs).
+// The shop of scene "MainMenu": the coins, the bow, axe, shield, arrow and skill panels, the preview figure.
+// The prefabs that the shop and the games load by path (axes, spears, shields, helmets) are registered once, with
+// level1's (Scenes/Level1.cs).
 public static partial class Host
 {
-    static void RegisterShopPrefabs()
-    {
-        for (int i = 0; i < 12; i++) Prefab("Prefabs/Spears/spear_" + i, false);
-        for (int i = 0; i < 36; i++)
-        {
-            string name = "Helmet_" + i;
-            Engine.RegisterResource("Prefabs/Helmets/" + name, () =>
-            {
-                GameObject helmet = Go(name, null, typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(DetectPlayer), typeof(HelmetController));
-                helmet.GetComponent<Rigidbody2D>().isKinematic = true;
-                helmet.GetComponent<HelmetController>().helmet_hp = 1;
-                helmet.GetComponent<HelmetController>().impact_sounds = new[] { new AudioClip() };
-                return helmet;
-            });
-        }
-    }
-
-    /// <summary>A thrown weapon: a body, a collider and its AxeController.</summary>
-    static void Prefab(string path, bool axe)
-    {
-        Engine.RegisterResource(path, () =>
-        {
-            GameObject go = Go(path.Substring(path.LastIndexOf('/') + 1), null, typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(AxeController));
-            AxeController c = go.GetComponent<AxeController>();
-            c.isAxe = axe;
-            c.isSpear = !axe;
-            c.rgb = c.bulletRigidbody = go.GetComponent<Rigidbody2D>();
-            c.tr = c.blade = go.transform;
-            return go;
-        });
-    }
-
     static Sprite[] Sprites(string name, int count)
     {
         return Enumerable.Range(0, count).Select(i => Resources.Load<Sprite>("Sprites/" + name + i)).ToArray();

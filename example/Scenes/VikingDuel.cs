@@ -86,17 +86,6 @@ public static partial class Host
         });
     }
 
-    // The axes and shields the vikings put on by the inventory's ids.
-    static void RegisterDuelPrefabs()
-    {
-        for (int id = 0; id < 16; id++)
-        {
-            int n = id;
-            if (n < 10) Engine.RegisterResource("Prefabs/Axe/axe_" + n, () => DuelAxe("axe_" + n));
-            Engine.RegisterResource("Prefabs/Shield/shield_" + n, () => DuelShield("shield_" + n));
-        }
-    }
-
     static GameObject[] DuelHearts(string name, Transform canvas)
     {
         Transform row = Go(name, canvas).transform;
@@ -118,7 +107,7 @@ public static partial class Host
         GameObject body = TriggerShape("body", root.transform, Vector2.zero, new Vector2(1.6f, 3f), 0f, typeof(PlayerCriticalPointD), typeof(DetectPlayer));
         GameObject head = TriggerShape("head", body.transform, new Vector2(0f, 2f), Vector2.zero, 0.6f, typeof(PlayerCriticalPointD), typeof(DetectPlayer));
         PlayerHPD hp = root.GetComponent<PlayerHPD>();
-        hp.hp = 100f;
+        hp.hp = 2f;
         hp.body_rgd = KinematicPart(body);
         hp.MainPlayerHp = root;
         hp.heal_Particle = ParticlePrefab("heal").GetComponent<ParticleSystem>();
@@ -139,7 +128,7 @@ public static partial class Host
         KinematicPart(arm.gameObject);
         GameObject spear = Go("spear", root.transform, typeof(SpriteRenderer));
         GameObject arrow = Go("arrow", root.transform);
-        spear.transform.localPosition = arrow.transform.localPosition = new Vector2(1.5f * side, 1f);
+        spear.transform.localPosition = arrow.transform.localPosition = new Vector2(2.2f * side, 1f);
         KinematicPart(spear);
         GameObject shieldController = Go("shieldController", root.transform);
         shieldController.transform.localScale = new Vector3(-side, 1f, 1f);
@@ -206,7 +195,7 @@ public static partial class Host
         shield.tag = "shield";
         KinematicPart(shield);
         Shield_Controller_Viking controller = shield.GetComponent<Shield_Controller_Viking>();
-        controller.hp = 150f;
+        controller.hp = 2.5f;
         controller.impact_sounds = OneClip();
         controller.break_sound = new AudioClip();
         return shield;
