@@ -87,6 +87,15 @@ public class SwordsmanMove : MonoBehaviour
 			hp.anim.SetTrigger("attack_with_shield_2");
 		}
 	}
+	// Animation event of the attack clips: the blow lands on the player, if still alive.
+	public void SwordHit()
+	{
+		if (SingleGameController_1.instance.isPlayerDead)
+		{
+			return;
+		}
+		SingleGameController_1.instance.player.GetComponentInChildren<PlayerCriticalPointD>().TakeHit(sword_rgb.position, sword_rgb.rotation);
+	}
 	public void BreakShield()
 	{
 		if (!with_shield)

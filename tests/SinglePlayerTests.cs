@@ -7,12 +7,15 @@ using Object = UnityEngine.Object;
 
 public class SinglePlayerTests : GameTest
 {
+    GameObject enemyArrow;
+
     // The battle, reached as a run of the game reaches it (the menu first). Only the named enemies stay: the
     // others shoot at moments of their own choosing. Then the time the player's weapon takes to come to hand.
     void Battle(params string[] enemies)
     {
         Load("MainMenu");
         Load("level1");
+        enemyArrow = The<EnemyAimingD>("Archer").bullet;
         foreach (string e in new[] { "Archer", "Swordsman", "Mage", "Spearman", "Flyer" }.Except(enemies))
             Object.Destroy(GameObject.Find(e));
         Engine.Step(0.35f);
@@ -91,6 +94,7 @@ public class SinglePlayerTests : GameTest
 
         Host.Click("Canvas/Pause");
         Host.Click("Canvas/PausePanel/Exit");
+        Engine.Step(0.3f);
         NewProcess();
         Load("MainMenu");
         Assert.Equal(0, PlayerInventory.axe_count[1]);
@@ -264,5 +268,258 @@ public class SinglePlayerTests : GameTest
         Assert.True(Until(() => archer.isDead));
         Engine.Step(0.2f);
         Assert.Equal(axe == 5, archer.GetComponent<E_dead>().enemy_platform == null);
+    }
+
+    [Theory]
+    [InlineData("Archer")]
+    [InlineData("Mage")]
+    [InlineData("Spearman")]
+    [InlineData("Flyer")]
+    public void ArchersMagesSpearmenAndFlyersHurtThePlayer(string enemy)
+    {
+        Battle(enemy);
+        Assert.True(Until(() => Player.hp < 5 || SingleGameController_1.instance.isPlayerDead, 30f));
+    }
+
+    [Fact]
+    public void TheSwordsmanWalksUpToThePlayerAndHisBlowKills()
+    {
+        Battle("Swordsman");
+        Assert.True(Until(() => SingleGameController_1.instance.isPlayerDead, 7f));
+        Assert.Equal(GameObject.Find("Player").transform.position.x + 3f, GameObject.Find("Swordsman").transform.position.x, 1);
+        Assert.StartsWith("attack_with_shield_", The<Animator>("Swordsman").state);
+    }
+
+    [Theory]
+    [InlineData(typeof(SwordsmanMove_old))]
+    [InlineData(typeof(SwordsmanWithShield_test))]
+    public void TheOlderSwordsmenWalkUpAndSwing(Type type)
+    {
+        Battle("Swordsman");
+        GameObject swordsman = GameObject.Find("Swordsman");
+        DG.Tweening.ShortcutExtensions.DOKill(swordsman.transform);
+        Object.Destroy(swordsman.GetComponent<SwordsmanMove>());
+        MonoBehaviour old = (MonoBehaviour)swordsman.AddComponent(type);
+        type.GetField("run_speed").SetValue(old, 10f);
+        type.GetField("target_pos_x")?.SetValue(old, -14f);
+        Assert.True(Until(() => The<Animator>("Swordsman").state.StartsWith("attack_"), 6f));
+        Assert.True(swordsman.transform.position.x < -13.9f);
+    }
+
+    // A player's axe flying at the mage, across the line where the mage sees it coming.
+    static AxeController AxeAtTheMage()
+    {
+        GameObject axe = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Axe/axe_0"), new Vector3(6f, 8.5f), Quaternion.identity);
+        AxeController head = axe.GetComponentInChildren<AxeController>();
+        head.player = 1;
+        head.rgb.velocity = new Vector2(15f, 0f);
+        return head;
+    }
+
+    [Fact]
+    public void TheMageRaisesItsShieldAgainstAnAxeThenTeleportsWhileItReloads()
+    {
+        Battle("Mage");
+        Engine.Step(1.7f);
+        E_hp mage = The<E_hp>("Mage");
+        AxeController first = AxeAtTheMage();
+        E_EnergyShield shield = mage.GetComponentInChildren<E_EnergyShield>();
+        Assert.True(Until(() => first == null, 1f));
+        Assert.True(shield.is_active);
+        Assert.Equal(2f, mage.hp);
+
+        Assert.True(Until(() => !shield.is_active, 2.5f));
+        float x = mage.transform.position.x;
+        AxeAtTheMage();
+        Assert.True(Until(() => mage.transform.position.x != x, 1f));
+        Assert.Equal(2f, mage.hp);
+    }
+
+    [Fact]
+    public void AtZeroHpThePlayerDiesAndTheGameOverShowsTheRoundAndBanksItsCoins()
+    {
+        PlayerPrefs.SetInt("money_count", 10);
+        NewProcess();
+        Battle("Archer", "Swordsman");
+        Headshot();
+        Assert.True(Until(() => The<E_hp>("Archer").isDead));
+        Assert.True(Until(() => SingleGameController_1.instance.isPlayerDead, 7f));
+        Assert.True(GameObject.Find("Player/body").GetComponent<Rigidbody2D>().isKinematic == false);
+        Engine.Step(1.1f);
+        Assert.Equal("Score: 1", Text("Canvas/GameOver/Score"));
+        Assert.Equal("Best: 1", Text("Canvas/GameOver/Best"));
+        Assert.Equal("x 1", Text("Canvas/GameOver/Headshots"));
+        Assert.Equal("x 1", Text("Canvas/GameOver/Arrows"));
+        Assert.Equal(" 100%", Text("Canvas/GameOver/Accuracy"));
+        Assert.Equal("4", Text("Canvas/GameOver/Coins"));
+        Assert.Equal("Canvas/Inventory: not active", Text("Canvas/Inventory"));
+        Assert.Equal(14, PlayerPrefs.GetInt("money_count"));
+        Assert.Equal(1, PlayerPrefs.GetInt("total_deaths"));
+        Assert.Equal(1, PlayerPrefs.GetInt("b_qar") + PlayerPrefs.GetInt("b_qar_k"));
+        // The share button hides for the new best score and comes back a second later.
+        Assert.Equal("Canvas/GameOver/Share: not active", Text("Canvas/GameOver/Share"));
+        Engine.Step(1f);
+        Assert.Equal("Canvas/GameOver/Share: active", Text("Canvas/GameOver/Share"));
+    }
+
+    // The archer's arrow, flying at the player at a height: it hits whatever body part is there.
+    GameObject ArrowAtThePlayer(float y)
+    {
+        GameObject arrow = Object.Instantiate(enemyArrow, new Vector3(-12f, y), Quaternion.Euler(0f, 0f, 180f));
+        arrow.GetComponent<Rigidbody2D>().velocity = new Vector2(-15f, 0f);
+        return arrow;
+    }
+
+    [Fact]
+    public void ArrowsHurtThePlayerByBodyPartAndTheHeadCountsThrice()
+    {
+        Battle();
+        ArrowAtThePlayer(-8f);
+        Assert.True(Until(() => Player.hp < 5, 1f));
+        Assert.Equal(4f, Player.hp);
+        ArrowAtThePlayer(-6.2f);
+        Assert.True(Until(() => Player.hp < 4, 1f));
+        Assert.Equal(1f, Player.hp);
+    }
+
+    [Fact]
+    public void TheHeartAndTheSwordsmansHelmetHealTheHurtPlayer()
+    {
+        Battle();
+        ArrowAtThePlayer(-8f);
+        Assert.True(Until(() => Player.hp < 5, 1f));
+        Assert.Contains(GameObject.Find("Player").GetComponentsInChildren<Transform>(), t => t.CompareTag("e_arrow"));
+        Throw(-55, -110);
+        Assert.True(Until(() => GameObject.Find("Heart") == null, 2f));
+        Assert.Equal(5f, Player.hp);
+        Engine.Step(Engine.FrameTime);
+        Assert.DoesNotContain(GameObject.Find("Player").GetComponentsInChildren<Transform>(), t => t.CompareTag("e_arrow"));
+
+        Battle("Swordsman");
+        ArrowAtThePlayer(-8f);
+        Assert.True(Until(() => Player.hp < 5, 1f));
+        Throw(-118, -46);
+        Assert.True(Until(() => Player.hp == 5, 2f));
+    }
+
+    // The protective skill bought in the shop; the next run loads it.
+    void Skill(int skill)
+    {
+        PlayerPrefs.SetInt("current_protective_skill", skill);
+        NewProcess();
+    }
+
+    [Theory]
+    [InlineData(0, "EnergyShield")]
+    [InlineData(1, "BowShield")]
+    public void AShieldSkillStopsEnemyArrowsForItsLifeThenReloads(int skill, string name)
+    {
+        Skill(skill);
+        Battle();
+        Assert.Equal(new[] { name }, GameObject.Find("Canvas/Skills").GetComponentsInChildren<Button>().Select(b => b.name));
+        Host.Click("Canvas/Skills/" + name);
+        EnergyShield shield = The<EnergyShield>(name);
+        Assert.True(shield.is_active);
+        Engine.Step(0.3f);
+        GameObject arrow = ArrowAtThePlayer(-6.2f);
+        Engine.Step(0.5f);
+        Assert.True(arrow == null);
+        Assert.Equal(5f, Player.hp);
+
+        Engine.Step(2.5f);
+        Assert.False(shield.is_active);
+        Host.Click("Canvas/Skills/" + name);
+        Assert.False(shield.is_active);
+        Engine.Step(4f);
+        Host.Click("Canvas/Skills/" + name);
+        Assert.True(shield.is_active);
+    }
+
+    [Fact]
+    public void TheReflectingEnergyShieldSendsTheArrowBack()
+    {
+        Skill(3);
+        Battle();
+        Host.Click("Canvas/Skills/EnergyShield");
+        Engine.Step(0.3f);
+        GameObject arrow = ArrowAtThePlayer(-6.2f);
+        Engine.Step(0.5f);
+        Assert.True(arrow.GetComponent<Rigidbody2D>().velocity.x > 0);
+        Assert.Equal(5f, Player.hp);
+    }
+
+    [Fact]
+    public void TheFlyingShieldTurnsBackFasterOnItsButtonThenReloads()
+    {
+        Skill(2);
+        Battle();
+        Flying_Shield_K shield = The<Flying_Shield_K>("FlyingShield");
+        Assert.True(shield.is_active);
+        Host.Click("Canvas/Skills/FlyingShield");
+        Assert.Equal(-360f, shield.rotation_speed);
+        Engine.Step(0.6f);
+        Assert.Equal(-120f, shield.rotation_speed);
+        Host.Click("Canvas/Skills/FlyingShield");
+        Assert.Equal(-120f, shield.rotation_speed);
+        Engine.Step(1.5f);
+        Host.Click("Canvas/Skills/FlyingShield");
+        Assert.Equal(360f, shield.rotation_speed);
+    }
+
+    [Fact]
+    public void PauseStopsTimeAndResumeGoesOnWhileSoundMusicAndBackgroundApply()
+    {
+        Battle("Swordsman");
+        Host.Click("Canvas/Pause");
+        Assert.Equal(0f, Time.timeScale);
+        Assert.Equal("Canvas/PausePanel: active", Text("Canvas/PausePanel"));
+        Assert.Equal("Canvas/Score: not active", Text("Canvas/Score"));
+        Transform swordsman = GameObject.Find("Swordsman").transform;
+        float x = swordsman.position.x;
+        Throw(-100, -60);
+        Engine.Step(1f);
+        Assert.Equal(x, swordsman.position.x);
+        Assert.Null(Thrown());
+
+        bool sound = GlobalVariables.sound, music = GlobalVariables.music;
+        Host.Click("Canvas/PausePanel/Sound");
+        Host.Click("Canvas/PausePanel/Music");
+        Host.Click("Canvas/PausePanel/Background");
+        Assert.Equal(!sound, GlobalVariables.sound);
+        Assert.Equal(!music, GlobalVariables.music);
+        Assert.Equal(!music, BackgroundMusic.Instance.audio.isPlaying);
+        Assert.Equal(!music ? "music_on" : "music_off", The<Image>("Canvas/PausePanel/Music").sprite.name);
+        Assert.Equal("bg\n1", Text("Canvas/PausePanel/Background/Text"));
+        Assert.Equal(1, PlayerPrefs.GetInt("background_id"));
+
+        Host.Click("Canvas/PausePanel/Resume");
+        Assert.Equal(1f, Time.timeScale);
+        Engine.Step(0.5f);
+        Assert.True(swordsman.position.x < x);
+    }
+
+    [Fact]
+    public void RestartReloadsTheBattleExitGoesToTheMenuAndEscapePausesThenLeaves()
+    {
+        Battle();
+        SingleGameController_1 round = SingleGameController_1.instance;
+        Host.Click("Canvas/Pause");
+        Host.Click("Canvas/PausePanel/Restart");
+        Engine.Step(0.3f);
+        Assert.Equal("level1", Engine.ActiveScene);
+        Assert.NotSame(round, SingleGameController_1.instance);
+        Assert.Equal(1, Assets.All_Scripts.Status_Scene.Inst.count_load_level1_scene);
+        Host.Click("Canvas/Pause");
+        Host.Click("Canvas/PausePanel/Exit");
+        Engine.Step(0.3f);
+        Assert.Equal("MainMenu", Engine.ActiveScene);
+        Assert.Equal(1f, Time.timeScale);
+
+        Engine.RegisterScene("level0", () => { });
+        Load("level1");
+        Host.Command("key Escape");
+        Assert.True(PauseGame.instance.isPaused);
+        Host.Command("key Escape");
+        Assert.Equal("level0", Engine.ActiveScene);
     }
 }

@@ -373,7 +373,7 @@ public static partial class Host
             aimSpear.base_arrow_holding_time = aimSpear.second_base_arrow_holding_time = 0.5f;
 
             PlayerHPD hp = Sounds(player.AddComponent<PlayerHPD>());
-            hp.hp = 3f;
+            hp.hp = 5f;
             hp.body_rgd = body.GetComponent<Rigidbody2D>();
             hp.heal_Particle = Fx("heal").GetComponent<ParticleSystem>();
             body.GetComponent<PlayerCriticalPointD>().hp = head.GetComponent<PlayerCriticalPointD>().hp = hp;
@@ -626,7 +626,7 @@ public static partial class Host
             E_hp mage = Enemy(level, "Mage", 12f, 7f, E_hp.types_of_enemies.mage, 2f);
             E_mageAttack attack = mage.gameObject.AddComponent<E_mageAttack>();
             attack.fireball = Fireball();
-            attack.fireball_spawn_point = At("fireball_spawn_point", mage.transform, -1.5f, 2.5f).transform;
+            attack.fireball_spawn_point = At("fireball_spawn_point", mage.transform, -0.6f, 0.3f).transform;
             attack.minShotDelay = 4f;
             attack.maxShotDelay = 6f;
             attack.use_shield = attack.use_teleport = true;
@@ -664,7 +664,7 @@ public static partial class Host
             // Flyer: flies about and lobs fireballs; nothing in the game hurts it.
             FlyingEnemy_1 flyer = Sounds(At("Flyer", level, 8f, 11f, typeof(SpriteRenderer)).AddComponent<FlyingEnemy_1>());
             flyer.fireball = Fireball();
-            flyer.fireball_spawn_point = At("fireball_spawn_point", flyer.transform, -1f, 0f).transform;
+            flyer.fireball_spawn_point = At("fireball_spawn_point", flyer.transform, -0.5f, 0f).transform;
         }
     }
 }
