@@ -302,6 +302,7 @@ public class SinglePlayerTests : GameTest
         MonoBehaviour old = (MonoBehaviour)swordsman.AddComponent(type);
         type.GetField("run_speed").SetValue(old, 10f);
         type.GetField("target_pos_x")?.SetValue(old, -14f);
+        type.GetField("attack_sounds").SetValue(old, new[] { new AudioClip() });
         Assert.True(Until(() => The<Animator>("Swordsman").state.StartsWith("attack_"), 6f));
         Assert.True(swordsman.transform.position.x < -13.9f);
     }
@@ -469,6 +470,7 @@ public class SinglePlayerTests : GameTest
     [Fact]
     public void PauseStopsTimeAndResumeGoesOnWhileSoundMusicAndBackgroundApply()
     {
+        PlayerPrefs.SetInt("background_id", 0);
         Battle("Swordsman");
         Host.Click("Canvas/Pause");
         Assert.Equal(0f, Time.timeScale);

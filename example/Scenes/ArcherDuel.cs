@@ -246,16 +246,4 @@ public static partial class Host
         }
         return root;
     }
-
-    static void RegisterFloatingTextPrefabs()
-    {
-        foreach (string name in new[] { "PopupText", "HeadshotText", "MoneyText" })
-            Engine.RegisterResource("Prefabs/FloatingText/" + name, () =>
-            {
-                FloatingText text = Go(name, null, typeof(Animator), typeof(Text)).AddComponent<FloatingText>();
-                text.anim = text.GetComponent<Animator>();
-                text.damageText = text.GetComponent<Text>();
-                return text;
-            });
-    }
 }
