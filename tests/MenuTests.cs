@@ -162,6 +162,20 @@ public class MenuTests : GameTest, IDisposable
     }
 
     [Fact]
+    public void Level0LeadsToEachGame()
+    {
+        foreach (string[] game in new[] { new[] { "SinglePlayer", "level1" }, new[] { "Vikings", "level_tower" }, new[] { "Archers", "ArcherDuel" }, new[] { "Online", "Online" } })
+        {
+            Load("MainMenu");
+            Host.Click("Canvas/MainPanel/Play");
+            Engine.Step(0.35f);
+            Host.Click("Canvas/" + game[0]);
+            Engine.Step(0.35f);
+            Assert.Equal(game[1], Engine.ActiveScene);
+        }
+    }
+
+    [Fact]
     public void EscapeInTheMenuClosesTheShopThenAsksThenQuits()
     {
         Load("MainMenu");
