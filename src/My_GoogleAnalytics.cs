@@ -5,23 +5,15 @@ using UnityEngine;
  * The game's analytics events, sent to the Google Analytics tracker. Nothing is sent while the player
  * has not given the analytics consent (Status_Scene.GetAcces_GoogleAnlGDPR).
  */
-public class My_GoogleAnalytics : MonoBehaviour
+public class My_GoogleAnalytics : PersistentSingleton<My_GoogleAnalytics>
 {
-    public static My_GoogleAnalytics Instance { get; private set; }
-
     public GoogleAnalyticsV4 googleAnalytics;
 
     bool consent;
 
-    void Awake()
+    protected override void Awake()
     {
-        if (Instance != null && Instance != this)
-        {
-            Destroy(gameObject);
-            return;
-        }
-        Instance = this;
-        DontDestroyOnLoad(gameObject);
+        base.Awake();
         consent = Status_Scene.Inst.GetAcces_GoogleAnlGDPR();
     }
 

@@ -6,22 +6,9 @@ using UnityEngine.SceneManagement;
  * false for show_loading; this loader has no plate of its own). Loads of the main menu are counted
  * for RateUs.
  */
-public class SELNONO_ScenesLoader : MonoBehaviour
+public class SELNONO_ScenesLoader : PersistentSingleton<SELNONO_ScenesLoader>
 {
-    public static SELNONO_ScenesLoader Instance { get; private set; }
-
     public int countSceneMainForRateUs;
-
-    void Awake()
-    {
-        if (Instance != null && Instance != this)
-        {
-            Destroy(gameObject);
-            return;
-        }
-        Instance = this;
-        DontDestroyOnLoad(gameObject);
-    }
 
     public void Load_Scene(string scene, bool show_loading)
     {

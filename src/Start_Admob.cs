@@ -5,23 +5,10 @@ using UnityEngine.Advertisements;
  * The game's ads. A finished rewarded video gives the reward that ScoreController chose:
  * the round's coins doubled, or 20 coins when the round earned fewer than 20.
  */
-public class Start_Admob : MonoBehaviour
+public class Start_Admob : PersistentSingleton<Start_Admob>
 {
-    public static Start_Admob Instance { get; private set; }
-
     const string rewarded_placement = "rewardedVideo";
     public bool small_banner_visible = true;
-
-    void Awake()
-    {
-        if (Instance != null && Instance != this)
-        {
-            Destroy(gameObject);
-            return;
-        }
-        Instance = this;
-        DontDestroyOnLoad(gameObject);
-    }
 
     public void Hide_Small_Baner()
     {

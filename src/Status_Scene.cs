@@ -4,11 +4,11 @@ namespace Assets.All_Scripts
 {
     /*
      * Persistent state of the running game: the GDPR consents (kept in PlayerPrefs), the camera side,
-     * sign-in and invitation flags. Lives on a DontDestroyOnLoad object; a second copy destroys itself.
+     * sign-in and invitation flags; one for the whole run.
      */
-    public class Status_Scene : MonoBehaviour
+    public class Status_Scene : PersistentSingleton<Status_Scene>
     {
-        public static Status_Scene Inst { get; private set; }
+        public static Status_Scene Inst { get { return Instance; } }
 
         public bool MainCamera_orientation;
         public bool status_first_shot_after_dead;
@@ -16,17 +16,6 @@ namespace Assets.All_Scripts
         public int count_load_level1_scene;
         public bool status_order_invitation;
         public bool status_create_inv_native_rezult;
-
-        void Awake()
-        {
-            if (Inst != null && Inst != this)
-            {
-                Destroy(gameObject);
-                return;
-            }
-            Inst = this;
-            DontDestroyOnLoad(gameObject);
-        }
 
         //  Согласие на персональную рекламу
         public bool GetAcces_GDPR()

@@ -6,24 +6,11 @@ using UnityEngine.Purchasing;
  * the No-Ads button; Bouth_ADS (a bought or restored No-Ads) turns them off for good. Buy_Coins
  * sells a coin pack through the store; paid coins go to Unity_SavedGame, which keeps them in the cloud.
  */
-public class Unity_PurchaiseIAP : MonoBehaviour
+public class Unity_PurchaiseIAP : PersistentSingleton<Unity_PurchaiseIAP>
 {
-    public static Unity_PurchaiseIAP Instance { get; private set; }
-
     public bool Status_Admob_Purchase
     {
         get { return !GlobalVariables.GetBool("no_ads"); }
-    }
-
-    void Awake()
-    {
-        if (Instance != null && Instance != this)
-        {
-            Destroy(gameObject);
-            return;
-        }
-        Instance = this;
-        DontDestroyOnLoad(gameObject);
     }
 
     public void Bouth_ADS()
