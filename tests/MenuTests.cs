@@ -176,6 +176,16 @@ public class MenuTests : GameTest, IDisposable
     }
 
     [Fact]
+    public void EscapeInTheOnlineLobbyGoesBackToTheMenuAfterTheClick()
+    {
+        Load("Online");
+        Key();
+        Assert.Equal("Online", Engine.ActiveScene);
+        Engine.Step(0.35f);
+        Assert.Equal("MainMenu", Engine.ActiveScene);
+    }
+
+    [Fact]
     public void EscapeInTheMenuClosesTheShopThenAsksThenQuits()
     {
         Load("MainMenu");

@@ -26,6 +26,7 @@ public static partial class Host
             MainCamera().orthographicSize = 10f;
             Transform canvas = Go("Canvas", null, typeof(Canvas)).transform;
             Label("NetworkStateText", canvas);
+            Add<BackToMainScene>("BackToMainScene").buttonSound = ClickSound();
 
             NetworkMgr network = Add<NetworkMgr>("Network");
             NetworkMgr opponent = Add<NetworkMgr>("Opponent");
