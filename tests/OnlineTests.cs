@@ -144,9 +144,10 @@ public class OnlineTests : GameTest
         Assert.Equal("Main", Engine.ActiveScene);
     }
 
-    [Fact(Skip = "needs level1")]
+    [Fact]
     public void AChallengePausesLevel1AndClosingEitherPanelResumesIt()
     {
+        Load("MainMenu");
         Load("level1");
         Host.Click("Canvas_Invitation/Test");
         Engine.Step(1.2f);
@@ -159,6 +160,7 @@ public class OnlineTests : GameTest
         Canvas_Invitation_Controller.Instance.Show_More_invitation(true, 0);
         Engine.Step(1.2f);
         Assert.Equal("You have a lot of invitations!", Text("Canvas_Invitation/Panel_2/Text"));
+        Assert.Equal(0f, Time.timeScale);
         Host.Click("Canvas_Invitation/Panel_2/Close");
         Engine.Step(1.5f);
         Assert.False(PauseGame.instance.isPaused);
