@@ -4,75 +4,81 @@ using GooglePlayGames;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using Object = UnityEngine.Object;
 
 // The services of level1's game over: rewarded video, sharing, leaderboard.
 public class GameOverServicesTests : GameTest
 {
-    /// <summary>level1 played to its end: the round earns coins and points (as kills give them), then the player is killed.</summary>
-    ScoreController GameOver(int coins, int points)
-    {
-        Load("level1");
-        GameInventoryPanel.instance.AddCoins(coins);
-        for (int i = 0; i < points; i++) ScoreController.instance.AddPoint();
-        Object.FindObjectsOfType<PlayerHPD>().First(p => p.GetComponent<PlayerWeaponController>()).TakeDamage(10000);
-        Engine.Step(2.5f);
-        return ScoreController.instance;
-    }
-
-    static void Tap(Component button, bool frame = true)
-    {
-        button.GetComponent<Button>().Press();
-        if (frame) Engine.Step(Engine.FrameTime);
-    }
-
-    [Fact(Skip = "needs level1")]
-    public void ARewardedVideoAtGameOverDoublesTheRoundsCoins()
-    {
-        ScoreController score = GameOver(25, 0);
-        Assert.Equal(25, PlayerPrefs.GetInt("money_count"));
-        Assert.Equal(1f, score.rewarted_button.localScale.x);
-        Tap(score.rewarted_button);
-        Assert.Equal(50, PlayerPrefs.GetInt("money_count"));
-    }
-
-    [Fact(Skip = "needs level1")]
-    public void ARoundOfFewerThan20CoinsOffersAVideoFor20()
-    {
-        ScoreController score = GameOver(5, 0);
-        Assert.True(score.coins_less_20);
-        Assert.Equal(1f, score.Rewarted_button_20_coins.localScale.x);
-        Tap(score.Rewarted_button_20_coins);
-        Assert.Equal(25, PlayerPrefs.GetInt("money_count"));
-    }
-
-    [Fact(Skip = "needs level1")]
-    public void ShareSendsAScreenshotWithTheBestScoreAndHidesTheWatermark()
-    {
-        ScoreController score = GameOver(0, 3);
-        NativeShareController share = Object.FindObjectOfType<NativeShareController>();
-        Tap(score.share_button.transform, false);
-        Assert.True(share.watermark.activeSelf);
-        Engine.Step(Engine.FrameTime);
-        Assert.False(share.watermark.activeSelf);
-        Assert.Contains("My record in game #TheStickmanVikings is 3", NativeShare.Last.Text);
-        Assert.True(File.Exists(NativeShare.Last.Files.Single()));
-    }
-
-    [Fact(Skip = "needs level1")]
-    public void ASignedInPlayersBestScoreIsPostedAndTheBoardShown()
+    /// <summary>
+    /// A round of level1 to its game over, reached from the menu (which signs in to Play Games after a second): a
+    /// headshot kills the archer (1 point, 4 coins), the swordsman walks up and kills the player, the game over
+    /// panel comes a second later and its buttons a second after that. moreCoins: what a longer round's kills add.
+    /// </summary>
+    void GameOver(int moreCoins = 0)
     {
         Load("MainMenu");
         Engine.Step(1f);
-        ScoreController score = GameOver(0, 3);
-        Assert.Equal(("YOUR_SCORE_LEADERBOARD_ID", 3L), PlayGamesPlatform.PostedScores.Single());
-        Tap(score.GameOverCanvas.GetComponentsInChildren<Button>().First(b => b.name.Contains("Leader")));
+        Load("level1");
+        foreach (string e in new[] { "Mage", "Spearman", "Flyer" }) Object.Destroy(GameObject.Find(e));
+        Engine.Step(0.35f);
+        Host.Drag(new Vector2(640, 360), new Vector2(504, 272), 0.1f);
+        if (moreCoins > 0) GameInventoryPanel.instance.AddCoins(moreCoins);
+        for (float t = 0; t < 8f && !SingleGameController_1.instance.isPlayerDead; t += Engine.FrameTime) Engine.Step(Engine.FrameTime);
+        Engine.Step(2.1f);
+        Assert.Equal("Score: 1", Text("Canvas/GameOver/Score"));
+    }
+
+    static float Scale(string button) { return Host.Find("Canvas/GameOver/" + button).transform.localScale.x; }
+
+    [Fact]
+    public void ARoundOfFewerThan20CoinsOffersAVideoThatGives20()
+    {
+        GameOver();
+        Assert.Equal(4, PlayerPrefs.GetInt("money_count"));
+        Assert.Equal((0f, 1f), (Scale("Reward"), Scale("Reward20")));
+        Host.Click("Canvas/GameOver/Reward20");
+        Assert.Equal(24, PlayerPrefs.GetInt("money_count"));
+    }
+
+    [Fact]
+    public void ARoundOf20CoinsOrMoreOffersAVideoThatDoublesThem()
+    {
+        GameOver(moreCoins: 16);
+        Assert.Equal(20, PlayerPrefs.GetInt("money_count"));
+        Assert.Equal((1f, 0f), (Scale("Reward"), Scale("Reward20")));
+        Host.Click("Canvas/GameOver/Reward");
+        Assert.Equal(40, PlayerPrefs.GetInt("money_count"));
+    }
+
+    [Fact]
+    public void ShareSendsAScreenshotWithTheBestScoreAndTheWatermarkShowsOnlyWhileItIsTaken()
+    {
+        GameOver();
+        Host.Find("Canvas/GameOver/Share").GetComponent<Button>().Press();
+        Assert.Equal("Canvas/Watermark: active", Text("Canvas/Watermark"));
+        Engine.Step(Engine.FrameTime);
+        Assert.Equal("Canvas/Watermark: not active", Text("Canvas/Watermark"));
+        Assert.StartsWith("My record in game #TheStickmanVikings is 1 ", NativeShare.Last.Text);
+        Assert.True(File.Exists(NativeShare.Last.Files.Single()));
+    }
+
+    [Fact]
+    public void TheBestScoreIsPostedToTheLeaderboardWhichTheButtonShows()
+    {
+        GameOver();
+        Assert.Equal(("YOUR_SCORE_LEADERBOARD_ID", 1L), PlayGamesPlatform.PostedScores.Single());
+        Host.Click("Canvas/GameOver/Leaderboard");
         Assert.Equal("YOUR_SHOWN_LEADERBOARD_ID", PlayGamesPlatform.ShownLeaderboards.Single());
     }
 
-    [Fact(Skip = "needs level1")]
-    public void WithoutSignInTheScoreIsDroppedAndSignInStarts()
+    [Fact]
+    public void AnOldBestScoreGoesToTheLeaderboardAtTheStartButBeforeSignInItStartsSignInInstead()
     {
-        GameOver(0, 3);
+        PlayerPrefs.SetInt("best_score", 7);
+        NewProcess();
+        Load("MainMenu");
+        Load("level1");
+        Assert.Equal(7, PlayerPrefs.GetInt("b_qar"));
         Assert.Empty(PlayGamesPlatform.PostedScores);
         Assert.True(PlayGamesPlatform.Instance.localUser.authenticated);
     }

@@ -525,7 +525,8 @@ public static partial class Host
             pause.pause_panel.SetActive(false);
             pause.Shading.SetActive(false);
 
-            // Game over: score, best score, the round's statistics and coins; share and reward buttons are the services'.
+            // Game over: score, best score, the round's statistics and coins; sharing (with its watermark), the
+            // rewarded videos (one for rounds of 20+ coins, one for fewer) and the leaderboard.
             ScoreController scores = Add<ScoreController>("ScoreController");
             scores.leader_board = scores.gameObject.AddComponent<Leaderboard>();
             scores.score_text_in_game = score;
@@ -538,13 +539,17 @@ public static partial class Host
             scores.released_arrows_count_text = Label("Arrows", over);
             scores.money_count_text = Label("Coins", over);
             scores.accuracy_text = Label("Accuracy", over);
-            scores.share_button = Go("Share", over);
+            NativeShareController share = scores.gameObject.AddComponent<NativeShareController>();
+            share.watermark = Go("Watermark", canvas);
+            share.watermark.SetActive(false);
+            scores.share_button = Button("Share", over, () => share.ShareScreenshotWithText("")).gameObject;
             scores.share_right = Go("ShareRight", over).AddComponent<RectTransform>();
             scores.new_high_score = Go("NewHighScore", over).AddComponent<RectTransform>();
             scores.money = Go("Money", over).AddComponent<RectTransform>();
-            scores.rewarted_button = Go("Reward", over).AddComponent<RectTransform>();
-            scores.Rewarted_button_20_coins = Go("Reward20", over).AddComponent<RectTransform>();
+            scores.rewarted_button = Button("Reward", over, scores.ShowRewardVideo).gameObject.AddComponent<RectTransform>();
+            scores.Rewarted_button_20_coins = Button("Reward20", over, scores.ShowRewardVideo).gameObject.AddComponent<RectTransform>();
             scores.rewarted_button.localScale = scores.Rewarted_button_20_coins.localScale = Vector3.zero;
+            Button("Leaderboard", over, scores.leader_board.ShowLeaderboard);
             Button("Restart", over, () => { pause.Reload(); buttonSound.PlaySoundAndLoadScene("level1"); });
             Button("Exit", over, () => { pause.Exit(); buttonSound.PlaySoundAndLoadScene("MainMenu"); });
         }
