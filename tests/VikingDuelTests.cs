@@ -96,12 +96,14 @@ public class VikingDuelTests : GameTest
     }
 
     [Fact]
-    public void AVikingsShieldTakesAnAxeAndShattersUnderTheNext()
+    public void AVikingWearsItsHelmetAndItsShieldTakesAnAxeAndShattersUnderTheNext()
     {
-        PlayerInventory.current_shield_id = 1;
+        PlayerInventory.current_shield_id = PlayerInventory.current_helmet_id = 1;
         LoadDuel();
         AimingVikingsPlayerOne one = AimingVikingsPlayerOne.Instance;
         AimingVikingsPlayerTwo two = AimingVikingsPlayerTwo.Instance;
+        Assert.Equal(two.head, two.GetComponent<PlayerHPD>().helmet.transform.parent);
+        Assert.Equal(2, two.GetComponent<PlayerHPD>().helmet.GetComponent<DetectPlayer>().IdPlayer);
         Shield_Controller_Viking shield = two.GetComponentInChildren<Shield_Controller_Viking>();
         Drag(Aim(one, shield.transform.position));
         Assert.True(Until(() => shield.hp < 2.5f, 5f));
@@ -167,25 +169,29 @@ public class VikingDuelTests : GameTest
         Assert.True(Host.Find("Canvas/HeartsOne").activeSelf);
     }
 
-    [Fact]
-    public void AnOlderVikingPlacedInTheDuelThrowsWhereItAimsAndDodgesWithACooldown()
+    [Theory]
+    [InlineData(typeof(Viking_One_Player), 1f)]
+    [InlineData(typeof(Viking_Two_Player), -1f)]
+    public void AnOlderVikingPlacedInTheDuelThrowsWhereItAimsAndDodgesWithACooldown(System.Type type, float side)
     {
         LoadDuel();
         Host.Add<SingleGameController_1>("SingleGameController");
-        Viking_One_Player viking = Host.Add<Viking_One_Player>("OldViking");
-        viking.anim = viking.gameObject.AddComponent<Animator>();
-        viking.head = Host.Go("head", viking.transform).transform;
-        viking.body = Host.Go("body", viking.transform).transform;
-        viking.spear = Host.Go("spear", viking.transform);
+        GameObject go = Host.Go("OldViking", null, type, typeof(Animator));
+        dynamic viking = go.GetComponent(type);
+        viking.anim = go.GetComponent<Animator>();
+        viking.head = Host.Go("head", go.transform).transform;
+        viking.body = Host.Go("body", go.transform).transform;
+        viking.spear = Host.Go("spear", go.transform);
         viking.spears = new[] { Resources.Load<GameObject>("Prefabs/Axe/axe_0") };
         viking.spear_throw_anim = new AnimationClip();
         Engine.Step(0.1f);
-        viking.RotateAimingBlog(Vector3.zero, new Vector3(-2f, -2f));
-        Assert.Equal(45f, viking.body.eulerAngles.z, 2);
+        viking.RotateAimingBlog(Vector3.zero, new Vector3(-2f * side, -2f));
+        Assert.Equal((360f + 45f * side) % 360f, viking.body.eulerAngles.z, 2);
         viking.LaunchSpear();
         Engine.Step(0.3f);
         Vector2 velocity = Object.FindObjectsOfType<AxeController>().Single().rgb.velocity;
-        Assert.Equal(4800f * 0.02f / 4.04f * Mathf.Cos(Mathf.PI / 4f), velocity.x, 2);
+        Assert.Equal(side * 4800f * 0.02f / 4.04f * Mathf.Cos(Mathf.PI / 4f), velocity.x, 2);
+        Assert.True(velocity.y > 0f);
         viking.Dodge("jump");
         viking.Dodge("crouch");
         Engine.Step(0.1f);
@@ -197,7 +203,7 @@ public class VikingDuelTests : GameTest
     }
 
     [Fact]
-    public void TheMenusArchersShootEachOtherAndAFallenOneComesBackOnItsSide()
+    public void TheMenusArchersShootEachOtherAFallenOneComesBackOnItsSideAndAStrayArrowIsDropped()
     {
         Load("MainMenu");
         ME_Aiming[] first = Object.FindObjectsOfType<ME_Aiming>();
@@ -209,5 +215,8 @@ public class VikingDuelTests : GameTest
         Assert.Contains(first.Where(a => !a), a => a.is_left_enemy == next.is_left_enemy);
         Assert.Equal(next.is_left_enemy ? -18f : 18f, next.transform.position.x);
         Assert.Equal(-next.transform.position.x, next.target_x);
+        GameObject stray = Object.Instantiate(next.bullet, new Vector2(60f, 0f), Quaternion.identity);
+        Engine.Step(3.5f);
+        Assert.False(stray);
     }
 }

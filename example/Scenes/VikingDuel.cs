@@ -166,27 +166,6 @@ public static partial class Host
         return root;
     }
 
-    // A thrown axe: the body flies, its second child (the AxeController, tag Arrow) spins and hits.
-    static GameObject DuelAxe(string name)
-    {
-        GameObject root = Go(name);
-        Rigidbody2D body = root.AddComponent<Rigidbody2D>();
-        body.mass = 4.04f;
-        GameObject handle = Go("handle", root.transform, typeof(SpriteRenderer));
-        GameObject axe = TriggerShape("axe", root.transform, Vector2.zero, Vector2.zero, 0.4f, typeof(SpriteRenderer), typeof(AxeController));
-        axe.tag = "Arrow";
-        AxeController controller = axe.GetComponent<AxeController>();
-        controller.isAxe = true;
-        controller.rgb = controller.bulletRigidbody = body;
-        controller.tr = axe.transform;
-        controller.handle = handle;
-        controller.blade = Go("blade", axe.transform, typeof(SpriteRenderer)).transform;
-        controller.blade_spr_rnd = controller.blade.GetComponent<SpriteRenderer>();
-        controller.angleBlade = -360f;
-        controller.damage = 60f;
-        return root;
-    }
-
     // shield_0 is the bare arm: nothing to hit.
     static GameObject DuelShield(string name)
     {
