@@ -120,6 +120,23 @@ public class ArcherDuelTests : GameTest
         Assert.InRange(HpTwo.hp, hpAfter - 1f, hpAfter + 1f);
     }
 
+    [Theory]
+    [InlineData(1, Body, 2)]
+    [InlineData(2, Head, 1)]
+    [InlineData(3, Body, 2)]
+    public void AnArcherWhoseHealthRunsOutBurningFrozenOrPoisonedDiesOfItAndScoresForTheOther(int weapon, float aim, int shots)
+    {
+        E_HP_K first = Player_Aiming_K.Instance.GetComponent<E_HP_K>();
+        Bonus_K.Instance.DropArrow("Two");
+        Current_Weapon_Player_Two_K.instance.current_weapon_id = weapon;
+        for (int i = 0; i < shots; i++) Shoot(Two, aim);
+        Engine.Step(4f);   // the burn or poison takes the rest, the ice breaks when it would thaw; a new archer comes
+        Assert.True(first.isDead);
+        Assert.Equal("1", Text("Canvas/ScoreTwo"));
+        Assert.Same(Player_Spawner_K.Instance.OnePLayer, Player_Aiming_K.Instance.GetComponent<E_HP_K>());
+        Assert.Equal(100f, Bar("One"));
+    }
+
     [Fact]
     public void AFrozenArcherCannotShootUntilItThaws()
     {
@@ -145,7 +162,7 @@ public class ArcherDuelTests : GameTest
     [Theory]
     [InlineData("Energy_Shield")]
     [InlineData("Bow_Shield")]
-    public void AShieldStopsOnlyTheOtherSidesArrows(string name)
+    public void AShieldStopsOnlyTheOtherSidesArrowsForFiveSeconds(string name)
     {
         Shield_Translator_K shields = Player_Two_Aiming_K.Instance.GetComponent<Shield_Translator_K>();
         if (name == "Energy_Shield") shields.Energy_Shield.GetComponent<Energy_Shield_K>().Activate(5f);
@@ -156,6 +173,19 @@ public class ArcherDuelTests : GameTest
         Assert.Null(Object.FindObjectOfType<Arrrow_Controller_K>());
         Shoot(Two, Body);
         Assert.Equal(60f, Player_Aiming_K.Instance.GetComponent<E_HP_K>().hp);
+        Engine.Step(2.5f);   // 5 s on: the shield is gone
+        Shoot(One, Body);
+        Assert.Equal(60f, HpTwo.hp);
+    }
+
+    [Fact]
+    public void TheEnergyBubbleBurstsAtTheThirdArrowItStops()
+    {
+        Player_Two_Aiming_K.Instance.GetComponent<Shield_Translator_K>().Energy_Shield.GetComponent<Energy_Shield_K>().Activate(5f);
+        Engine.Step(0.5f);
+        for (int i = 0; i < 4; i++) Host.Drag(One, One + new Vector2(-100f, -Body), 0.5f);   // all in its 5 s
+        Engine.Step(1f);
+        Assert.Equal(60f, HpTwo.hp);
     }
 
     [Fact]
@@ -169,5 +199,68 @@ public class ArcherDuelTests : GameTest
         Assert.False(first);
         Assert.Equal("Obstacle(Clone)", Spawn_Obstacle_K.Instance.LastObstacle.name);
         Assert.Equal("5", Text("Canvas/ScoreTwo"));
+    }
+
+    [Fact]
+    public void TheFlyingShieldFromTheBonusCirclesItsArcherForTenSecondsAndItsBallStopsOnlyTheOtherSidesArrows()
+    {
+        Engine.Step(0.5f);   // the archers' shields are handed to the bonus
+        GameObject flying = Player_Two_Aiming_K.Instance.GetComponent<Shield_Translator_K>().FLying_Shield;
+        do Bonus_K.Instance.DropShield("Two"); while (!flying.activeSelf);
+        Engine.Step(5.8f);   // any other shield it gave is gone; the ball, once round in 3 s, comes in front as the arrow does
+        Shoot(Two, Body);
+        Assert.Equal(60f, Player_Aiming_K.Instance.GetComponent<E_HP_K>().hp);
+        Engine.Step(0.75f);
+        Shoot(One, Body);
+        Assert.Equal(100f, HpTwo.hp);
+        Assert.DoesNotContain("One", Object.FindObjectsOfType<Arrrow_Controller_K>().Select(a => a.PlayerName()));
+        Engine.Step(1.7f);   // a lap later: the shield is gone
+        Assert.False(flying.activeSelf);
+        Shoot(One, Body);
+        Assert.Equal(60f, HpTwo.hp);
+    }
+
+    [Fact]
+    public void ThePlatformsSlideToTheirMarkAndTurnRoundOverAndOver()
+    {
+        Transform x = Host.Find("PlatformX").transform, y = Host.Find("PlatformY").transform, turn = Host.Find("PlatformR").transform;
+        Engine.Step(1.9f);
+        Assert.InRange(turn.eulerAngles.z, 180f, 300f);
+        Engine.Step(0.9f);
+        Assert.InRange(x.position.x, -6.5f, -6f);
+        Assert.InRange(y.position.y, 12.5f, 13f);
+        Engine.Step(0.4f);
+        Assert.InRange(x.position.x, -14f, -12f);
+        Assert.InRange(y.position.y, 9f, 10f);
+        Engine.Step(0.6f);
+        Assert.InRange(turn.eulerAngles.z, 350f, 360f);
+    }
+
+    [Fact]
+    public void TheBonusFliesAcrossTheFieldEveryThirtyToFortyFiveSeconds()
+    {
+        Transform bonus = Bonus_K.Instance.transform;
+        float start = 0f;
+        for (int round = 0; round < 2; round++)
+        {
+            for (int i = 0; i < 100 && !(bonus.gameObject.activeSelf && bonus.position.y == 4f); i++) Engine.Step(0.5f);
+            Assert.InRange(Time.time - start, 29.5f, 45.5f);
+            Assert.InRange(Mathf.Abs(bonus.position.x), 15f, 26.1f);
+            start = Time.time;
+            Engine.Step(10f);
+            Assert.Equal("Bonus: not active", Host.Show("Bonus", null));
+        }
+    }
+
+    [Fact]
+    public void ALowShotSticksInTheObstacleAndHurtsNoOne()
+    {
+        Shoot(One, 0f);
+        Arrrow_Controller_K arrow = Object.FindObjectOfType<Arrrow_Controller_K>();
+        Assert.False(arrow.bulletRigidbody.simulated);
+        Assert.InRange(arrow.transform.position.x, -2f, 0f);
+        Assert.Equal(100f, HpTwo.hp);
+        Engine.Step(5f);
+        Assert.False(arrow);
     }
 }
