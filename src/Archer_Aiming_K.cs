@@ -5,46 +5,20 @@
  * shot is the side's special arrow (bullets[current weapon id], bullets[0] is the plain arrow); it
  * counts down on the side's slot HUD. Player two is player one's mirror image: side is -1, the drag
  * and the shot are mirrored on x, and its prefab is flipped on x (so the arms turn by the same angles).
+ * The bow itself (drawing the string, turning the head and arms, dropping bow and arrow on death) is
+ * PlayerAimingD's; its Start and Update are replaced here, so its power arrow never charges.
  */
 using UnityEngine;
 
-public abstract class Archer_Aiming_K : MonoBehaviour
+public abstract class Archer_Aiming_K : PlayerAimingD
 {
-    public Transform R_arm;            // Передняя рука
-    public Transform L_arm;            // Задняя рука
-    public Transform R_arm_part;       // Кисть передней руки
-    public Transform L_arm_part;       // Кисть задней руки
-    public Transform head;
-    public Transform bow;
-    public Transform bow_point;        // Точка позиции задней руки относительно лука
-    public SpriteRenderer R_arm_spr_rnd;
-    public LineRenderer bowstring;
-
-    public bool isAiming;
-    public bool is_Dead;
     private bool is_Frozen;
-    public bool arrow_is_active;
-
-    public GameObject arrow;           // стрела на луке
-    public GameObject[] bullets;       // 0 - обычная стрела, 1..4 - особые стрелы
-    public AudioClip[] lunching_arrow_sound;
 
     [Header("Special arrows")]
     public int countArrow;
     public GameObject[] arrowsEffect;  // эффекты особых стрел, по id оружия - 1
 
-    private float k;
-    private float angle;
-    private float power;
-    private float distance;
-    private float offset;
-    private float D;
-    private float deg;
-    private float required_angle;
-
     private int finger_id = -1;
-    private Vector2 pos1, pos2;
-    private Vector2 fingerVector, previous_fingerVector, vDistance, directionVector, force;
 
     protected abstract float side { get; }             // 1 - смотрит вправо, -1 - влево
     protected abstract string player_name { get; }     // хозяин стрелы: "One" или "Two"
@@ -78,7 +52,7 @@ public abstract class Archer_Aiming_K : MonoBehaviour
                 }
                 finger_id = t.fingerId;
                 isAiming = true;
-                pos1 = pos;
+                pos1 = Mirror(pos);
                 power = 0f;
                 previous_fingerVector = Vector2.zero;
             }
@@ -86,7 +60,7 @@ public abstract class Archer_Aiming_K : MonoBehaviour
             {
                 if (t.phase == TouchPhase.Moved && isAiming)
                 {
-                    pos2 = pos;
+                    pos2 = Mirror(pos);
                     RotateAimingBlog();
                 }
                 else if (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled)
@@ -109,100 +83,12 @@ public abstract class Archer_Aiming_K : MonoBehaviour
         return new Vector2(v.x * side, v.y);
     }
 
-    private void RotateAimingBlog()
+    protected override void ShowAimingTip()//в дуэли подсказки прицеливания нет
     {
-        fingerVector = Mirror(pos1 - pos2);
-        if (previous_fingerVector == fingerVector)
-        {
-            return;
-        }
-        fingerVector.Normalize();
-
-        vDistance = Vector2.ClampMagnitude(pos1 - pos2, 6f);
-        power = vDistance.magnitude * 142f;
-
-        if (power < 71)
-        {
-            return;
-        }
-
-        if (!arrow_is_active)
-        {
-            arrow_is_active = true;
-            arrow.SetActive(true);
-        }
-
-        Moving();
-        Rotating();
-        previous_fingerVector = fingerVector;
     }
 
-    private void Moving()
+    protected override void LaunchSimpleArrow()
     {
-        distance = Vector2.Distance(pos1, pos2);
-        if (distance > 6f)
-        {
-            distance = 6f;
-        }
-        offset = R_arm.InverseTransformPoint(bow_point.position).y + 1.607f;
-        R_arm_part.localPosition = new Vector2(0f, offset + distance / 4f);
-
-        if (R_arm_part.localPosition.y > 0.029f)
-        {
-            R_arm_spr_rnd.enabled = false;
-        }
-        else
-        {
-            R_arm_spr_rnd.enabled = true;
-        }
-
-        bowstring.SetPosition(1, new Vector3(-0.4f - distance / 4f, -0.1f, 0f));
-    }
-
-    private void Rotating()
-    {
-        angle = Mathf.Atan2(fingerVector.y, fingerVector.x) * Mathf.Rad2Deg;
-        if (angle > 65f)
-        {
-            angle = 65f;
-        }
-        else if (angle < -60f)
-        {
-            angle = -60f;
-        }
-
-        if (angle < 25f && angle > -25f)
-        {
-            head.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
-        }
-        else if (angle > 25f)
-        {
-            head.rotation = Quaternion.AngleAxis(25f, Vector3.forward);
-        }
-        else
-        {
-            head.rotation = Quaternion.AngleAxis(-25f, Vector3.forward);
-        }
-
-        R_arm.rotation = Quaternion.AngleAxis(angle + 90f, Vector3.forward);
-        D = k * Mathf.Sin(angle * Mathf.Deg2Rad);
-        deg = Mathf.Asin(D) * Mathf.Rad2Deg;
-        required_angle = 180f - deg - angle + 90f;
-        L_arm.rotation = Quaternion.AngleAxis(-required_angle, Vector3.forward);
-        bow.localRotation = Quaternion.Euler(new Vector3(0f, 0f, -(90f + deg)));
-
-        directionVector = new Vector2(Mathf.Cos(angle * Mathf.Deg2Rad), Mathf.Sin(angle * Mathf.Deg2Rad));
-    }
-
-    private void LunchArrow()
-    {
-        if (power < 71)
-        {
-            return;
-        }
-        arrow.SetActive(false);
-        arrow_is_active = false;
-
         int id = 0;
         if (countArrow > 0)//особая стрела
         {
@@ -254,44 +140,23 @@ public abstract class Archer_Aiming_K : MonoBehaviour
         is_Frozen = false;
     }
 
-    private void ResetBowString()
+    public override void KillPlayer()
     {
-        bowstring.SetPosition(0, new Vector3(-0.4f, 1.38f, 0f));
-        bowstring.SetPosition(1, new Vector3(-0.4f, 0.1f, 0f));
-        bowstring.SetPosition(2, new Vector3(-0.4f, -1.38f, 0f));
-    }
-
-    public void KillPlayer()
-    {
-        is_Dead = true;
         isAiming = false;
-        R_arm_part.GetComponent<Rigidbody2D>().isKinematic = false;
-        R_arm_part.GetComponent<HingeJoint2D>().enabled = true;
-
-        ResetBowString();
-        R_arm_part.localPosition = new Vector2(0f, -0.76f);
-        R_arm_spr_rnd.enabled = true;
-
+        base.KillPlayer();
         RefreshArrowSlot(0);//the special arrows go with the dead archer
-
-        Invoke("ReleaseBowAfterDeath", Random.Range(0.1f, 0.3f));
-        Invoke("ReleaseArrowAfterDeath", Random.Range(0.1f, 0.3f));
         Destroy(gameObject, 4f);//after the respawned archer has taken its place in Player_Spawner_K
     }
 
-    private void ReleaseBowAfterDeath()
+    protected override void ReleaseBowAfterDeath()
     {
-        bow.transform.SetParent(null);
-        bow.GetComponent<Rigidbody2D>().isKinematic = false;
-        bow.GetComponent<Rigidbody2D>().velocity = L_arm_part.GetComponent<Rigidbody2D>().velocity;
+        base.ReleaseBowAfterDeath();
         Destroy(bow.gameObject, 4f);
     }
 
-    private void ReleaseArrowAfterDeath()
+    protected override void ReleaseArrowAfterDeath()
     {
-        arrow.transform.SetParent(null);
-        arrow.GetComponent<Rigidbody2D>().isKinematic = false;
-        arrow.GetComponent<Rigidbody2D>().velocity = R_arm_part.GetComponent<Rigidbody2D>().velocity;
+        base.ReleaseArrowAfterDeath();
         Destroy(arrow, 4f);
     }
 }

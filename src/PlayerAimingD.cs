@@ -2,8 +2,8 @@ using UnityEngine;
 
 public partial class PlayerAimingD : MonoBehaviour
 {
-    Vector2 pos1, pos2;
-    Vector2 fingerVector, previous_fingerVector, vDistance, directionVector, force;
+    protected Vector2 pos1, pos2;
+    protected Vector2 fingerVector, previous_fingerVector, vDistance, directionVector, force;
     public Transform R_arm;            // Передняя рука
     public Transform L_arm;            // Задняя рука
     public Transform R_arm_part;       // Кисть передней руки
@@ -14,7 +14,7 @@ public partial class PlayerAimingD : MonoBehaviour
     public bool isAiming;
     public SpriteRenderer R_arm_spr_rnd;
     public LineRenderer bowstring;
-    private float k;
+    protected float k;
 
     public GameObject arrow;
     public GameObject[] bullets;
@@ -26,7 +26,7 @@ public partial class PlayerAimingD : MonoBehaviour
 
 
     private float angle;
-    private float power;
+    protected float power;
     private float distance;
     private float offset;
     private float D;
@@ -111,7 +111,7 @@ public partial class PlayerAimingD : MonoBehaviour
         }
     }
 
-    private void RotateAimingBlog()
+    protected void RotateAimingBlog()
     {
         fingerVector = pos1 - pos2;
         if (previous_fingerVector == fingerVector)
@@ -199,10 +199,15 @@ public partial class PlayerAimingD : MonoBehaviour
 
         directionVector = new Vector2(Mathf.Cos(angle * Mathf.Deg2Rad), Mathf.Sin(angle * Mathf.Deg2Rad));
 
+        ShowAimingTip();
+    }
+
+    protected virtual void ShowAimingTip()
+    {
         AimTips.instance.ShowAimingTip(pos2, distance, directionVector, arrow.transform.position); //Показывает траекторию стрелы
     }
 
-    private void LunchArrow()
+    protected void LunchArrow()
     {
         if (power < 71)
         {
@@ -223,7 +228,7 @@ public partial class PlayerAimingD : MonoBehaviour
         }
     }
 
-    private void ResetBowString()
+    protected void ResetBowString()
     {
         bowstring.SetPosition(0, new Vector3(-0.4f, 1.38f, 0f));
         bowstring.SetPosition(1, new Vector3(-0.4f, 0.1f, 0f));
@@ -237,7 +242,7 @@ public partial class PlayerAimingD : MonoBehaviour
         R_arm_spr_rnd.enabled = true;
     }
 
-    public void KillPlayer()
+    public virtual void KillPlayer()
     {
         is_Dead = true;
         CancelInvoke("FindAngleAndPower");
@@ -253,21 +258,21 @@ public partial class PlayerAimingD : MonoBehaviour
         Invoke("ReleaseArrowAfterDeath", Random.Range(0.1f, 0.3f));
     }
 
-    private void ReleaseBowAfterDeath()
+    protected virtual void ReleaseBowAfterDeath()
     {
         bow.transform.SetParent(null);
         bow.GetComponent<Rigidbody2D>().isKinematic = false;
         bow.GetComponent<Rigidbody2D>().velocity = L_arm_part.GetComponent<Rigidbody2D>().velocity;
     }
 
-    private void ReleaseArrowAfterDeath()
+    protected virtual void ReleaseArrowAfterDeath()
     {
         arrow.transform.SetParent(null);
         arrow.GetComponent<Rigidbody2D>().isKinematic = false;
         arrow.GetComponent<Rigidbody2D>().velocity = R_arm_part.GetComponent<Rigidbody2D>().velocity;
     }
 
-    private void LaunchSimpleArrow()
+    protected virtual void LaunchSimpleArrow()
     {
         bulletInstance = Instantiate(bullets[CurrentWeapon.instance.current_weapon_id], arrow.transform.position, arrow.transform.rotation) as GameObject;
         force = directionVector * vDistance.magnitude * power;
