@@ -90,6 +90,7 @@ public class E_dead : MonoBehaviour
         KillHelmet();
 
         enemy_platform.DestroyAfterTime();
+        DestroyAfterTime();
     }
 
     public void DeadFromExplosion()

@@ -4,22 +4,21 @@ using GooglePlayGames;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using Object = UnityEngine.Object;
 
 // The services of level1's game over: rewarded video, sharing, leaderboard.
 public class GameOverServicesTests : GameTest
 {
     /// <summary>
     /// A round of level1 to its game over, reached from the menu (which signs in to Play Games after a second): a
-    /// headshot kills the archer (1 point, 4 coins), the swordsman walks up and kills the player, the game over
-    /// panel comes a second later and its buttons a second after that. moreCoins: what a longer round's kills add.
+    /// headshot kills the first enemy, the archer (1 point, 4 coins), the swordsman who comes next walks up and kills
+    /// the player, the game over panel comes a second later and its buttons a second after that. moreCoins: what a
+    /// longer round's kills add.
     /// </summary>
     void GameOver(int moreCoins = 0)
     {
         Load("MainMenu");
         Engine.Step(1f);
         Load("level1");
-        foreach (string e in new[] { "Mage", "Spearman", "Flyer" }) Object.Destroy(GameObject.Find(e));
         Engine.Step(0.35f);
         Host.Drag(new Vector2(640, 360), new Vector2(504, 272), 0.1f);
         if (moreCoins > 0) GameInventoryPanel.instance.AddCoins(moreCoins);

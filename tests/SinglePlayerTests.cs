@@ -9,16 +9,19 @@ public class SinglePlayerTests : GameTest
 {
     GameObject enemyArrow;
 
-    // The battle, reached as a run of the game reaches it (the menu first). Only the named enemies stay: the
-    // others shoot at moments of their own choosing. Then the time the player's weapon takes to come to hand.
+    // The battle, reached as a run of the game reaches it (the menu first). In place of the spawner only the named
+    // enemies come, from its prefabs: the others shoot at moments of their own choosing. Then the time the player's
+    // weapon takes to come to hand.
     void Battle(params string[] enemies)
     {
         Load("MainMenu");
-        Load("level1");
-        enemyArrow = The<EnemyAimingD>("Archer").bullet;
-        foreach (string e in new[] { "Archer", "Swordsman", "Mage", "Spearman", "Flyer" }.Except(enemies))
-            Object.Destroy(GameObject.Find(e));
-        Engine.Step(0.35f);
+        Engine.LoadScene("level1");
+        EnemySpawner spawner = Object.FindObjectOfType<EnemySpawner>();
+        enemyArrow = spawner.enemies[0].GetComponent<EnemyAimingD>().bullet;
+        Object.DestroyImmediate(spawner.gameObject);
+        foreach (GameObject e in spawner.enemies.Where(e => enemies.Contains(e.name)))
+            Object.Instantiate(e).name = e.name;
+        Engine.Step(0.45f);
     }
 
     // A slingshot drag from the middle of the screen (24 px a world unit); the throw goes the other way.
@@ -212,11 +215,14 @@ public class SinglePlayerTests : GameTest
     }
 
     [Fact]
-    public void AHeadshotKillsTheEnemyWhichFallsPaysScoresDropsItsHelmetAndLosesItsPlatform()
+    public void AHeadshotKillsTheFirstEnemyWhichFallsPaysScoresDropsItsHelmetAndGoesWithItsPlatformAsTheNextCome()
     {
-        Battle("Archer");
+        Load("MainMenu");
+        Load("level1");
+        Assert.Single(Object.FindObjectsOfType<E_hp>());
+        Engine.Step(0.35f);
         Headshot();
-        E_hp archer = The<E_hp>("Archer");
+        E_hp archer = The<E_hp>("Archer(Clone)");
         Assert.True(Until(() => archer.isDead));
         Engine.Step(Engine.FrameTime);
         Assert.False(archer.body_trs.GetComponent<Rigidbody2D>().isKinematic);
@@ -228,11 +234,14 @@ public class SinglePlayerTests : GameTest
         Assert.Equal(new[] { "HEADSHOT", "+1", "+4" }, texts);
         Assert.Equal(1, Player_statistics.headshots_count);
         Assert.True(SingleGameController_1.instance.firs_enemy_was_killed);
+        // The next enemy, the mage, comes with the swordsman beside it.
+        Assert.NotNull(GameObject.Find("Mage(Clone)"));
+        Assert.NotNull(GameObject.Find("Swordsman(Clone)"));
         EnemyPlatform platform = archer.GetComponent<E_dead>().enemy_platform;
         Engine.Step(3.8f);
-        Assert.True(platform != null);
+        Assert.True(archer != null && platform != null);
         Engine.Step(0.3f);
-        Assert.True(platform == null);
+        Assert.True(archer == null && platform == null);
     }
 
     [Theory]

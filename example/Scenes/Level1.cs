@@ -6,9 +6,9 @@ using UnityEngine;
 using UnityEngine.UI;
 
 // Scene "level1": the single-player battle. The player (weapon controller, bow and spear aimers, equipment,
-// weapon slots, skills), the HUD with the pause and game-over panels, an archer, a swordsman, a fire mage, a
-// spearman on their platforms and a flyer, breakable blocks, a heart; the prefabs the code loads or holds and
-// the animation events of their clips. Reached with `scene level1`.
+// weapon slots, skills), the HUD with the pause and game-over panels, the enemy spawner with its prefabs (an
+// archer, a swordsman, a fire mage, a spearman on their platforms and a flyer), breakable blocks, a heart; the
+// prefabs the code loads or holds and the animation events of their clips. Reached with `scene level1`.
 public static partial class Host
 {
     static void RegisterLevel1() { Level1.Register(); }
@@ -280,7 +280,7 @@ public static partial class Host
             game.player = player;
 
             Canvas(game, player, buttonSound);
-            Enemies(level);
+            Add<EnemySpawner>("EnemySpawner").enemies = Engine.Asset(Enemies);
         }
 
         // Two stacked blocks; the stone on the upper one falls when it breaks and shatters the lower one.
@@ -554,11 +554,12 @@ public static partial class Host
             Button("Exit", over, () => { pause.Exit(); buttonSound.PlaySoundAndLoadScene("MainMenu"); });
         }
 
-        // ---- enemies: each stands on its platform ("enemy_platform", gone 4 s after its death), faces left
+        // ---- enemy prefabs, in the order they come: each stands on its platform ("enemy_platform", gone 4 s after its
+        // death), faces left
 
-        static E_hp Enemy(Transform level, string name, float x, float y, E_hp.types_of_enemies type, float hp)
+        static E_hp Enemy(string name, float x, float y, E_hp.types_of_enemies type, float hp)
         {
-            GameObject root = At(name, level, x, y, typeof(Animator));
+            GameObject root = At(name, null, x, y, typeof(Animator));
             E_hp e = root.AddComponent<E_hp>();
             e.enemy_type = type;
             e.hp = hp;
@@ -577,7 +578,7 @@ public static partial class Host
             dead.body_rgd = body.GetComponent<Rigidbody2D>();
             dead.rgd_bodies = new[] { head.GetComponent<Rigidbody2D>() };
             dead.money_reward = 1;
-            GameObject platform = At("enemy_platform", level, x, y - 0.5f, typeof(SpriteRenderer), typeof(EnemyPlatform));
+            GameObject platform = At("enemy_platform", root.transform, 0f, -0.5f, typeof(SpriteRenderer), typeof(EnemyPlatform));
             Box<BoxCollider2D>(platform, 3f, 1f);
             dead.enemy_platform = platform.GetComponent<EnemyPlatform>();
             return e;
@@ -585,10 +586,10 @@ public static partial class Host
 
         static Transform Part(E_hp e, string name) { return e.transform.Find(name); }
 
-        static void Enemies(Transform level)
+        static GameObject[] Enemies()
         {
             // Archer: aims and shoots arrows that hurt the player; a helmet on its head.
-            E_hp archer = Enemy(level, "Archer", 6f, -2f, E_hp.types_of_enemies.archer, 2f);
+            E_hp archer = Enemy("Archer", 6f, -2f, E_hp.types_of_enemies.archer, 2f);
             EnemyAimingD aim = Sounds(archer.gameObject.AddComponent<EnemyAimingD>());
             aim.head = Part(archer, "head");
             aim.R_arm = At("R_arm", archer.transform, -0.3f, 2.6f).transform;
@@ -607,7 +608,7 @@ public static partial class Host
             archer.GetComponent<E_dead>().helmet = helmet.GetComponent<HelmetController>();
 
             // Swordsman: walks with his shield to the player and strikes; his helmet heals the player when hit.
-            E_hp swordsman = Enemy(level, "Swordsman", 14f, -9.74f, E_hp.types_of_enemies.swordsman, 3f);
+            E_hp swordsman = Enemy("Swordsman", 14f, -9.74f, E_hp.types_of_enemies.swordsman, 3f);
             SwordsmanMove move = Sounds(swordsman.gameObject.AddComponent<SwordsmanMove>());
             move.with_shield = true;
             move.walk_speed = 5f;
@@ -630,7 +631,7 @@ public static partial class Host
             swordsman.GetComponent<E_dead>().helmet = cap.GetComponent<HelmetController>();
 
             // Fire mage: lobs fireballs; sees arrows coming, raises its energy shield or teleports.
-            E_hp mage = Enemy(level, "Mage", 12f, 7f, E_hp.types_of_enemies.mage, 2f);
+            E_hp mage = Enemy("Mage", 12f, 7f, E_hp.types_of_enemies.mage, 2f);
             E_mageAttack attack = mage.gameObject.AddComponent<E_mageAttack>();
             attack.fireball = Fireball();
             attack.fireball_spawn_point = At("fireball_spawn_point", mage.transform, -0.6f, 0.3f).transform;
@@ -654,7 +655,7 @@ public static partial class Host
             attack.e_energy_shield = energy.AddComponent<E_EnergyShield>();
 
             // Spearman: throws spears at the player.
-            E_hp spearman = Enemy(level, "Spearman", 1f, 3f, E_hp.types_of_enemies.spearman, 2f);
+            E_hp spearman = Enemy("Spearman", 1f, 3f, E_hp.types_of_enemies.spearman, 2f);
             EnemySpearmanAiming throwing = Sounds(spearman.gameObject.AddComponent<EnemySpearmanAiming>());
             throwing.head = Part(spearman, "head");
             throwing.body = Part(spearman, "body");
@@ -669,9 +670,10 @@ public static partial class Host
             throwing.maxShotDelay = 3f;
 
             // Flyer: flies about and lobs fireballs; nothing in the game hurts it.
-            FlyingEnemy_1 flyer = Sounds(At("Flyer", level, 8f, 11f, typeof(SpriteRenderer)).AddComponent<FlyingEnemy_1>());
+            FlyingEnemy_1 flyer = Sounds(At("Flyer", null, 8f, 11f, typeof(SpriteRenderer)).AddComponent<FlyingEnemy_1>());
             flyer.fireball = Fireball();
             flyer.fireball_spawn_point = At("fireball_spawn_point", flyer.transform, -0.5f, 0f).transform;
+            return new[] { archer.gameObject, swordsman.gameObject, mage.gameObject, spearman.gameObject, flyer.gameObject };
         }
     }
 }
