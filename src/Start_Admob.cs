@@ -1,14 +1,17 @@
 using UnityEngine;
 using UnityEngine.Advertisements;
+using DG.Tweening;
 
 /*
  * The game's ads. A finished rewarded video gives the reward that ScoreController chose:
- * the round's coins doubled, or 20 coins when the round earned fewer than 20.
+ * the round's coins doubled, or 20 coins when the round earned fewer than 20. It pays once a
+ * game over: the reward button shrinks away and the coins labels show the new count.
  */
 public class Start_Admob : PersistentSingleton<Start_Admob>
 {
     const string rewarded_placement = "rewardedVideo";
     public bool small_banner_visible = true;
+    ScoreController rewarded;
 
     public void Hide_Small_Baner()
     {
@@ -27,11 +30,16 @@ public class Start_Admob : PersistentSingleton<Start_Admob>
 
     void OnRewardVideoResult(ShowResult result)
     {
-        if (result != ShowResult.Finished)
+        ScoreController score = ScoreController.instance;
+        if (result != ShowResult.Finished || rewarded == score)
             return;
-        if (ScoreController.instance.coins_less_20)
+        rewarded = score;
+        if (score.coins_less_20)
             GameInventoryPanel.instance.GiveReward(20);
         else
             GameInventoryPanel.instance.DoubleCoins();
+        (score.coins_less_20 ? score.Rewarted_button_20_coins : score.rewarted_button).DOScale(0, 0.5f);
+        GameInventoryPanel.instance.UpdateInventory();
+        score.money_count_text.text = GameInventoryPanel.instance.money_count_text.text;
     }
 }

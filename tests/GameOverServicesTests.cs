@@ -37,6 +37,11 @@ public class GameOverServicesTests : GameTest
         Assert.Equal((0f, 1f), (Scale("Reward"), Scale("Reward20")));
         Host.Click("Canvas/GameOver/Reward20");
         Assert.Equal(24, PlayerPrefs.GetInt("money_count"));
+        Assert.Equal("24", Text("Canvas/GameOver/Coins"));
+        Engine.Step(0.6f);
+        Assert.Equal(0f, Scale("Reward20"));
+        Host.Click("Canvas/GameOver/Reward20");
+        Assert.Equal(24, PlayerPrefs.GetInt("money_count"));
     }
 
     [Fact]
