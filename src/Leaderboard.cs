@@ -19,7 +19,7 @@ public class Leaderboard : MonoBehaviour
 			SignIn();
 			return;
 		}
-		PlayGamesPlatform.Instance.ShowLeaderboardUI("YOUR_SHOWN_LEADERBOARD_ID");
+		PlayGamesPlatform.Instance.ShowLeaderboardUI("YOUR_SCORE_LEADERBOARD_ID");
 	}
 	private void SignIn()
 	{

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using GooglePlayGames;
 using UnityEngine.SocialPlatforms;
 
@@ -78,7 +79,7 @@ namespace GooglePlayGames
         {
             if (!user.authenticated) { Debug.Log("ShowLeaderboardUI: not signed in"); return; }
             ShownLeaderboards.Add(board);
-            Debug.Log("ShowLeaderboardUI: " + board);
+            Debug.Log("ShowLeaderboardUI: " + board + ": " + string.Join(", ", PostedScores.Where(s => s.board == board).Select(s => s.score).OrderByDescending(s => s)));
         }
 
         // Saved games: one file of bytes per save name, plus its description; answers at once.

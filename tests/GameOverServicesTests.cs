@@ -72,7 +72,7 @@ public class GameOverServicesTests : GameTest
         GameOver();
         Assert.Equal(("YOUR_SCORE_LEADERBOARD_ID", 1L), PlayGamesPlatform.PostedScores.Single());
         Host.Click("Canvas/GameOver/Leaderboard");
-        Assert.Equal("YOUR_SHOWN_LEADERBOARD_ID", PlayGamesPlatform.ShownLeaderboards.Single());
+        Assert.Contains("ShowLeaderboardUI: YOUR_SCORE_LEADERBOARD_ID: 1", log);
     }
 
     [Fact]
