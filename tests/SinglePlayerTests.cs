@@ -244,6 +244,16 @@ public class SinglePlayerTests : GameTest
         Assert.True(archer == null && platform == null);
     }
 
+    [Fact]
+    public void WithTheOtherHandLevel1IsMirroredAndAMirroredDragStillThrowsAtTheEnemy()
+    {
+        PlayerPrefs.SetInt("player_potision", 0);
+        NewProcess();
+        Battle("Archer");
+        Throw(136, -88);
+        Assert.True(Until(() => The<E_hp>("Archer").isDead));
+    }
+
     [Theory]
     [InlineData(1, E_hp.states.on_fire, true, E_hp.states.on_fire)]
     [InlineData(2, E_hp.states.frozen, false, E_hp.states.normal)]

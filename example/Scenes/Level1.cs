@@ -231,6 +231,9 @@ public static partial class Host
             Persistent();
             Camera cam = MainCamera();
             cam.orthographicSize = 15f;
+            CameraController cameraController = cam.gameObject.AddComponent<CameraController>();
+            cameraController.cam = cam;
+            cameraController.colors = new[] { Color.white };
             Sounds(Add<SoundEffects>("SoundEffects"));
             Effects effects = Add<Effects>("Effects");
             effects.fire = effects.instantly_burn_fire = effects.small_fire = Fx("fire", 2f);

@@ -19,14 +19,13 @@ namespace UnityEngine
         public Vector3 ScreenToWorldPoint(Vector3 p)
         {
             float unit = orthographicSize / (Screen.height / 2f);
-            Vector3 c = transform.position;
-            return new Vector3(c.x + (p.x - Screen.width / 2f) * unit, c.y + (p.y - Screen.height / 2f) * unit, c.z + p.z);
+            return transform.position + transform.rotation * new Vector3((p.x - Screen.width / 2f) * unit, (p.y - Screen.height / 2f) * unit, p.z);
         }
         public Vector3 WorldToScreenPoint(Vector3 p)
         {
             float unit = orthographicSize / (Screen.height / 2f);
-            Vector3 c = transform.position;
-            return new Vector3((p.x - c.x) / unit + Screen.width / 2f, (p.y - c.y) / unit + Screen.height / 2f, p.z - c.z);
+            Vector3 v = Quaternion.Inverse(transform.rotation) * (p - transform.position);
+            return new Vector3(v.x / unit + Screen.width / 2f, v.y / unit + Screen.height / 2f, v.z);
         }
     }
 
