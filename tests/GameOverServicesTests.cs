@@ -4,22 +4,21 @@ using GooglePlayGames;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using Object = UnityEngine.Object;
 
 // The services of level1's game over: rewarded video, sharing, leaderboard.
 public class GameOverServicesTests : GameTest
 {
     /// <summary>
     /// A round of level1 to its game over, reached from the menu (which signs in to Play Games after a second): a
-    /// headshot kills the archer (1 point, 4 coins), the swordsman walks up and kills the player, the game over
-    /// panel comes a second later and its buttons a second after that. moreCoins: what a longer round's kills add.
+    /// headshot kills the first enemy, the archer (1 point, 4 coins), the swordsman who comes next walks up and kills
+    /// the player, the game over panel comes a second later and its buttons a second after that. moreCoins: what a
+    /// longer round's kills add.
     /// </summary>
     void GameOver(int moreCoins = 0)
     {
         Load("MainMenu");
         Engine.Step(1f);
         Load("level1");
-        foreach (string e in new[] { "Mage", "Spearman", "Flyer" }) Object.Destroy(GameObject.Find(e));
         Engine.Step(0.35f);
         Host.Drag(new Vector2(640, 360), new Vector2(504, 272), 0.1f);
         if (moreCoins > 0) GameInventoryPanel.instance.AddCoins(moreCoins);
@@ -36,6 +35,11 @@ public class GameOverServicesTests : GameTest
         GameOver();
         Assert.Equal(4, PlayerPrefs.GetInt("money_count"));
         Assert.Equal((0f, 1f), (Scale("Reward"), Scale("Reward20")));
+        Host.Click("Canvas/GameOver/Reward20");
+        Assert.Equal(24, PlayerPrefs.GetInt("money_count"));
+        Assert.Equal("24", Text("Canvas/GameOver/Coins"));
+        Engine.Step(0.6f);
+        Assert.Equal(0f, Scale("Reward20"));
         Host.Click("Canvas/GameOver/Reward20");
         Assert.Equal(24, PlayerPrefs.GetInt("money_count"));
     }
@@ -68,7 +72,7 @@ public class GameOverServicesTests : GameTest
         GameOver();
         Assert.Equal(("YOUR_SCORE_LEADERBOARD_ID", 1L), PlayGamesPlatform.PostedScores.Single());
         Host.Click("Canvas/GameOver/Leaderboard");
-        Assert.Equal("YOUR_SHOWN_LEADERBOARD_ID", PlayGamesPlatform.ShownLeaderboards.Single());
+        Assert.Contains("ShowLeaderboardUI: YOUR_SCORE_LEADERBOARD_ID: 1", log);
     }
 
     [Fact]
