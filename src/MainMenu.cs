@@ -60,6 +60,7 @@ public class MainMenu : MonoBehaviour {
     public void Click_Button_No_Ads() {
         //https://developers.google.com/analytics/devguides/collection/android/v4/events
         My_GoogleAnalytics.Instance.Click_Button_NO_ADS();
+        Unity_PurchaiseIAP.Instance.Buy_No_Ads();
 
     }
 

@@ -3,8 +3,9 @@ using UnityEngine.Purchasing;
 
 /*
  * The game's in-app purchases. Status_Admob_Purchase is true while ads are on, so the menu offers
- * the No-Ads button; Bouth_ADS (a bought or restored No-Ads) turns them off for good. Buy_Coins
- * sells a coin pack through the store; paid coins go to Unity_SavedGame, which keeps them in the cloud.
+ * the No-Ads button; Buy_No_Ads asks the store for it, and Bouth_ADS (a paid or restored No-Ads) turns
+ * them off for good. Buy_Coins sells a coin pack through the store; paid coins go to Unity_SavedGame,
+ * which keeps them in the cloud.
  */
 public class Unity_PurchaiseIAP : PersistentSingleton<Unity_PurchaiseIAP>
 {
@@ -18,6 +19,15 @@ public class Unity_PurchaiseIAP : PersistentSingleton<Unity_PurchaiseIAP>
         GlobalVariables.SetBool("no_ads", true);
         if (MainMenu.Instance != null)
             MainMenu.Instance.Set_Active_No_Ads_Button(false);
+    }
+
+    public void Buy_No_Ads()
+    {
+        Billing.Store.Purchase("no_ads", paid =>
+        {
+            if (paid)
+                Bouth_ADS();
+        });
     }
 
     public void Buy_Coins(int count)

@@ -1,4 +1,4 @@
-// Stand-in for the Google Analytics tracker: records the events it is given, sends nothing.
+// Stand-in for the Google Analytics tracker: records and logs the events it is given, sends nothing.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -13,8 +13,9 @@ namespace UnityEngine
         public void LogEvent(string eventCategory, string eventAction, string eventLabel, long value)
         {
             Events.Add(eventCategory + "/" + eventAction + "/" + eventLabel + "/" + value);
+            Debug.Log("GoogleAnalytics: " + Events[Events.Count - 1]);
         }
 
-        public void StopSession() { Events.Add("StopSession"); }
+        public void StopSession() { Events.Add("StopSession"); Debug.Log("GoogleAnalytics: StopSession"); }
     }
 }

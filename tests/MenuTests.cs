@@ -45,7 +45,7 @@ public class MenuTests : GameTest, IDisposable
         NewProcess();
         Load("MainMenu");
         Assert.Equal("Best score: 42", Text("Canvas/MainPanel/Statistics/BestScore"));
-        Assert.Equal("300", Text("Canvas/MainPanel/Coins"));
+        Assert.Equal("300", Text("Canvas/Coins"));
         Assert.True(Active("Canvas/MainPanel/NoAds"));
     }
 
@@ -60,10 +60,14 @@ public class MenuTests : GameTest, IDisposable
     }
 
     [Fact]
-    public void BoughtNoAdsHidesTheButtonForGood()
+    public void NoAdsIsBoughtOnlyWhenPaidAndThenHidesTheButtonForGood()
     {
         Load("MainMenu");
-        Unity_PurchaiseIAP.Instance.Bouth_ADS();
+        Host.Click("Canvas/MainPanel/NoAds");
+        Assert.Contains("Billing: no_ads not paid", log);
+        Assert.True(Active("Canvas/MainPanel/NoAds"));
+        UnityEngine.Purchasing.Billing.Store = new ServicesTests.PaidStore();
+        Host.Click("Canvas/MainPanel/NoAds");
         Assert.False(Active("Canvas/MainPanel/NoAds"));
         NewProcess();
         Load("MainMenu");
@@ -209,14 +213,16 @@ public class MenuTests : GameTest, IDisposable
     public void RateNowGivesTheCoinsOnceAndOpensTheStore()
     {
         Load("MainMenu");
+        Host.Click("Canvas/MainPanel/Shop");
+        Key();
         Host.Click("Canvas/RateUsPanel/RateNow");
         Assert.Equal("market://details?id=com.GalvaTro.TheStickmanVikings", Application.LastOpenedURL);
-        Assert.Equal("1000", Text("Canvas/MainPanel/Coins"));
+        Assert.Equal("1000", Text("Canvas/Coins"));
         Assert.False(Active("Canvas/RateUsPanel"));
         NewProcess();
         Load("MainMenu");
         Assert.False(Active("Canvas/RateUsPanel"));
-        Assert.Equal("1000", Text("Canvas/MainPanel/Coins"));
+        Assert.Equal("1000", Text("Canvas/Coins"));
     }
 
     [Fact]
@@ -242,13 +248,13 @@ public class MenuTests : GameTest, IDisposable
         Assert.False(Active("Canvas/MainPanel/Apps/App1"));
         Host.Click("Canvas/MainPanel/Apps/App2");
         Assert.Equal("market://details?id=com.GalvaTro.TheStickmanWizard", Application.LastOpenedURL);
-        Assert.Equal("999", Text("Canvas/MainPanel/Coins"));
+        Assert.Equal("999", Text("Canvas/Coins"));
         Assert.False(Active("Canvas/MainPanel/Apps/App2"));
         NewProcess();
         Load("MainMenu");
         Assert.False(Active("Canvas/MainPanel/Apps/App2"));
         Host.Click("Canvas/MainPanel/Apps/App1");
-        Assert.Equal("1998", Text("Canvas/MainPanel/Coins"));
+        Assert.Equal("1998", Text("Canvas/Coins"));
         NewProcess();
         Load("MainMenu");
         Assert.False(Active("Canvas/MainPanel/Apps/App1") || Active("Canvas/MainPanel/Apps/App2"));

@@ -87,7 +87,7 @@ public class ServicesTests : GameTest
         Engine.Step(1f);
         Host.Click("Canvas/MainPanel/Shop");
         Host.Click("Canvas/ShopPanel/CoinPacks/Buy1000");
-        Assert.Equal("1000", Text("Canvas/ShopPanel/Coins"));
+        Assert.Equal("1000", Text("Canvas/Coins"));
         Assert.Equal(1000, PlayerPrefs.GetInt("money_count"));
 
         PlayerPrefs.DeleteAll();

@@ -30,16 +30,16 @@ public class ShopTests : GameTest
     public void BowIsBoughtEquippedOnTheFigureAndKeptAfterRestart()
     {
         Open(500);
-        Assert.Equal("500", Text(S + "Coins"));
+        Assert.Equal("500", Text("Canvas/Coins"));
         Tap("BowsPanel/Bows/Slot_2/Buy");
         Tap("BowsPanel/Bows/Slot_1/Buy");
-        Assert.Equal("200", Text(S + "Coins"));
+        Assert.Equal("200", Text("Canvas/Coins"));
         Assert.Equal("bow_1", Worn("Bow"));
         Tap("BowsPanel/Bows/Slot_2/Equip");
         Assert.Equal("bow_2", Worn("Bow"));
 
         Restart();
-        Assert.Equal("200", Text(S + "Coins"));
+        Assert.Equal("200", Text("Canvas/Coins"));
         Assert.Equal("bow_2", Worn("Bow"));
         Assert.False(Active("BowsPanel/Bows/Slot_1/Buy"));
         Assert.True(Active("BowsPanel/Bows/Slot_1/Equip"));
@@ -54,7 +54,7 @@ public class ShopTests : GameTest
         Assert.Equal("X10", Text(S + "AxePanel/Axes/Slot_2/Count"));
         Tap("AxePanel/Axes/Slot_3/Pack_5");
         Tap("AxePanel/Axes/Slot_4/Pack_5");
-        Assert.Equal("450", Text(S + "Coins"));
+        Assert.Equal("450", Text("Canvas/Coins"));
         Assert.Equal("Axes2", Icon("AxePanel/Slot2/Axe"));
         Assert.Equal("Axes3", Icon("AxePanel/Slot3/Axe"));
         Assert.Equal("axe_3", Worn("Axe"));   // both slots taken: axe 4 stays out
@@ -77,7 +77,7 @@ public class ShopTests : GameTest
         PlayerPrefs.SetInt("best_score", 100);
         Open(400);
         Tap("ShieldsPanel/Shields/Slot_3/Buy");
-        Assert.Equal("100", Text(S + "Coins"));
+        Assert.Equal("100", Text("Canvas/Coins"));
         Assert.Equal("shield_3(Clone)", Host.Find(S + "Player/ShieldController").transform.GetChild(0).name);
 
         Restart();
@@ -116,7 +116,7 @@ public class ShopTests : GameTest
         Tap("ArrowPanel/Slot_1/Delete");
         Assert.Equal("empty_slot", Icon("ArrowPanel/Slot_1"));
         Tap("ArrowPanel/Arrow_3/Equip");
-        Assert.Equal("820", Text(S + "Coins"));
+        Assert.Equal("820", Text("Canvas/Coins"));
 
         Restart();
         Assert.Equal("weapon_3", Icon("ArrowPanel/Slot_1"));
@@ -133,7 +133,7 @@ public class ShopTests : GameTest
         Assert.False(Active("SkillsPanel/Skill_1/Equip"));
         Tap("SkillsPanel/Skill_0/Buy");
         Assert.Equal("skill_0", Icon("Skill"));
-        Assert.Equal("100", Text(S + "Coins"));
+        Assert.Equal("100", Text("Canvas/Coins"));
         Tap("SkillsPanel/Skill_1/Equip");
 
         Restart();
@@ -145,7 +145,7 @@ public class ShopTests : GameTest
     public void WithoutEnoughCoinsNothingIsBoughtOrSlotted()
     {
         Open(-5);
-        Assert.Equal("0", Text(S + "Coins"));
+        Assert.Equal("0", Text("Canvas/Coins"));
         Assert.Equal(0, PlayerPrefs.GetInt("money_count", -1));
         Tap("BowsPanel/Bows/Slot_1/Buy");
         Tap("AxePanel/Axes/Slot_1/Pack_5");
@@ -153,7 +153,7 @@ public class ShopTests : GameTest
         Tap("ArrowPanel/Arrow_1/Buy");
         Tap("ArrowPanel/Arrow_1/Equip");
         Tap("SkillsPanel/Skill_0/Buy");
-        Assert.Equal("0", Text(S + "Coins"));
+        Assert.Equal("0", Text("Canvas/Coins"));
         foreach (string key in new[] { "bow_1", "axe_1", "shield_1", "weapon_count_1", "weapon_slots_1", "protective_skill_0" })
             Assert.Equal(0, PlayerPrefs.GetInt(key));
         Assert.Equal("empty_slot", Icon("ArrowPanel/Slot_1"));

@@ -57,7 +57,8 @@ public static partial class Host
             GameObject noAds = Button("NoAds", mainPanel.transform, menu.Click_Button_No_Ads).gameObject;
             typeof(MainMenu).GetField("No_Ads", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(menu, noAds);
             Button("Exit", mainPanel.transform, menu.Exit);
-            Text coins = Label("Coins", mainPanel.transform);
+            // One coins label, over the main panel and the shop.
+            Text coins = Label("Coins", canvas);
             coins.gameObject.AddComponent<ShopInventoryPanel>().money_count_text = coins;
             // The Play button restores time (a scene may have left it stopped) and loads after the click sound.
             Button play = Button("Play", mainPanel.transform, menu.Play);

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
-// The shop of scene "MainMenu": the coins, the bow, axe, shield, arrow and skill panels, the preview figure.
+// The shop of scene "MainMenu": the bow, axe, shield, arrow and skill panels, the preview figure.
 // The prefabs that the shop and the games load by path (axes, spears, shields, helmets) are registered once, with
 // level1's (Scenes/Level1.cs).
 public static partial class Host
@@ -42,7 +42,6 @@ public static partial class Host
         Transform shop = shopPanel.transform;
         GameObject mainPanel = canvas.Find("MainPanel").gameObject;
         Button("Shop", mainPanel.transform, () => { mainPanel.SetActive(false); shopPanel.SetActive(true); });
-        shopPanel.AddComponent<ShopInventoryPanel>().money_count_text = Label("Coins", shop);
 
         // The preview figure.
         Transform fig = Go("Player", shop, typeof(Animator), typeof(PlayerAimingBow), typeof(PlayerAimingSpear), typeof(PlayerWeaponController_0)).transform;
