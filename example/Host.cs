@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using Assets.All_Scripts;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 // The host's part of a Unity game: every scene and prefab that the scripts need is registered here
@@ -17,7 +18,8 @@ public static partial class Host
     }
 
     /// <summary>
-    /// click PATH | drag X1 Y1 X2 Y2 [SECONDS] | key NAME | wait SECONDS | scene NAME | show PATH [FIELD] | quit.
+    /// click PATH | drag [PATH] X1 Y1 X2 Y2 [SECONDS] | drag2 X1 Y1 X2 Y2 X3 Y3 X4 Y4 [SECONDS] | key NAME | wait SECONDS |
+    /// scene NAME | show PATH [FIELD] | quit.
     /// Returns what a command prints, or null.
     /// </summary>
     public static string Command(string line)
@@ -27,7 +29,11 @@ public static partial class Host
         switch (w[0])
         {
             case "click": Click(w[1]); break;
-            case "drag": Drag(new Vector2(F(w[1]), F(w[2])), new Vector2(F(w[3]), F(w[4])), w.Length > 5 ? F(w[5]) : 0.5f); break;
+            case "drag":
+                int a = char.IsLetter(w[1][0]) ? 2 : 1;
+                Drag(new[] { P(w, a) }, new[] { P(w, a + 2) }, w.Length > a + 4 ? F(w[a + 4]) : 0.5f, a == 2 ? Find(w[1]) : null);
+                break;
+            case "drag2": Drag(new[] { P(w, 1), P(w, 5) }, new[] { P(w, 3), P(w, 7) }, w.Length > 9 ? F(w[9]) : 0.5f); break;
             case "key": Engine.Key((KeyCode)Enum.Parse(typeof(KeyCode), w[1])); Engine.Step(2 * Engine.FrameTime); break;
             case "wait": Engine.Step(F(w[1])); break;
             case "scene": Engine.LoadScene(w[1]); Engine.Step(Engine.FrameTime); break;
@@ -39,6 +45,7 @@ public static partial class Host
     }
 
     static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+    static Vector2 P(string[] w, int i) { return new Vector2(F(w[i]), F(w[i + 1])); }
 
     /// <summary>The active object at a path of names ("Canvas/Shop/Buy"), or the object of that name.</summary>
     public static GameObject Find(string path)
@@ -59,15 +66,30 @@ public static partial class Host
     }
 
     /// <summary>One finger pressed at a screen point, moved to another over the given time, and lifted.</summary>
-    public static void Drag(Vector2 from, Vector2 to, float seconds, int finger = 0)
+    public static void Drag(Vector2 from, Vector2 to, float seconds) { Drag(new[] { from }, new[] { to }, seconds); }
+
+    /// <summary>
+    /// Fingers 0, 1, ... pressed at once at their screen points, moved to theirs over the given time, and lifted.
+    /// On a UI object, finger 0 drags it as a vertical scroll view does: it moves with the finger, and its EventTriggers
+    /// hear OnDrag each frame and OnEndDrag at the lift.
+    /// </summary>
+    public static void Drag(Vector2[] from, Vector2[] to, float seconds, GameObject ui = null)
     {
         int frames = Math.Max(1, (int)(seconds / Engine.FrameTime));
+        EventTrigger[] triggers = ui == null ? new EventTrigger[0] : ui.GetComponents<EventTrigger>();
         for (int i = 0; i <= frames; i++)
         {
-            Engine.Touch(finger, Vector2.Lerp(from, to, (float)i / frames));
+            float k = (float)i / frames;
+            for (int f = 0; f < from.Length; f++) Engine.Touch(f, Vector2.Lerp(from[f], to[f], k));
+            if (ui != null && i > 0)
+            {
+                ui.transform.localPosition += new Vector3(0f, (to[0].y - from[0].y) / frames);
+                foreach (EventTrigger t in triggers) t.OnDrag(new PointerEventData { position = Vector2.Lerp(from[0], to[0], k) });
+            }
             Engine.Step(Engine.FrameTime);
         }
-        Engine.Release(finger);
+        for (int f = 0; f < from.Length; f++) Engine.Release(f);
+        foreach (EventTrigger t in triggers) t.OnEndDrag(new PointerEventData { position = to[0] });
         Engine.Step(Engine.FrameTime);
     }
 

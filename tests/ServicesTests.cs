@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading;
 using GooglePlayGames;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.Purchasing;
 using Xunit;
 
@@ -45,8 +44,8 @@ public class ServicesTests : GameTest
         Assert.Equal("The Stickman Ninja", Text("Canvas/Promo/Name"));
         Engine.Step(4f);
         Assert.Equal("The Stickman Wizard", Text("Canvas/Promo/Name"));
-        Host.Click("Canvas/Promo/Content/Icon(Clone)");
-        Assert.Equal("market://details?id=com.GalvaTro.TheStickmanNinja", Application.LastOpenedURL);
+        Host.Click("Canvas/Promo/Content/com.GalvaTro.TheStickmanWizard");
+        Assert.Equal("market://details?id=com.GalvaTro.TheStickmanWizard", Application.LastOpenedURL);
         Host.Click("Canvas/PromoToggle");
         Assert.Equal("Canvas/Promo: not active", Host.Show("Canvas/Promo", null));
     }
@@ -57,11 +56,8 @@ public class ServicesTests : GameTest
         LoadMenuWithPromo();
         Host.Click("Canvas/PromoToggle");
         Transform content = Host.Find("Canvas/Promo/Content").transform;
-        var drag = content.GetComponent<ResetTimerAmination>();
-        // The scroll view moves the content under the finger; the trigger hears the drag and its end.
-        content.localPosition = new Vector3(0, 300, 0);
-        drag.OnDrag(new PointerEventData());
-        drag.OnEndDrag(new PointerEventData());
+        // The list moves 300 up with the finger, then snaps to the nearer slot.
+        Host.Command("drag Canvas/Promo/Content 640 200 640 500");
         Assert.Equal(380f, content.localPosition.y);
         Assert.False(contentController.Instance.down);
         Engine.Step(3.6f);

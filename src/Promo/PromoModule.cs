@@ -1,8 +1,9 @@
 /*
  * Cross-promotion module. On start it downloads the JSON list of the studio's other games from
  * UrlJson, a file in the form {"ads":[{...DataAds fields...}, ...]}, and adds one icon per game
- * under content: the icon's OpenUrl gets the game's title and package, and its Button opens the
- * game's store page. Activate_PromoCanvas shows or hides the promo canvas.
+ * under content, named by the game's package: the icon's OpenUrl gets the game's title and
+ * package, and its Button opens the game's store page. Activate_PromoCanvas shows or hides the
+ * promo canvas.
  */
 using System;
 using System.Collections;
@@ -49,6 +50,7 @@ namespace Promo
             foreach (DataAds ad in JsonUtility.FromJson<RootObject>(www.text).ads)
             {
                 GameObject icon = Instantiate(iconPrefab, content);
+                icon.name = ad.PackageName;
                 OpenUrl openUrl = icon.GetComponent<OpenUrl>();
                 openUrl.nameGame = ad.NameGame;
                 openUrl.packageName = ad.PackageName;
