@@ -29,16 +29,10 @@ public class VikingDuelTests : GameTest
         return new Vector2[] { Camera.main.WorldToScreenPoint(press), Camera.main.WorldToScreenPoint(lift) };
     }
 
-    /// <summary>Fingers 0, 1, ... drag at once, each along its (pressed, lifted) pair, and are lifted together.</summary>
+    /// <summary>Fingers 0, 1, ... drag at once through the host, each along its (pressed, lifted) pair, and are lifted together.</summary>
     static void Drag(params Vector2[][] fingers)
     {
-        for (int i = 0; i <= 20; i++)
-        {
-            for (int f = 0; f < fingers.Length; f++) Engine.Touch(f, Vector2.Lerp(fingers[f][0], fingers[f][1], i / 20f));
-            Engine.Step(Engine.FrameTime);
-        }
-        for (int f = 0; f < fingers.Length; f++) Engine.Release(f);
-        Engine.Step(Engine.FrameTime);
+        Host.Drag(fingers.Select(f => f[0]).ToArray(), fingers.Select(f => f[1]).ToArray(), 20.5f * Engine.FrameTime);
     }
 
     /// <summary>Runs frames until the condition holds, at most the given seconds; tells whether it held.</summary>
@@ -69,11 +63,12 @@ public class VikingDuelTests : GameTest
 
     static void Kill(Component viking) { viking.GetComponent<PlayerHPD>().TakeDamage(1000f); }
 
-    /// <summary>Player one's (e_arrow) or player two's (Arrow) axe, dropped from above onto a point.</summary>
-    static void DropAxe(string tag, Vector2 onto)
+    /// <summary>Player one's (e_arrow) or player two's (Arrow) axe, dropped from above onto a point, blade or handle first.</summary>
+    static void DropAxe(string tag, Vector2 onto, bool handleFirst = false)
     {
         GameObject axe = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Axe/axe_0"), onto + Vector2.up * 3f, Quaternion.identity);
         axe.GetComponentInChildren<AxeController>().tag = tag;
+        if (handleFirst) axe.transform.Find("axe").localRotation = Quaternion.Euler(0f, 0f, 180f);
         Engine.Step(1f);
         Object.Destroy(axe);
     }
@@ -87,7 +82,7 @@ public class VikingDuelTests : GameTest
         Assert.False(Score.heart_One_Player[0].activeSelf || Score.heart_Two_Player[0].activeSelf);
         Bonus_Heart_MultiPlayer heart = Bonus_Heart_MultiPlayer.Instance;
         heart.VisibleHeart();
-        DropAxe("e_arrow", heart.transform.position);
+        DropAxe("e_arrow", heart.transform.position, true);
         Assert.True(Score.heart_One_Player[0].activeSelf);
         Assert.False(Score.heart_Two_Player[0].activeSelf || heart.GetComponent<Collider2D>().enabled);
         heart.VisibleHeart();

@@ -127,7 +127,8 @@ public static partial class Host
         }
 
         // A thrown weapon. Axes (id 0-5: plain, fire, ice, poison, explosive, black hole): the body flies, the axe
-        // (tag Arrow) spins; its blade sticks, its handle may bounce it off. Spears (id -1) and arrows fly as one piece.
+        // (tag Arrow) spins; its blade sticks, its handle (untagged: a duel re-tags only the axe, by its side) may bounce
+        // it off. Spears (id -1) and arrows fly as one piece.
         static GameObject Projectile(string name, int axeId, string tag = "Arrow", float mass = ThrowMass, bool spear = true)
         {
             GameObject root = Go(name);
@@ -163,7 +164,7 @@ public static partial class Host
                 }));
             GameObject handle = At("handle", head.transform, -0.7f, 0f);
             Body(handle);
-            Box<BoxCollider2D>(handle, 0.6f, 0.15f, true, tag);
+            Box<BoxCollider2D>(handle, 0.6f, 0.15f, true);
             HabdleRicoshet ricochet = handle.AddComponent<HabdleRicoshet>();
             ricochet.controllerD = axe;
             ricochet.blade = blade;
