@@ -106,6 +106,7 @@ public partial class AimingVikingsPlayerOne_Net : NetworkBehaviour
     {
         Timer_K.connectedTwoPlayer = true;
         GameObject.FindGameObjectWithTag("Timer").GetComponent<Text>().enabled = true;
+        foreach (NetworkMgr mgr in FindObjectsOfType<NetworkMgr>()) mgr.OnGameStarted();
     }
 
     public void SpawnAxe(int id_axe)

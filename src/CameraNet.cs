@@ -1,5 +1,6 @@
 /*
- * On every instance but the server, flips the main camera's view and this object's vertical scale.
+ * On every instance but the server, flips the main camera's view (once, however often the player
+ * respawns) and this object's vertical scale.
  */
 using UnityEngine;
 using UnityEngine.Networking;
@@ -10,7 +11,7 @@ public class CameraNet : NetworkBehaviour
     {
         if (!isServer)
         {
-            Camera.main.orthographicSize *= -1;
+            Camera.main.orthographicSize = -Mathf.Abs(Camera.main.orthographicSize);
             transform.localScale = new Vector2(1, -1);
         }
     }

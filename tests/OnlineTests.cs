@@ -8,9 +8,11 @@ using Xunit;
 public class OnlineTests : GameTest
 {
     /// <summary>Scene "Online": this device hosts (Canvas/Match), then the other device finds and joins the match.</summary>
-    void HostAndJoin()
+    void HostAndJoin(bool ready = true)
     {
         Load("Online");
+        // Not ready: as after an earlier match of this scene, the joined client sends no ready and stays in the lobby.
+        Timer_K.connectedTwoPlayer = !ready;
         Host.Click("Canvas/Match");
         Engine.Step(0.1f);
         Host.Click("Canvas/Opponent");
@@ -40,33 +42,39 @@ public class OnlineTests : GameTest
         Engine.Step(2.5f);
         Assert.False(two);
         Assert.NotNull(Net("Player_Two_Net"));
+        // The same drag kills the respawned player two: the view stays flipped.
+        Host.Drag(new Vector2(500f, 400f), new Vector2(700f, 358f), 0.5f);
+        Engine.Step(3.2f);
+        Assert.Equal("2", Text("Canvas/ScoreOne"));
+        Assert.True(Camera.main.orthographicSize < 0f);
 
-        Engine.Step(16.5f);
+        Engine.Step(12.8f);
         Assert.True(GameObject.Find("Canvas/WinnerOne"));
         Engine.Step(5f);
         Assert.Equal("You Won!", Text("Canvas/GameOver/Text"));
+        // Both managers know the match started: the client plays past the lobby's timeout.
+        Engine.Step(13f);
+        Assert.DoesNotContain("Join game timeout", log);
+        Assert.Equal("PLAYING_AS_CLIENT", Host.Show("Opponent", "state"));
+        Assert.False(GameObject.Find("Canvas/EnemyLeft"));
     }
 
     [Fact]
-    public void OpponentLeavingMakesTheHostWinAndFreesItsSeatThenTheHostDropsTheMatch()
+    public void OpponentLeavingDuringTheMatchMakesTheHostDropItAndGoToTheDisconnectedScene()
     {
         HostAndJoin();
         Host.Click("Canvas/OpponentDisconnect");
-        Engine.Step(2.1f);
-        Assert.Equal("You Won!", Text("Canvas/GameOver/Text"));
-        Assert.Null(Net("Player_Two_Net"));
-        Assert.Equal(1, NetworkMatch.matches.Single().currentSize);
-
-        Host.Click("Canvas/Disconnect");
+        Assert.Contains("Transitioning from PLAYING_AS_HOST to CLIENT_DISCONNECTED_IN_GAME", log);
+        Assert.Equal("DISCONNECTED", Host.Show("Opponent", "state"));
         Engine.Step(0.1f);
         Assert.Empty(NetworkMatch.matches);
-        Assert.Equal("DISCONNECTED", Text("Canvas/NetworkStateText"));
+        Assert.Equal("MainMenu", Engine.ActiveScene);
     }
 
     [Fact]
     public void JoinedLobbyThatTimesOutDropsTheMatchAndLooksForANewOne()
     {
-        HostAndJoin();
+        HostAndJoin(false);
         Engine.Step(41f);
         Assert.Contains("Join game timeout", log);
         Assert.Contains(log, l => l.StartsWith("Skipping blacklisted match"));
@@ -76,7 +84,7 @@ public class OnlineTests : GameTest
     [Fact]
     public void JoinedLobbyWithFewerThanTwoPlayersDropsTheMatchAndLooksForANewOne()
     {
-        HostAndJoin();
+        HostAndJoin(false);
         Object.Destroy(Net("Player_One_Net"));
         Engine.Step(5.1f);
         Assert.DoesNotContain("Join game timeout", log);
