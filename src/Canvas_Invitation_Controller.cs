@@ -85,6 +85,8 @@ public partial class Canvas_Invitation_Controller : MonoBehaviour
 
     public void Show_Canvas_invitation(bool stat, string nic_name)
     {
+        // With invitations off in the settings, nothing is shown.
+        if (stat && !GlobalVariables.invitation) return;
         // A show request made while a panel is already up falls to the else branch and hides the
         // current panel instead.
         if (stat & status_run_panels)
@@ -226,6 +228,7 @@ public partial class Canvas_Invitation_Controller : MonoBehaviour
 
     public void Show_More_invitation(bool stat, int count)
     {
+        if (stat && !GlobalVariables.invitation) return;
         // Works like Show_Canvas_invitation, but for panel_2: a count of 0 gives the generic text,
         // and a count of 3 gives "You have 3 invitations!".
         if (stat & status_run_panels)

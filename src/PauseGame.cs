@@ -23,6 +23,8 @@ public class PauseGame : MonoBehaviour
 
     public Text background_text;
 
+    Tween invitation_pause;             //  Отложенная пауза приглашения
+
     //  синглтон
     public static PauseGame instance
     {
@@ -82,7 +84,7 @@ public class PauseGame : MonoBehaviour
             pause_button.SetActive(false);
 
             Time.timeScale = 1;
-            DOVirtual.DelayedCall(1, () =>
+            invitation_pause = DOVirtual.DelayedCall(1, () =>
             {
                 Time.timeScale = 0;
             }, true);
@@ -90,6 +92,7 @@ public class PauseGame : MonoBehaviour
         }
         else if (version == false)
         {
+            if (invitation_pause != null) invitation_pause.Kill();
             isPaused = false;
             pause_panel.SetActive(false);
             Shading.SetActive(false);

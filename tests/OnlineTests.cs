@@ -127,6 +127,7 @@ public class OnlineTests : GameTest
     [Fact]
     public void AcceptingANamedChallengeLoadsMainWithTheInvitationFlags()
     {
+        GlobalVariables.SetBool("invitation", true);
         Load("MainMenu");
         Canvas_Invitation_Controller.Instance.Show_Canvas_invitation(true, "PlayerNameLong1");
         Engine.Step(0.3f);
@@ -137,14 +138,23 @@ public class OnlineTests : GameTest
         Assert.Equal("Main", Engine.ActiveScene);
         Assert.True(Status_Scene.Inst.status_order_invitation && Status_Scene.Inst.status_create_inv_native_rezult);
         Assert.Single(Object.FindObjectsOfType<Canvas_Invitation_Controller>());
-        Assert.Equal("Canvas_Invitation/Wait: active", Text("Canvas_Invitation/Wait"));
+        // The invited match's hub is up: the wait plate and blocker are gone.
+        Assert.False(GameObject.Find("Canvas_Invitation/Wait") || GameObject.Find("Canvas_Invitation/Blocker"));
     }
 
     [Fact]
-    public void ShowingTheInvitationsCountLoadsMain()
+    public void WithInvitationsOnInTheSettingsTheInvitationsCountShowsAndLoadsMain()
     {
         Load("MainMenu");
-        Canvas_Invitation_Controller.Instance.Show_More_invitation(true, 3);
+        Host.Click("Canvas_Invitation/Test");
+        Host.Click("Canvas_Invitation/More");
+        Engine.Step(0.3f);
+        Assert.Equal(new Vector3(0f, 1000f, 0f), GameObject.Find("Canvas_Invitation/Panel_1").transform.localPosition);
+        Assert.Equal(new Vector3(0f, 1000f, 0f), GameObject.Find("Canvas_Invitation/Panel_2").transform.localPosition);
+
+        Host.Click("Canvas/MainPanel/Settings");
+        Host.Click("Canvas/SettingsPanel/Invitation");
+        Host.Click("Canvas_Invitation/More");
         Engine.Step(0.3f);
         Assert.Equal("You have 3 invitations!", Text("Canvas_Invitation/Panel_2/Text"));
         Host.Click("Canvas_Invitation/Panel_2/Show");
@@ -155,6 +165,7 @@ public class OnlineTests : GameTest
     [Fact]
     public void AChallengePausesLevel1AndClosingEitherPanelResumesIt()
     {
+        GlobalVariables.SetBool("invitation", true);
         Load("MainMenu");
         Load("level1");
         Host.Click("Canvas_Invitation/Test");
@@ -173,6 +184,12 @@ public class OnlineTests : GameTest
         Engine.Step(1.5f);
         Assert.False(PauseGame.instance.isPaused);
         Assert.Equal(1f, Time.timeScale);
+
+        // Closed before the pause's delay: the pending freeze is cancelled.
+        Host.Click("Canvas_Invitation/Test");
+        Host.Click("Canvas_Invitation/Panel_1/Close");
+        Engine.Step(1.5f);
+        Assert.Equal(1f, Time.timeScale);
     }
 
     // J27: the invited match's player in "Main".
@@ -183,12 +200,12 @@ public class OnlineTests : GameTest
         Load("Main");
         Slider lives = GameObject.Find("Canvas/Lives").GetComponent<Slider>();
         PlayerHP player = PlayerHP.Instance;
-        player.TakeDamage(2f);
+        Host.Click("Opponent/Hit");
         Assert.Equal(0.5f, lives.value);
-        player.TakeDamage(2f);
+        Host.Click("Opponent/Hit");
         Assert.Equal(0f, lives.value);
 
-        player.Call_Dead_INET();
+        Host.Click("Opponent/Kill");
         Assert.Equal("1", Text("Canvas/ScoreOne"));
         Assert.False(player.body_rgd.isKinematic);
         Assert.All(player.rgd_bodies, b => Assert.False(b.freezeRotation));

@@ -6,7 +6,8 @@ using UnityEngine.UI;
 // Scene "Online": the online viking duel. "Network" is this device's NetworkMgr; "Opponent" is the other
 // player's device, a second NetworkMgr of the same process (Canvas/Opponent and Canvas/OpponentDisconnect are its
 // buttons).
-// Scene "Main": the invited match's player and HUD; "Opponent" is the other peer's message hub.
+// Scene "Main": the invited match's player and HUD; "Opponent" is the other peer's message hub (Opponent/Hit and
+// Opponent/Kill are its device's buttons).
 // The persistent challenge invitation overlay "Canvas_Invitation" of every scene.
 // Prefabs: the two net vikings, the net axes and helmets.
 public static partial class Host
@@ -91,7 +92,9 @@ public static partial class Host
             ui.score_two_text = Label("ScoreTwo", canvas, "0");
 
             Game_Send_Massage_Controller messages = Add<Game_Send_Massage_Controller>("Messages");
-            Add<Game_Send_Massage_Controller>("Opponent");
+            Game_Send_Massage_Controller opponent = Add<Game_Send_Massage_Controller>("Opponent");
+            Button("Hit", opponent.transform, () => opponent.Send_Massage(Game_Send_Massage_Controller.Massage.Hit, 2f));
+            Button("Kill", opponent.transform, () => opponent.Send_Massage(Game_Send_Massage_Controller.Massage.Dead));
             GameObject player = Go("Player", null, typeof(Game_PlayerSender));
             player.GetComponent<Game_PlayerSender>().massage_controller = messages;
             Go("head", player.transform, typeof(Rigidbody2D));
@@ -195,7 +198,7 @@ public static partial class Host
         return helmet;
     }
 
-    /// <summary>The challenge overlay: panel_1 a named challenge (Play, Close), panel_2 a count (Show, Close); Test shows one.</summary>
+    /// <summary>The challenge overlay: panel_1 a named challenge (Play, Close), panel_2 a count (Show, Close); Test and More show them as the platform would.</summary>
     static partial void BuildInvitationOverlay()
     {
         GameObject overlay = Go("Canvas_Invitation", null, typeof(Canvas), typeof(AudioSource));
@@ -219,5 +222,6 @@ public static partial class Host
         Field("Wait_plashka", wait);
         Field("Panel_Blocker", blocker);
         Button("Test", overlay.transform, c.test);
+        Button("More", overlay.transform, () => c.Show_More_invitation(true, 3));
     }
 }
