@@ -8,9 +8,11 @@ using Xunit;
 public class OnlineTests : GameTest
 {
     /// <summary>Scene "Online": this device hosts (Canvas/Match), then the other device finds and joins the match.</summary>
-    void HostAndJoin()
+    void HostAndJoin(bool ready = true)
     {
         Load("Online");
+        // Not ready: as after an earlier match of this scene, the joined client sends no ready and stays in the lobby.
+        Timer_K.connectedTwoPlayer = !ready;
         Host.Click("Canvas/Match");
         Engine.Step(0.1f);
         Host.Click("Canvas/Opponent");
@@ -40,33 +42,39 @@ public class OnlineTests : GameTest
         Engine.Step(2.5f);
         Assert.False(two);
         Assert.NotNull(Net("Player_Two_Net"));
+        // The same drag kills the respawned player two: the view stays flipped.
+        Host.Drag(new Vector2(500f, 400f), new Vector2(700f, 358f), 0.5f);
+        Engine.Step(3.2f);
+        Assert.Equal("2", Text("Canvas/ScoreOne"));
+        Assert.True(Camera.main.orthographicSize < 0f);
 
-        Engine.Step(16.5f);
+        Engine.Step(12.8f);
         Assert.True(GameObject.Find("Canvas/WinnerOne"));
         Engine.Step(5f);
         Assert.Equal("You Won!", Text("Canvas/GameOver/Text"));
+        // Both managers know the match started: the client plays past the lobby's timeout.
+        Engine.Step(13f);
+        Assert.DoesNotContain("Join game timeout", log);
+        Assert.Equal("PLAYING_AS_CLIENT", Host.Show("Opponent", "state"));
+        Assert.False(GameObject.Find("Canvas/EnemyLeft"));
     }
 
     [Fact]
-    public void OpponentLeavingMakesTheHostWinAndFreesItsSeatThenTheHostDropsTheMatch()
+    public void OpponentLeavingDuringTheMatchMakesTheHostDropItAndGoToTheDisconnectedScene()
     {
         HostAndJoin();
         Host.Click("Canvas/OpponentDisconnect");
-        Engine.Step(2.1f);
-        Assert.Equal("You Won!", Text("Canvas/GameOver/Text"));
-        Assert.Null(Net("Player_Two_Net"));
-        Assert.Equal(1, NetworkMatch.matches.Single().currentSize);
-
-        Host.Click("Canvas/Disconnect");
+        Assert.Contains("Transitioning from PLAYING_AS_HOST to CLIENT_DISCONNECTED_IN_GAME", log);
+        Assert.Equal("DISCONNECTED", Host.Show("Opponent", "state"));
         Engine.Step(0.1f);
         Assert.Empty(NetworkMatch.matches);
-        Assert.Equal("DISCONNECTED", Text("Canvas/NetworkStateText"));
+        Assert.Equal("MainMenu", Engine.ActiveScene);
     }
 
     [Fact]
     public void JoinedLobbyThatTimesOutDropsTheMatchAndLooksForANewOne()
     {
-        HostAndJoin();
+        HostAndJoin(false);
         Engine.Step(41f);
         Assert.Contains("Join game timeout", log);
         Assert.Contains(log, l => l.StartsWith("Skipping blacklisted match"));
@@ -76,7 +84,7 @@ public class OnlineTests : GameTest
     [Fact]
     public void JoinedLobbyWithFewerThanTwoPlayersDropsTheMatchAndLooksForANewOne()
     {
-        HostAndJoin();
+        HostAndJoin(false);
         Object.Destroy(Net("Player_One_Net"));
         Engine.Step(5.1f);
         Assert.DoesNotContain("Join game timeout", log);
@@ -119,6 +127,7 @@ public class OnlineTests : GameTest
     [Fact]
     public void AcceptingANamedChallengeLoadsMainWithTheInvitationFlags()
     {
+        GlobalVariables.SetBool("invitation", true);
         Load("MainMenu");
         Canvas_Invitation_Controller.Instance.Show_Canvas_invitation(true, "PlayerNameLong1");
         Engine.Step(0.3f);
@@ -129,14 +138,23 @@ public class OnlineTests : GameTest
         Assert.Equal("Main", Engine.ActiveScene);
         Assert.True(Status_Scene.Inst.status_order_invitation && Status_Scene.Inst.status_create_inv_native_rezult);
         Assert.Single(Object.FindObjectsOfType<Canvas_Invitation_Controller>());
-        Assert.Equal("Canvas_Invitation/Wait: active", Text("Canvas_Invitation/Wait"));
+        // The invited match's hub is up: the wait plate and blocker are gone.
+        Assert.False(GameObject.Find("Canvas_Invitation/Wait") || GameObject.Find("Canvas_Invitation/Blocker"));
     }
 
     [Fact]
-    public void ShowingTheInvitationsCountLoadsMain()
+    public void WithInvitationsOnInTheSettingsTheInvitationsCountShowsAndLoadsMain()
     {
         Load("MainMenu");
-        Canvas_Invitation_Controller.Instance.Show_More_invitation(true, 3);
+        Host.Click("Canvas_Invitation/Test");
+        Host.Click("Canvas_Invitation/More");
+        Engine.Step(0.3f);
+        Assert.Equal(new Vector3(0f, 1000f, 0f), GameObject.Find("Canvas_Invitation/Panel_1").transform.localPosition);
+        Assert.Equal(new Vector3(0f, 1000f, 0f), GameObject.Find("Canvas_Invitation/Panel_2").transform.localPosition);
+
+        Host.Click("Canvas/MainPanel/Settings");
+        Host.Click("Canvas/SettingsPanel/Invitation");
+        Host.Click("Canvas_Invitation/More");
         Engine.Step(0.3f);
         Assert.Equal("You have 3 invitations!", Text("Canvas_Invitation/Panel_2/Text"));
         Host.Click("Canvas_Invitation/Panel_2/Show");
@@ -147,6 +165,7 @@ public class OnlineTests : GameTest
     [Fact]
     public void AChallengePausesLevel1AndClosingEitherPanelResumesIt()
     {
+        GlobalVariables.SetBool("invitation", true);
         Load("MainMenu");
         Load("level1");
         Host.Click("Canvas_Invitation/Test");
@@ -165,6 +184,12 @@ public class OnlineTests : GameTest
         Engine.Step(1.5f);
         Assert.False(PauseGame.instance.isPaused);
         Assert.Equal(1f, Time.timeScale);
+
+        // Closed before the pause's delay: the pending freeze is cancelled.
+        Host.Click("Canvas_Invitation/Test");
+        Host.Click("Canvas_Invitation/Panel_1/Close");
+        Engine.Step(1.5f);
+        Assert.Equal(1f, Time.timeScale);
     }
 
     // J27: the invited match's player in "Main".
@@ -175,12 +200,12 @@ public class OnlineTests : GameTest
         Load("Main");
         Slider lives = GameObject.Find("Canvas/Lives").GetComponent<Slider>();
         PlayerHP player = PlayerHP.Instance;
-        player.TakeDamage(2f);
+        Host.Click("Opponent/Hit");
         Assert.Equal(0.5f, lives.value);
-        player.TakeDamage(2f);
+        Host.Click("Opponent/Hit");
         Assert.Equal(0f, lives.value);
 
-        player.Call_Dead_INET();
+        Host.Click("Opponent/Kill");
         Assert.Equal("1", Text("Canvas/ScoreOne"));
         Assert.False(player.body_rgd.isKinematic);
         Assert.All(player.rgd_bodies, b => Assert.False(b.freezeRotation));
