@@ -78,7 +78,7 @@ public partial class AimTips : MonoBehaviour
                 }
                 else
                 {
-                    CreateTrajectoryPoints(false);
+                    CreateTrajectoryPoints(true);
                 }
             
 		}

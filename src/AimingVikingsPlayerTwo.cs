@@ -227,7 +227,7 @@ public partial class AimingVikingsPlayerTwo : MonoBehaviour
     {
         spear.SetActive(false);
         spearInstance = Instantiate(power_bullet, arrow.transform.position, arrow.transform.rotation);
-        force = directionVector * (vDistance.magnitude * power);
+        force = -directionVector * (vDistance.magnitude * power);
         spearInstance.GetComponent<Rigidbody2D>().AddForce(force);
 
         spearInstance.GetComponentInChildren<AxeController>().player = 2;

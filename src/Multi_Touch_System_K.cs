@@ -59,7 +59,7 @@ public partial class Multi_Touch_System_K : MonoBehaviour
                     {
                         if (AimingVikingsPlayerOne.Instance.is_Dead)
                         {
-                            return;
+                            continue;
                         }
                         if (!AimingVikingsPlayerOne.Instance.isAiming)
                         {
@@ -71,7 +71,7 @@ public partial class Multi_Touch_System_K : MonoBehaviour
                     {
                         if (AimingVikingsPlayerTwo.Instance.is_Dead)
                         {
-                            return;
+                            continue;
                         }
                         if (!AimingVikingsPlayerTwo.Instance.isAiming)
                         {
@@ -86,27 +86,27 @@ public partial class Multi_Touch_System_K : MonoBehaviour
                     Vector3 pos = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
                     pos2 = new Vector2(pos.x, pos.y);
 
-                    if (pos1.x > pos2.x)
+                    if (pos1.x < 0)
                     {
                         if (AimingVikingsPlayerOne.Instance.is_Dead)
                         {
-                            return;
+                            continue;
                         }
                         if (!AimingVikingsPlayerOne.Instance.isAiming)
                         {
-                            return;
+                            continue;
                         }
                         AimingVikingsPlayerOne.Instance.RotateAimingBlog(pos1, pos2);
                     }
-                    else if (pos1.x < pos2.x)
+                    else if (pos1.x > 0)
                     {
                         if (AimingVikingsPlayerTwo.Instance.is_Dead)
                         {
-                            return;
+                            continue;
                         }
                         if (!AimingVikingsPlayerTwo.Instance.isAiming)
                         {
-                            return;
+                            continue;
                         }
                         AimingVikingsPlayerTwo.Instance.RotateAimingBlog(pos1, pos2);
                     }
@@ -114,28 +114,28 @@ public partial class Multi_Touch_System_K : MonoBehaviour
                 //отпускание 1
                 if (Input.GetTouch(i).phase == TouchPhase.Ended)
                 {
-                    if (pos1.x > pos2.x)
+                    if (pos1.x < 0)
                     {
                         if (AimingVikingsPlayerOne.Instance.is_Dead)
                         {
-                            return;
+                            continue;
                         }
                         if (!AimingVikingsPlayerOne.Instance.isAiming)
                         {
-                            return;
+                            continue;
                         }
                         AimingVikingsPlayerOne.Instance.isAiming = false;
                         AimingVikingsPlayerOne.Instance.LaunchSpear();
                     }
-                    else if (pos1.x < pos2.x)
+                    else if (pos1.x > 0)
                     {
                         if (AimingVikingsPlayerTwo.Instance.is_Dead)
                         {
-                            return;
+                            continue;
                         }
                         if (!AimingVikingsPlayerTwo.Instance.isAiming)
                         {
-                            return;
+                            continue;
                         }
                         AimingVikingsPlayerTwo.Instance.isAiming = false;
                         AimingVikingsPlayerTwo.Instance.LaunchSpear();
@@ -160,7 +160,7 @@ public partial class Multi_Touch_System_K : MonoBehaviour
                     {
                         if (AimingVikingsPlayerOne.Instance.is_Dead)
                         {
-                            return;
+                            continue;
                         }
                         if (!AimingVikingsPlayerOne.Instance.isAiming)
                         {
@@ -172,7 +172,7 @@ public partial class Multi_Touch_System_K : MonoBehaviour
                     {
                         if (AimingVikingsPlayerTwo.Instance.is_Dead)
                         {
-                            return;
+                            continue;
                         }
                         if (!AimingVikingsPlayerTwo.Instance.isAiming)
                         {
@@ -187,27 +187,27 @@ public partial class Multi_Touch_System_K : MonoBehaviour
                     Vector3 pos = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
                     pos4 = new Vector2(pos.x, pos.y);
 
-                    if (pos3.x > pos4.x)
+                    if (pos3.x < 0)
                     {
                         if (AimingVikingsPlayerOne.Instance.is_Dead)
                         {
-                            return;
+                            continue;
                         }
                         if (!AimingVikingsPlayerOne.Instance.isAiming)
                         {
-                            return;
+                            continue;
                         }
                         AimingVikingsPlayerOne.Instance.RotateAimingBlog(pos3, pos4);
                     }
-                    else if (pos3.x < pos4.x)
+                    else if (pos3.x > 0)
                     {
                         if (AimingVikingsPlayerTwo.Instance.is_Dead)
                         {
-                            return;
+                            continue;
                         }
                         if (!AimingVikingsPlayerTwo.Instance.isAiming)
                         {
-                            return;
+                            continue;
                         }
                         AimingVikingsPlayerTwo.Instance.RotateAimingBlog(pos3, pos4);
                     }
@@ -216,28 +216,28 @@ public partial class Multi_Touch_System_K : MonoBehaviour
                 //отпускание 2
                 if (Input.GetTouch(i).phase == TouchPhase.Ended)
                 {
-                    if (pos3.x > pos4.x)
+                    if (pos3.x < 0)
                     {
                         if (AimingVikingsPlayerOne.Instance.is_Dead)
                         {
-                            return;
+                            continue;
                         }
                         if (!AimingVikingsPlayerOne.Instance.isAiming)
                         {
-                            return;
+                            continue;
                         }
                         AimingVikingsPlayerOne.Instance.isAiming = false;
                         AimingVikingsPlayerOne.Instance.LaunchSpear();
                     }
-                    else if (pos3.x < pos4.x)
+                    else if (pos3.x > 0)
                     {
                         if (AimingVikingsPlayerTwo.Instance.is_Dead)
                         {
-                            return;
+                            continue;
                         }
                         if (!AimingVikingsPlayerTwo.Instance.isAiming)
                         {
-                            return;
+                            continue;
                         }
                         AimingVikingsPlayerTwo.Instance.isAiming = false;
                         AimingVikingsPlayerTwo.Instance.LaunchSpear();

@@ -3,8 +3,8 @@
  * and an aim angle, and tilts the head and body to match. LaunchSpear starts the throw animation.
  * LaunchSimpleSpear spawns the selected spear prefab and pushes it along the aim direction.
  * can_throw_spear gates throwing, and Update sets it back to true whenever the animator is not in
- * jump or crouch. Dodge plays those animations behind a short timeJump cooldown. KillPlayer drops
- * the held spear and awards the opponent a point.
+ * jump, crouch or the throw. Dodge plays jump or crouch behind a short timeJump cooldown.
+ * KillPlayer drops the held spear and awards the opponent a point.
  */
 using UnityEngine;
 using DG.Tweening;
@@ -69,8 +69,9 @@ public partial class Viking_One_Player : MonoBehaviour
 		if (startTimerJump)
 			timeJump += Time.deltaTime;
 
-		// While a jump or crouch plays, this returns early, so the dodge timer stays stopped.
-		if (anim.GetCurrentAnimatorStateInfo(0).IsName("jump") || anim.GetCurrentAnimatorStateInfo(0).IsName("crouch"))
+		// While a jump or crouch plays, this returns early, so the dodge timer stays stopped; while
+		// the throw plays, throwing stays blocked until ShowSpear.
+		if (anim.GetCurrentAnimatorStateInfo(0).IsName("jump") || anim.GetCurrentAnimatorStateInfo(0).IsName("crouch") || anim.GetCurrentAnimatorStateInfo(0).IsName("throw_spear"))
 			return;
 
 		startTimerJump = true;

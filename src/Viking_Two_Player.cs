@@ -2,9 +2,9 @@
  * Drives one duelling fighter. A drag between two points sets throw power and an aim angle, which
  * turns the head and body and fixes the throw direction. LaunchSpear starts the throw animation,
  * and LaunchSimpleSpear spawns the flying spear while hiding the held one. Dodge plays jump or
- * crouch. Update blocks aiming during those states and allows it again afterwards. KillPlayer
- * stops the animator, drops the held spear and scores for "one". The trailing class only carries
- * data about a slice through a 2D collider.
+ * crouch. Update blocks aiming during those states and the throw, and allows it again
+ * afterwards. KillPlayer stops the animator, drops the held spear and scores for "one". The
+ * trailing class only carries data about a slice through a 2D collider.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -70,10 +70,11 @@ public partial class Viking_Two_Player : MonoBehaviour {
 			timeJump += Time.deltaTime;
 		}
 		
-		// Blocks the throw re-enable while a dodge animation plays. In any other state, throwing
-		// is allowed again and the dodge timer runs every frame.
+		// Blocks the throw re-enable while a dodge or the throw animation plays. In any other state,
+		// throwing is allowed again and the dodge timer runs every frame.
 		if (anim.GetCurrentAnimatorStateInfo(0).IsName("jump") || 
-			anim.GetCurrentAnimatorStateInfo(0).IsName("crouch"))
+			anim.GetCurrentAnimatorStateInfo(0).IsName("crouch") ||
+			anim.GetCurrentAnimatorStateInfo(0).IsName("throw_spear"))
 		{
 			return;
 		}

@@ -63,6 +63,45 @@ public class VikingDuelTests : GameTest
 
     static void Kill(Component viking) { viking.GetComponent<PlayerHPD>().TakeDamage(1000f); }
 
+    /// <summary>A finger put down at one screen point and moved to another, left down.</summary>
+    static void Press(int finger, Vector2 from, Vector2 to)
+    {
+        Engine.Touch(finger, from);
+        Engine.Step(Engine.FrameTime);
+        Engine.Touch(finger, to);
+        Engine.Step(Engine.FrameTime);
+    }
+
+    static void Lift(int finger)
+    {
+        Engine.Release(finger);
+        Engine.Step(Engine.FrameTime);
+    }
+
+    [Fact]
+    public void AFingerAimsOnlyTheVikingOnItsHalfWhicheverWayItMovesAndTheOtherFingerGoesOn()
+    {
+        LoadDuel();
+        AimingVikingsPlayerOne one = AimingVikingsPlayerOne.Instance;
+        AimingVikingsPlayerTwo two = AimingVikingsPlayerTwo.Instance;
+        Press(1, new Vector2(980f, 300f), new Vector2(1080f, 250f));
+        float aim = two.angle;
+        Press(0, new Vector2(300f, 300f), new Vector2(400f, 300f));
+        Assert.Equal(aim, two.angle);
+        Lift(0);
+        Assert.False(one.isAiming);
+        Engine.Touch(0, new Vector2(300f, 300f));
+        Engine.Step(Engine.FrameTime);
+        Lift(0);
+        Assert.True(two.isAiming);
+        Assert.False(one.isAiming);
+        Kill(one);
+        Press(0, new Vector2(300f, 300f), new Vector2(200f, 300f));
+        Engine.Touch(0, new Vector2(250f, 300f));
+        Lift(1);
+        Assert.False(two.isAiming);
+    }
+
     /// <summary>Player one's (e_arrow) or player two's (Arrow) axe, dropped from above onto a point, blade or handle first.</summary>
     static void DropAxe(string tag, Vector2 onto, bool handleFirst = false)
     {
@@ -71,6 +110,19 @@ public class VikingDuelTests : GameTest
         if (handleFirst) axe.transform.Find("axe").localRotation = Quaternion.Euler(0f, 0f, 180f);
         Engine.Step(1f);
         Object.Destroy(axe);
+    }
+
+    [Fact]
+    public void WithTheAimingTipSetOnTheDuelsAimShowsItsHint()
+    {
+        Load("MainMenu");
+        Host.Click("Canvas/MainPanel/Settings");
+        Host.Click("Canvas/SettingsPanel/AimingTip");
+        LoadDuel();
+        Press(0, new Vector2(300f, 300f), new Vector2(200f, 250f));
+        GameObject dot = GameObject.Find("AimTips").GetComponent<AimTips>().trajectoryPoints[0];
+        Assert.True(dot.activeSelf);
+        Assert.Equal(1f, dot.GetComponent<SpriteRenderer>().color.a);
     }
 
     [Fact]
@@ -178,10 +230,12 @@ public class VikingDuelTests : GameTest
         viking.body = Host.Go("body", go.transform).transform;
         viking.spear = Host.Go("spear", go.transform);
         viking.spears = new[] { Resources.Load<GameObject>("Prefabs/Axe/axe_0") };
-        viking.spear_throw_anim = new AnimationClip();
+        viking.spear_throw_anim = new AnimationClip { length = 1f };
         Engine.Step(0.1f);
         viking.RotateAimingBlog(Vector3.zero, new Vector3(-2f * side, -2f));
         Assert.Equal((360f + 45f * side) % 360f, viking.body.eulerAngles.z, 2);
+        viking.LaunchSpear();
+        Engine.Step(0.3f);
         viking.LaunchSpear();
         Engine.Step(0.3f);
         Vector2 velocity = Object.FindObjectsOfType<AxeController>().Single().rgb.velocity;
