@@ -21,7 +21,7 @@ public class Bonus_Spawn_Controller_K : MonoBehaviour
     {
         // ChangePosition and OnComplete fire together when the delay ends; OnComplete starts a new
         // delay, so the cycle repeats for as long as this object lives.
-        DOVirtual.DelayedCall(Random.Range(30, 45), ChangePosition, false).OnComplete(() => //"Перезарядка" 30-45 секунд
+        DOVirtual.DelayedCall(Random.Range(30, 45), ChangePosition, false).SetLink(gameObject).OnComplete(() => //"Перезарядка" 30-45 секунд
         {
             ActivateBonus();
         });

@@ -37,6 +37,7 @@ namespace DG.Tweening
         public Tween SetLoops(int count) { loops = count == 0 ? 1 : count; return this; }
         public Tween SetDelay(float seconds) { delay = seconds; return this; }
         public Tween OnComplete(TweenCallback action) { onComplete = action; return this; }
+        public Tween SetLink(GameObject gameObject) { target = gameObject; return this; }   // killed when the object is destroyed
 
         public void Kill(bool complete = false)
         {

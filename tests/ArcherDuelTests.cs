@@ -71,6 +71,7 @@ public class ArcherDuelTests : GameTest
     public void ShootingTheBonusGivesTheShooterSpecialArrowsOrAShield()
     {
         Engine.Step(0.5f);
+        GameObject bonus = GameObject.Find("Bonus");
         Host.Drag(One, One - new Vector2(52f, 52f), 0.3f);
         Engine.Step(1f);
         Assert.Equal("Bonus: not active", Host.Show("Bonus", null));
@@ -79,6 +80,9 @@ public class ArcherDuelTests : GameTest
         bool shield = shields.Energy_Shield.GetComponent<Energy_Shield_K>().is_active || shields.FLying_Shield.activeSelf
             || shields.Bow_Shield.GetComponent<Bow_Shield_K>().is_active;
         Assert.True(arrows ^ shield);
+        Load("MainMenu");
+        Engine.Step(45f);
+        Assert.False(bonus.activeSelf);
     }
 
     [Fact]
