@@ -154,6 +154,7 @@ public class Arrrow_Controller_K : MonoBehaviour
 
                     GameObject m = Instantiate(mini_explosion, hits[i].point, transform.rotation);
                     Destroy(m, 0.04f);
+                    Destroy(gameObject, 4f);
                     break;
                 }
             }

@@ -15,6 +15,7 @@ public class Bow_Shield_K : MonoBehaviour
     public AudioClip[] impact_sounds;
 
     private SpriteRenderer spr;
+    private Tween deactivation;
 
     public string PlayerName;
 
@@ -29,9 +30,10 @@ public class Bow_Shield_K : MonoBehaviour
         transform.DOScale(1, .3f).SetEase(Ease.OutBack);
         is_active = true;
 
-        // Deactivate is scheduled life_time seconds after each call, so a second activation does
-        // not cancel the first timer.
-        DOVirtual.DelayedCall(life_time, () =>
+        // Deactivate is scheduled life_time seconds after the last call; a second activation
+        // cancels the first timer.
+        if (deactivation != null) deactivation.Kill();
+        deactivation = DOVirtual.DelayedCall(life_time, () =>
         {
             Deactivate();
         });

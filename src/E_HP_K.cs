@@ -211,6 +211,7 @@ public class E_HP_K : MonoBehaviour
     void BurnEnemy()
     {
         current_state = states.on_fire;
+        Destroy(poison);
         if (transform.GetComponent<Player_Aiming_K>())
         {
             birning_time = Current_Weapon_Player_One_K.instance.fire_damage_duration;
@@ -241,6 +242,7 @@ public class E_HP_K : MonoBehaviour
     void FreezeEnemy()
     {
         current_state = states.frozen;
+        Destroy(poison);
 
         if (transform.GetComponent<Player_Aiming_K>())
         {
@@ -323,6 +325,7 @@ public class E_HP_K : MonoBehaviour
             poisoning_time = Current_Weapon_Player_Two_K.instance.poison_damage_duration;
         }
 
+        Destroy(poison);
         poison = Instantiate(Effects.instance.poison_effect, body_trs.position, body_trs.rotation, body_trs);
     }
     

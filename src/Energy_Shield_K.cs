@@ -11,6 +11,7 @@ public class Energy_Shield_K : MonoBehaviour
     public ParticleSystem collition_effect;
     public AudioClip[] impact_sounds;
     public string PlayerName;
+    Tween deactivation;
 
 
     void Start()
@@ -26,7 +27,8 @@ public class Energy_Shield_K : MonoBehaviour
         transform.DOScale(1f, 0.3f).SetEase(Ease.OutBounce);
         is_active = true;
 
-        DOVirtual.DelayedCall(life, () => { Deactivate(); }, false);
+        if (deactivation != null) deactivation.Kill();
+        deactivation = DOVirtual.DelayedCall(life, () => { Deactivate(); }, false);
     }
 
     public void Deactivate()

@@ -60,7 +60,7 @@ public partial class PlayerAimingD : MonoBehaviour
         bowstring.SetPosition(2, new Vector3(-0.4f, -1.38f, 0f));
 
         float edge_1 = Mathf.Abs(R_arm.transform.position.x - L_arm.transform.position.x);
-        float edge_2 = Mathf.Abs(transform.TransformPoint(L_arm.transform.position).x - transform.TransformPoint(bow_point.transform.position).x);
+        float edge_2 = Mathf.Abs(L_arm.transform.position.x - bow_point.transform.position.x);
         k = edge_1 / edge_2;
 
         current_arrow_holding_time = base_arrow_holding_time;
@@ -211,6 +211,8 @@ public partial class PlayerAimingD : MonoBehaviour
     {
         if (power < 71)
         {
+            arrow.SetActive(false);
+            arrow_is_active = false;
             return;
         }
 

@@ -87,14 +87,14 @@ public partial class PlayerEquipmentTwoPlayersMode : MonoBehaviour
         }
         // Reverse
         shield.GetComponent<Shield_Controller_Viking>().sizeShield.x *= -1;
-        shield.transform.localRotation = new Quaternion (0, 0, 0, 0);
+        shield.transform.localRotation = Quaternion.identity;
         shield.GetComponent<DetectPlayer>().IdPlayer = detectPlayerId;
     }
 
     void AddEquipmentBonus ()
     {
         if (SingleGameController_1.instance != null) {
-            SingleGameController_1.instance.is_helmet_on_player = true;
+            SingleGameController_1.instance.is_helmet_on_player = PlayerInventory.current_helmet_id != 0;
 
             if (PlayerInventory.current_helmet_id == 16) {
                 SingleGameController_1.instance.use_helmet_with_gold_bonus = true;
