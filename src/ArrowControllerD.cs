@@ -265,7 +265,7 @@ public class ArrowControllerD : MonoBehaviour {
       {
         continue;
       }
-        if (hit.collider.tag == "Arrow" || hit.collider.tag == "e_arrow")
+        if ((hit.collider.tag == "Arrow" || hit.collider.tag == "e_arrow") && (bool)hit.collider.GetComponent<AxeController>())
           ImpactWithAxe(hit);
     }
   }

@@ -676,7 +676,7 @@ public class AxeController : MonoBehaviour
         yield return new WaitForSeconds(0.01f);
         if (isStack)
         {
-            yield return null;
+            yield break;
         }
 
         if (pl.GetComponent<DetectPlayer>())

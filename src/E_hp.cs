@@ -178,6 +178,8 @@ public class E_hp : MonoBehaviour
             birning_time = CurrentWeapon.instance.fire_damage_duration;
             return;
         }
+        if (current_state == states.frozen)
+            UnFreezeEnemy();
         current_state = states.on_fire;
         birning_time = CurrentWeapon.instance.fire_damage_duration;
     }
@@ -187,6 +189,8 @@ public class E_hp : MonoBehaviour
         if (current_state == states.on_fire)
             return;
 
+        if (current_state == states.frozen)
+            UnFreezeEnemy();
         current_state = states.on_fire;
         birning_time = CurrentWeapon.instance.fire_damage_duration;
         Instantiate(Effects.instance.instantly_burn_fire, body_trs.position, body_trs.rotation, body_trs);
@@ -274,7 +278,7 @@ public class E_hp : MonoBehaviour
         if (isDead)
             return;
 
-        if (current_state == states.poisoned)
+        if (current_state == states.poisoned || current_state == states.frozen)
             return;
         current_state = states.poisoned;
         poisoning_time = CurrentWeapon.instance.poison_damage_duration;

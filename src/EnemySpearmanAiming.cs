@@ -1,5 +1,5 @@
 /*
- * Runs an enemy's repeating throw at the player. StartShooting waits 1 to 2 seconds, then
+ * Runs an enemy's repeating throw at the player. StartShooting waits minShotDelay to maxShotDelay, then
  * FindAngleAndPower picks a random launch angle and solves the speed a projectile under gravity
  * 9.81 needs to reach the target. Rotate then turns the body to that angle over 0.3 seconds.
  * LaunchSpear fires the throw animation, and LaunchSimpleSpear spawns the flying spear with a
@@ -62,7 +62,7 @@ public partial class EnemySpearmanAiming : MonoBehaviour
         }
 
         time_between_shots = UnityEngine.Random.Range(minShotDelay, maxShotDelay);
-        Invoke("FindAngleAndPower", UnityEngine.Random.Range(1f, 2f));
+        Invoke("FindAngleAndPower", time_between_shots);
     }
 
     void FindAngleAndPower()
@@ -153,7 +153,7 @@ public partial class EnemySpearmanAiming : MonoBehaviour
         {
             head.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
         }
-        else if (angle > 25)
+        else if (angle >= 25)
         {
             head.rotation = Quaternion.AngleAxis(25, Vector3.forward);
         }

@@ -77,7 +77,7 @@ public class EquipOnPlayer : MonoBehaviour
         shield = Instantiate(Resources.Load<GameObject>("Prefabs/Shield/shield_" + PlayerInventory.current_shield_id));
         shield.transform.parent = player_aiming_spear_0.shieldController.transform;
         shield.transform.localPosition = new Vector3(0f,0f,0f);
-        shield.transform.localRotation = new Quaternion(0f, 0f, 0, 0);
+        shield.transform.localRotation = Quaternion.identity;
     }
 
     void PutHatOnHead(int hat_id)

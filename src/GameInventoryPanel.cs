@@ -54,7 +54,7 @@ public class GameInventoryPanel : MonoBehaviour
 
     public void SaveCoinsCount()
     {
-        if (PlayerInventory.money_count != money_count + money_count_offset) {
+        if (money_count + money_count_offset != 0) {
             PlayerInventory.money_count += money_count + money_count_offset;
             PlayerPrefs.SetInt("money_count", PlayerInventory.money_count);
         }

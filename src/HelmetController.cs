@@ -29,7 +29,7 @@ public class HelmetController : MonoBehaviour
         {
             if (GlobalVariables.sound)
             {
-                AudioSource.PlayClipAtPoint(impact_sounds[Random.Range(0, impact_sounds.Length)], Vector3.zero);
+                AudioSource.PlayClipAtPoint(knock_down_sound, Vector3.zero);
             }
 
             transform.SetParent(null);

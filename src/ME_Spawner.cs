@@ -17,7 +17,7 @@ public class ME_Spawner : MonoBehaviour {
 	}
 
 	public void SpawnNewEnemy(bool is_left_enemy) {
-		DOVirtual.DelayedCall(2f, () => Spawn(is_left_enemy));
+		DOVirtual.DelayedCall(2f, () => Spawn(is_left_enemy)).SetLink(gameObject);
 	}
 
 	void Spawn(bool is_left_enemy) {

@@ -65,7 +65,7 @@ public partial class PlayerAimingBow : MonoBehaviour
         bowstring.SetPosition(1, new Vector3(-0.4f, -0.1f, 0));
         bowstring.SetPosition(2, new Vector3(-0.4f, -1.38f, 0));
         float dlina_krajnego_zvena = Mathf.Abs(R_arm.transform.position.x - L_arm.transform.position.x);
-        float dlina_sredinnogo_zvena = Mathf.Abs(transform.TransformPoint(L_arm.transform.position).x - transform.TransformPoint(bow_point.transform.position).x);
+        float dlina_sredinnogo_zvena = Mathf.Abs(L_arm.transform.position.x - bow_point.transform.position.x);
         k = dlina_krajnego_zvena / dlina_sredinnogo_zvena;
         current_arrow_holding_time = base_arrow_holding_time;
         second_current_arrow_holding_time = second_base_arrow_holding_time;
@@ -133,7 +133,7 @@ public partial class PlayerAimingBow : MonoBehaviour
         {
             head.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
         }
-        else if (angle > 25)
+        else if (angle >= 25)
         {
             head.rotation = Quaternion.AngleAxis(25, Vector3.forward);
         }

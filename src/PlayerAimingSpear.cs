@@ -116,7 +116,7 @@ public partial class PlayerAimingSpear : MonoBehaviour
         {
             head.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
         }
-        else if (angle > 25)
+        else if (angle >= 25)
         {
             head.rotation = Quaternion.AngleAxis(25, Vector3.forward);
         }
@@ -126,7 +126,7 @@ public partial class PlayerAimingSpear : MonoBehaviour
         }
         if (angle > 65)
         {
-            body.rotation = Quaternion.AngleAxis(35, Vector3.forward);
+            body.rotation = Quaternion.AngleAxis(65, Vector3.forward);
         }
         else if (angle < -60)
         {

@@ -95,7 +95,7 @@ public partial class PlayerEquipment : MonoBehaviour
         shield = (GameObject)Instantiate(Resources.Load<GameObject>("Prefabs/Shield/shield_" + PlayerInventory.current_shield_id));
         shield.transform.parent = player_aiming_spear.shieldController.transform;
         shield.transform.localPosition = new Vector3(-2.33f, -0.17f, 0);
-        shield.transform.localRotation = new Quaternion(0, 0, 0, 0);
+        shield.transform.localRotation = Quaternion.identity;
         shield.GetComponent<DetectPlayer>().IdPlayer = detectPlayerId;
     }
 
@@ -103,7 +103,7 @@ public partial class PlayerEquipment : MonoBehaviour
     {
         if (SingleGameController_1.instance != null)
         {
-            SingleGameController_1.instance.is_helmet_on_player = true;
+            SingleGameController_1.instance.is_helmet_on_player = PlayerInventory.current_helmet_id != 0;
 
             if (PlayerInventory.current_helmet_id == 16)
             {

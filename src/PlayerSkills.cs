@@ -47,7 +47,7 @@ public class PlayerSkills : MonoBehaviour
         if (!GlobalVariables.player_potision)
         {
             //  Изменяем позицию инвентаря на экране
-            SkillsPanel.localScale = new Vector2(-1, 1f);
+            SkillsPanel.localScale = new Vector3(-1, 1f, 1f);
         }
 
         energy_shield_bt.SetActive(false);

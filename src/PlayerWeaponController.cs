@@ -117,7 +117,7 @@ public partial class PlayerWeaponController : MonoBehaviour
                 f_id = Input.GetTouch(i).fingerId;
             }
             else
-            if (f_id > Input.touchCount - 1)
+            if (!isAiming && f_id > Input.touchCount - 1)
             {
                 f_id = Input.GetTouch(i).fingerId;
             }
@@ -332,7 +332,7 @@ public partial class PlayerWeaponController : MonoBehaviour
 
             if (angle > 65)
             {
-                body.DORotate(new Vector3(0, 0, 35), change_anim_length);
+                body.DORotate(new Vector3(0, 0, 65), change_anim_length);
             }
             else
             if (angle < -60)

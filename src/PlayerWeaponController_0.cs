@@ -138,7 +138,7 @@ public partial class PlayerWeaponController_0 : MonoBehaviour
 				f_id = Input.GetTouch(i).fingerId;
 			}
 			//================
-			else if(f_id > Input.touchCount-1)
+			else if(!isAiming && f_id > Input.touchCount-1)
 			{
 				f_id = Input.GetTouch(i).fingerId;
 			}
@@ -384,7 +384,7 @@ public partial class PlayerWeaponController_0 : MonoBehaviour
 
 			if(angl > 65f)
 			{
-				body.DORotate(Vector3.forward * 35f, change_anim_length);
+				body.DORotate(Vector3.forward * 65f, change_anim_length);
 			}
 			else if(angl < -60f)
 			{

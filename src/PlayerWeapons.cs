@@ -25,8 +25,8 @@ public class PlayerWeapons : MonoBehaviour
     {
         if (!GlobalVariables.player_potision)
         {
-            WeaponsPanel.localScale = new Vector2(-1, 1);
-            Weapons_slots_canvas.localScale = new Vector2(-1, 1);
+            WeaponsPanel.localScale = new Vector3(-1, 1, 1);
+            Weapons_slots_canvas.localScale = new Vector3(-1, 1, 1);
         }
 
         for (int i = 0; i < 3; i++)
@@ -187,6 +187,7 @@ public class PlayerWeapons : MonoBehaviour
                 if(PlayerInventory.weapon_counts[PlayerInventory.weapon_slots[i]] < 0)
                 {
                     PlayerInventory.weapon_counts[PlayerInventory.weapon_slots[i]] = 0;
+                    PlayerPrefs.SetInt("weapon_count_" + PlayerInventory.weapon_slots[i], 0);
                     PlayerInventory.weapon_slots[i] = 0;
                 }
                 PlayerPrefs.SetInt("weapon_count_" + PlayerInventory.weapon_slots[i], PlayerInventory.weapon_counts[PlayerInventory.weapon_slots[i]]);

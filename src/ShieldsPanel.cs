@@ -181,7 +181,7 @@ public class ShieldsPanel : MonoBehaviour {
 	{
 		if(PlayerInventory.shield[id] == 0)
 		{
-			CheckEquipButtons(id);
+			CheckEquipButtons(0);
 
 			//=========
 			PlayerInventory.current_shield_id = 0;

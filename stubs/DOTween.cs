@@ -32,11 +32,13 @@ namespace DG.Tweening
         internal Func<Action<float>> begin;         // reads the start value, returns the setter for an eased 0..1 position
         internal Action<float> apply;
         internal TweenCallback onStep, onComplete;
+        internal GameObject link;                   // killed once this object is destroyed
 
         public Tween SetEase(Ease e) { ease = e; return this; }
         public Tween SetLoops(int count) { loops = count == 0 ? 1 : count; return this; }
         public Tween SetDelay(float seconds) { delay = seconds; return this; }
         public Tween OnComplete(TweenCallback action) { onComplete = action; return this; }
+        public Tween SetLink(GameObject gameObject) { link = gameObject; return this; }
 
         public void Kill(bool complete = false)
         {
@@ -51,7 +53,7 @@ namespace DG.Tweening
 
         internal void Tick(float dt)
         {
-            if (target is UnityEngine.Object o && o == null) { killed = true; TweenManager.Remove(this); return; }
+            if ((target is UnityEngine.Object o && o == null) || (!ReferenceEquals(link, null) && link == null)) { killed = true; TweenManager.Remove(this); return; }
             elapsed += dt;
             if (elapsed < delay) return;
             Start();

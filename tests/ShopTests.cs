@@ -79,6 +79,7 @@ public class ShopTests : GameTest
         Tap("ShieldsPanel/Shields/Slot_3/Buy");
         Assert.Equal("100", Text("Canvas/Coins"));
         Assert.Equal("shield_3(Clone)", Host.Find(S + "Player/ShieldController").transform.GetChild(0).name);
+        Assert.Equal(Quaternion.identity, Host.Find(S + "Player/ShieldController").transform.GetChild(0).localRotation);
 
         Restart();
         Assert.Equal("shield_3(Clone)", Host.Find(S + "Player/ShieldController").transform.GetChild(0).name);

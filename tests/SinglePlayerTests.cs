@@ -273,6 +273,35 @@ public class SinglePlayerTests : GameTest
         Assert.Equal(after, archer.current_state);
     }
 
+    // An enemy frozen by an ice blast (at 2 hp): a fire axe thaws it as it sets it on fire; poison takes no hold on
+    // the ice, which thaws in its time.
+    [Theory]
+    [InlineData(1, E_hp.states.on_fire)]
+    [InlineData(3, E_hp.states.normal)]
+    public void FireAndPoisonAxesDoNotLeaveAFrozenEnemyFrozen(int axe, E_hp.states after)
+    {
+        Owned(axe, 1);
+        Battle("Archer");
+        Host.Click("Canvas/Inventory/Weapons/Slot1");
+        Engine.Step(0.25f);
+        E_hp archer = The<E_hp>("Archer");
+        archer.GetComponentInChildren<E_criticalPoint>().FreezeEnemy();
+        BodyShot();
+        Assert.True(Until(() => archer.hp < 2));
+        Assert.True(Until(() => archer.anim.enabled, 2.2f));
+        Assert.Equal(after, archer.current_state);
+    }
+
+    [Fact]
+    public void AnArrowHittingAFlyingAxeBouncesOffIt()
+    {
+        Battle();
+        GameObject arrow = Object.Instantiate(The<PlayerAimingBow>("Player").bullets[0], new Vector3(0f, 10f), Quaternion.identity);
+        arrow.GetComponent<Rigidbody2D>().velocity = new Vector2(15f, 0f);
+        Object.Instantiate(Resources.Load<GameObject>("Prefabs/Axe/axe_0"), new Vector3(3f, 10f), Quaternion.identity);
+        Assert.True(Until(() => arrow.GetComponent<ArrowControllerD>().isStack, 1f));
+    }
+
     [Theory]
     [InlineData(4)]
     [InlineData(5)]
@@ -355,10 +384,13 @@ public class SinglePlayerTests : GameTest
         Assert.Equal(2f, mage.hp);
     }
 
-    [Fact]
-    public void AtZeroHpThePlayerDiesAndTheGameOverShowsTheRoundAndBanksItsCoins()
+    // The round's 4 coins are banked also when they equal the coins saved before.
+    [Theory]
+    [InlineData(10)]
+    [InlineData(4)]
+    public void AtZeroHpThePlayerDiesAndTheGameOverShowsTheRoundAndBanksItsCoins(int coins)
     {
-        PlayerPrefs.SetInt("money_count", 10);
+        PlayerPrefs.SetInt("money_count", coins);
         NewProcess();
         Battle("Archer", "Swordsman");
         Headshot();
@@ -373,7 +405,7 @@ public class SinglePlayerTests : GameTest
         Assert.Equal(" 100%", Text("Canvas/GameOver/Accuracy"));
         Assert.Equal("4", Text("Canvas/GameOver/Coins"));
         Assert.Equal("Canvas/Inventory: not active", Text("Canvas/Inventory"));
-        Assert.Equal(14, PlayerPrefs.GetInt("money_count"));
+        Assert.Equal(coins + 4, PlayerPrefs.GetInt("money_count"));
         Assert.Equal(1, PlayerPrefs.GetInt("total_deaths"));
         Assert.Equal(1, PlayerPrefs.GetInt("b_qar") + PlayerPrefs.GetInt("b_qar_k"));
         // The share button hides for the new best score and comes back a second later.
