@@ -127,7 +127,7 @@ public partial class AimingVikingsPlayerOne : MonoBehaviour {
         if (angle < 25 && angle > -25) {
             head.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
         }
-        else if (angle > 25) {
+        else if (angle >= 25) {
             head.rotation = Quaternion.AngleAxis(25, Vector3.forward);
         }
         else {

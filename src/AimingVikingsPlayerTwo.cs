@@ -115,7 +115,7 @@ public partial class AimingVikingsPlayerTwo : MonoBehaviour
         }
         else
         {
-            if(angle > 25f) { head.rotation = Quaternion.AngleAxis(25f, Vector3.forward); }
+            if(angle >= 25f) { head.rotation = Quaternion.AngleAxis(25f, Vector3.forward); }
             else { head.rotation = Quaternion.AngleAxis(-25f, Vector3.forward); }
         }
         if (angle > 65f)

@@ -210,6 +210,7 @@ public class E_HP_K : MonoBehaviour
 
     void BurnEnemy()
     {
+        if (current_state == states.frozen) { UnFreezeEnemy(); }
         current_state = states.on_fire;
         Destroy(poison);
         if (transform.GetComponent<Player_Aiming_K>())
@@ -314,6 +315,7 @@ public class E_HP_K : MonoBehaviour
     public void PoisonEnemy()
     {
         if (isDead) { return; }
+        if (current_state == states.frozen) { return; }
         current_state = states.poisoned;
 
         if (transform.GetComponent<Player_Aiming_K>())

@@ -182,6 +182,7 @@ public class E_hp : MonoBehaviour
             UnFreezeEnemy();
         current_state = states.on_fire;
         birning_time = CurrentWeapon.instance.fire_damage_duration;
+        Destroy(poison);
     }
 
     public void InstantlyBurnEnemy()
@@ -194,6 +195,7 @@ public class E_hp : MonoBehaviour
         current_state = states.on_fire;
         birning_time = CurrentWeapon.instance.fire_damage_duration;
         Instantiate(Effects.instance.instantly_burn_fire, body_trs.position, body_trs.rotation, body_trs);
+        Destroy(poison);
     }
 
     void UnBurnEnemy()
@@ -225,6 +227,7 @@ public class E_hp : MonoBehaviour
     void FreezeEnemy()
     {
         current_state = states.frozen;
+        Destroy(poison);
         freezing_time = CurrentWeapon.instance.freezing_duration;
         if (anim != null)
             anim.enabled = false;

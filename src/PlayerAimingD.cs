@@ -179,7 +179,7 @@ public partial class PlayerAimingD : MonoBehaviour
         }
         else
         {
-            if (angle > 25f)
+            if (angle >= 25f)
             {
                 head.rotation = Quaternion.AngleAxis(25f, Vector3.forward);
             }

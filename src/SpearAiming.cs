@@ -163,7 +163,7 @@ public partial class SpearAiming : MonoBehaviour {
         {
             head.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
         }
-        else if (angle > 25)
+        else if (angle >= 25)
         {
             head.rotation = Quaternion.AngleAxis(25, Vector3.forward);
         }

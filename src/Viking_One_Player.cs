@@ -150,7 +150,7 @@ public partial class Viking_One_Player : MonoBehaviour
 
 		if (angle < 25 && angle > -25)
 			head.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
-		else if (angle > 25)
+		else if (angle >= 25)
 			head.rotation = Quaternion.AngleAxis(25, Vector3.forward);
 		else
 			head.rotation = Quaternion.AngleAxis(-25, Vector3.forward);

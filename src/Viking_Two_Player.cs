@@ -154,7 +154,7 @@ public partial class Viking_Two_Player : MonoBehaviour {
 
 		if (angle < 25f && angle > -25f)
 			head.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
-		else if (angle > 25)
+		else if (angle >= 25)
 			head.rotation = Quaternion.AngleAxis(25, Vector3.forward);
 
 		else
