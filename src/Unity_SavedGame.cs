@@ -20,6 +20,7 @@ public class Unity_SavedGame : MonoBehaviour
 
 	private SavedGameRequestStatus _status;
 	private ISavedGameMetadata _game;
+	private TimeSpan? _played_beforeStart; // время игры в облаке до этого запуска
 	
 	private byte local_SaveGame_protocolVersion;
 	private bool first_buildMetadata = true;
@@ -148,6 +149,7 @@ public class Unity_SavedGame : MonoBehaviour
 
 			_status = SavedGameRequestStatus.Success;
 			_game = game;
+			if (_played_beforeStart == null) _played_beforeStart = game.TotalTimePlayed;
 			
 			_is_Authenticate = true;
 			
@@ -183,7 +185,7 @@ public class Unity_SavedGame : MonoBehaviour
 			SavedGameMetadataUpdate.Builder builder = 
 				new SavedGameMetadataUpdate.Builder();
 			builder = builder
-				.WithUpdatedPlayedTime(TimeSpan.MinValue)
+				.WithUpdatedPlayedTime(_played_beforeStart.Value + TimeSpan.FromSeconds(Time.realtimeSinceStartup))
 				.WithUpdatedDescription("Saved Game at " + DateTime.Now);
 
 			updatedMetadata = builder.Build();

@@ -82,15 +82,16 @@ namespace GooglePlayGames
             Debug.Log("ShowLeaderboardUI: " + board + ": " + string.Join(", ", PostedScores.Where(s => s.board == board).Select(s => s.score).OrderByDescending(s => s)));
         }
 
-        // Saved games: one file of bytes per save name, plus its description; answers at once.
+        // Saved games: one file of bytes per save name, plus its description and played time; answers at once.
         class FileSavedGameClient : ISavedGameClient
         {
             static bool SignedIn { get { return Instance.user.authenticated; } }
 
             static ISavedGameMetadata Load(string filename)
             {
-                string desc = SavedGamePath(filename) + ".description";
-                return new Metadata(filename, File.Exists(desc) ? File.ReadAllText(desc) : "");
+                string desc = SavedGamePath(filename) + ".description", played = SavedGamePath(filename) + ".played";
+                return new Metadata(filename, File.Exists(desc) ? File.ReadAllText(desc) : "",
+                    File.Exists(played) ? TimeSpan.FromTicks(long.Parse(File.ReadAllText(played))) : TimeSpan.Zero);
             }
 
             public void ShowSelectSavedGameUI(string title, uint maxDisplayed, bool showCreate, bool showDelete,
@@ -102,8 +103,8 @@ namespace GooglePlayGames
                 FileInfo latest = null;
                 if (dir.Exists)
                     foreach (var f in dir.GetFiles())
-                        if (f.Extension != ".description" && (latest == null || f.LastWriteTimeUtc > latest.LastWriteTimeUtc)) latest = f;
-                callback(SelectUIStatus.SavedGameSelected, latest == null ? new Metadata("", "") : Load(latest.Name));
+                        if (f.Extension != ".description" && f.Extension != ".played" && (latest == null || f.LastWriteTimeUtc > latest.LastWriteTimeUtc)) latest = f;
+                callback(SelectUIStatus.SavedGameSelected, latest == null ? new Metadata("", "", TimeSpan.Zero) : Load(latest.Name));
             }
 
             public void OpenWithAutomaticConflictResolution(string filename, DataSource source,
@@ -126,10 +127,12 @@ namespace GooglePlayGames
                 if (!SignedIn) { callback(SavedGameRequestStatus.AuthenticationError, null); return; }
                 string path = SavedGamePath(metadata.Filename);
                 string desc = update.UpdatedDescription ?? metadata.Description;
+                TimeSpan played = update.UpdatedPlayedTime ?? metadata.TotalTimePlayed;
                 Directory.CreateDirectory(SavedGamesFolder);
                 File.WriteAllBytes(path, data);
                 File.WriteAllText(path + ".description", desc);
-                callback(SavedGameRequestStatus.Success, new Metadata(metadata.Filename, desc));
+                File.WriteAllText(path + ".played", played.Ticks.ToString());
+                callback(SavedGameRequestStatus.Success, new Metadata(metadata.Filename, desc, played));
             }
 
             public void Delete(ISavedGameMetadata metadata)
@@ -137,14 +140,16 @@ namespace GooglePlayGames
                 string path = SavedGamePath(metadata.Filename);
                 File.Delete(path);
                 File.Delete(path + ".description");
+                File.Delete(path + ".played");
             }
         }
 
         class Metadata : ISavedGameMetadata
         {
-            public Metadata(string filename, string description) { Filename = filename; Description = description; }
+            public Metadata(string filename, string description, TimeSpan played) { Filename = filename; Description = description; TotalTimePlayed = played; }
             public string Filename { get; }
             public string Description { get; }
+            public TimeSpan TotalTimePlayed { get; }
             public override string ToString() { return "SavedGame " + Filename + " (" + Description + ")"; }
         }
     }
@@ -177,6 +182,7 @@ namespace GooglePlayGames.BasicApi.SavedGame
     {
         string Filename { get; }
         string Description { get; }
+        TimeSpan TotalTimePlayed { get; }
     }
 
     public struct SavedGameMetadataUpdate

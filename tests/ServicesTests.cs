@@ -3,6 +3,8 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using GooglePlayGames;
+using GooglePlayGames.BasicApi;
+using GooglePlayGames.BasicApi.SavedGame;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
@@ -85,6 +87,11 @@ public class ServicesTests : GameTest
         Host.Click("Canvas/ShopPanel/CoinPacks/Buy1000");
         Assert.Equal("1000", Text("Canvas/Coins"));
         Assert.Equal(1000, PlayerPrefs.GetInt("money_count"));
+        // The save keeps the time played so far.
+        TimeSpan played = TimeSpan.MinValue;
+        PlayGamesPlatform.Instance.SavedGame.OpenWithAutomaticConflictResolution("AutosavedTheVikings", DataSource.ReadCacheOrNetwork,
+            ConflictResolutionStrategy.UseLongestPlaytime, (status, save) => played = save.TotalTimePlayed);
+        Assert.InRange(played.TotalSeconds, 1.1, 1.3);
 
         PlayerPrefs.DeleteAll();
         NewProcess();
