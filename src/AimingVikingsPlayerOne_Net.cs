@@ -437,6 +437,7 @@ public partial class AimingVikingsPlayerOne_Net : NetworkBehaviour
                 force = -directionVector * vDistance.magnitude * power;
             }
 
+            can_throw_spear = false;
             CmdFire(force);
 
 

@@ -348,7 +348,7 @@ public class AxeController_Net : NetworkBehaviour
 				{
 					this.handle.transform.SetParent(base.transform);
 				}
-				base.transform.parent.SetParent(hit.transform);
+				base.transform.SetParent(hit.transform);
 				this.DeleteSmoke();
 				return;
 			}
@@ -539,7 +539,7 @@ public class AxeController_Net : NetworkBehaviour
 		yield return new WaitForSeconds(0.005f);
 		if (this.isStack)
 		{
-			yield return null;
+			yield break;
 		}
 		if (pl.GetComponent<DetectPlayer>())
 		{

@@ -124,6 +124,7 @@ public partial class Canvas_Invitation_Controller : MonoBehaviour
             // Besides hiding the plate, this turns Panel_Blocker off again and resumes level1.
             Show_plashka_waiting(false);
             panel_1.DOLocalMove(start_pos, 0.2f).SetEase(Ease.OutBounce);
+            panel_2.DOLocalMove(start_pos, 0.2f).SetEase(Ease.OutBounce);
             // Photo and text are reset 1.5 s later, after the 0.2 s slide-out has finished.
             DOVirtual.DelayedCall(1.5f, () =>
             {
@@ -258,6 +259,7 @@ public partial class Canvas_Invitation_Controller : MonoBehaviour
             status_run_panels = true;
             Panel_Blocker.SetActive(!status_run_panels);
             isSingl_Plaer_Scene(false);
+            panel_1.DOLocalMove(start_pos, 0.2f).SetEase(Ease.OutBounce);
             panel_2.DOLocalMove(start_pos, 0.2f).SetEase(Ease.OutBounce);
         }
     }

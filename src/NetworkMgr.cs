@@ -220,7 +220,7 @@ public class NetworkMgr : NetworkManager {
 			if(IsServer) {
 				matchMaker.DestroyMatch( (NetworkID)networkId, 0, OnDestroyMatch );
 			} else if(IsConnected) {
-				matchMaker.DropConnection( netid, (NodeID)0, 0, OnConnectionDrop );
+				matchMaker.DropConnection( netid, (NodeID)nodeId, 0, OnConnectionDrop );
 			}
 		}
 	}

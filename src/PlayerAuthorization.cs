@@ -43,7 +43,13 @@ public class PlayerAuthorization : NetworkBehaviour
         network.OnGameStarted();
         network.ChangeToGameScene();
         Destroy(this.gameObject);
+        CmdReplacePlayer();
+    }
 
+    // Only the server can replace a connection's player, so a client asks it to.
+    [Command]
+    void CmdReplacePlayer()
+    {
         if (playerId == 1)
         {
             var player = Instantiate(Resources.Load("Player/Player_One_Net", typeof(GameObject))) as GameObject;

@@ -124,7 +124,7 @@ public partial class PlayerEquipmentMultiplayer : NetworkBehaviour
         }
         // Reverse
         shield.GetComponent<Shield_Controller_Viking>().sizeShield.x *= -1;
-        shield.transform.localRotation = new Quaternion (0, 0, 0, 0);
+        shield.transform.localRotation = Quaternion.identity;
         shield.GetComponent<DetectPlayer>().IdPlayer = detectPlayerId;
     }
 

@@ -282,7 +282,9 @@ namespace UnityEngine.Networking
         }
 
         public bool isLocalPlayer => Owner(out _) != null;
-        public NetworkConnection connectionToClient => Owner(out _);
+        /// <summary>Known on the server only: on a host's object, or in a command that a client sent.</summary>
+        public NetworkConnection connectionToClient => isServer || InCommand() ? Owner(out _) : null;
+        static bool InCommand() => new System.Diagnostics.StackTrace().GetFrames().Any(f => f.GetMethod()?.IsDefined(typeof(CommandAttribute), false) == true);
         public short playerControllerId { get { Owner(out short id); return id; } }
 
         uint dirtyBits;

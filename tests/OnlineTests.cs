@@ -60,6 +60,38 @@ public class OnlineTests : GameTest
     }
 
     [Fact]
+    public void ATapBeforeTheAxeIsBackThrowsNothingAndAnAxeSticksInASurvivingBlock()
+    {
+        HostAndJoin();
+        Engine.Step(3.2f);
+        DestructBlock block = Host.Add<DestructBlock>("block");
+        block.tag = "block";
+        block.hp_block = 5f;
+        block.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(2f, 60f);
+        Host.Drag(new Vector2(500f, 400f), new Vector2(700f, 358f), 0.5f);
+        Engine.Step(0.25f);
+        // Thrown again while the axe is still flying: no second axe.
+        Host.Drag(new Vector2(500f, 400f), new Vector2(700f, 358f), 0.1f);
+        Engine.Step(1f);
+        Assert.Equal(block.transform, Object.FindObjectsOfType<AxeController_Net>().Single(a => a.player == 1).transform.parent);
+    }
+
+    [Fact]
+    public void StartingTheGameReplacesTheJoinedPlayerOnTheServer()
+    {
+        HostAndJoin();
+        // The joined device's lobby player hears the start: the server gives that device its new player.
+        GameObject two = Net("Player_Two_Net");
+        PlayerAuthorization lobby = two.AddComponent<PlayerAuthorization>();
+        lobby.playerId = 2;
+        Engine.Step(0.1f);
+        lobby.Invoke("RpcStartGame", 0f);
+        Engine.Step(0.1f);
+        Assert.False(two);
+        Assert.True(Net("Player_Two_Net").GetComponent<AimingVikingsPlayerOne_Net>().isLocalPlayer);
+    }
+
+    [Fact]
     public void OpponentLeavingDuringTheMatchMakesTheHostDropItAndGoToTheDisconnectedScene()
     {
         HostAndJoin();
@@ -189,6 +221,14 @@ public class OnlineTests : GameTest
         Host.Click("Canvas_Invitation/Test");
         Host.Click("Canvas_Invitation/Panel_1/Close");
         Engine.Step(1.5f);
+        Assert.Equal(1f, Time.timeScale);
+
+        // A count arriving while the challenge is up hides the panels and resumes the level.
+        Host.Click("Canvas_Invitation/Test");
+        Engine.Step(1.2f);
+        Host.Click("Canvas_Invitation/More");
+        Engine.Step(1.2f);
+        Assert.False(PauseGame.instance.isPaused);
         Assert.Equal(1f, Time.timeScale);
     }
 
