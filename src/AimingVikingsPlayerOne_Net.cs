@@ -358,7 +358,7 @@ public partial class AimingVikingsPlayerOne_Net : NetworkBehaviour
         {
             head.rotation = Quaternion.Lerp(Quaternion.AngleAxis(prev_angle, Vector3.forward), Quaternion.AngleAxis(angle, Vector3.forward), Time.deltaTime * 20);
         }
-        else if (angle > 25)
+        else if (angle >= 25)
         {
             head.rotation = Quaternion.Lerp(Quaternion.AngleAxis(prev_angle, Vector3.forward), Quaternion.AngleAxis(25, Vector3.forward), Time.deltaTime * 20);
         }

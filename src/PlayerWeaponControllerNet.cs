@@ -105,7 +105,7 @@ public class PlayerWeaponControllerNet : NetworkBehaviour
                 f_id = Input.GetTouch(i).fingerId;
             }
             else
-            if (f_id > Input.touchCount - 1)
+            if (!isAiming && f_id > Input.touchCount - 1)
             {
                 f_id = Input.GetTouch(i).fingerId;
             }
