@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J24, the local archer duel: scene "ArcherDuel", entered from the menu. The left archer is aimed from
+/// <summary>The local archer duel: scene "ArcherDuel", entered from the menu. The left archer is aimed from
 /// the left half of the screen, the right one from the right half: pull back 100 px (and down a little) and let go.</summary>
 public class ArcherDuelTests : GameTest
 {

@@ -154,7 +154,7 @@ public class OnlineTests : GameTest
         Assert.NotNull(Net("Player_Two_Net").GetComponent<AimingVikingsPlayerOne_Net>().spear_bullet);
     }
 
-    // J26: the challenge overlay of every scene.
+    // The challenge overlay of every scene.
 
     [Fact]
     public void AcceptingANamedChallengeLoadsMainWithTheInvitationFlags()
@@ -232,7 +232,7 @@ public class OnlineTests : GameTest
         Assert.Equal(1f, Time.timeScale);
     }
 
-    // J27: the invited match's player in "Main".
+    // The invited match's player in "Main".
 
     [Fact]
     public void InvitedPlayerLosesLivesDiesScoresAndTheOpponentResetsTheRound()
