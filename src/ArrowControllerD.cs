@@ -108,7 +108,7 @@ public class ArrowControllerD : MonoBehaviour {
     if (isHandle)
     return;
 
-    if ((bool)other.GetComponent<DetectPlayer>())
+    if (other.GetComponent<DetectPlayer>())
     if (other.GetComponent<DetectPlayer>().Player() == player)
     return;
 
@@ -137,7 +137,7 @@ public class ArrowControllerD : MonoBehaviour {
     else
     if (other.tag == "Arrow" || other.tag == "e_arrow")
     {
-      if ((bool)other.GetComponent<AxeController>())
+      if (other.GetComponent<AxeController>())
       if (other.GetComponent<AxeController>().isAxe)
       CollideWithAxe(other);
     }
@@ -265,7 +265,7 @@ public class ArrowControllerD : MonoBehaviour {
       {
         continue;
       }
-        if ((hit.collider.tag == "Arrow" || hit.collider.tag == "e_arrow") && (bool)hit.collider.GetComponent<AxeController>())
+        if ((hit.collider.tag == "Arrow" || hit.collider.tag == "e_arrow") && hit.collider.GetComponent<AxeController>())
           ImpactWithAxe(hit);
     }
   }
@@ -275,7 +275,7 @@ public class ArrowControllerD : MonoBehaviour {
     if (isStack)
     return;
 
-    if ((bool)hit.collider.GetComponent<AxeController>())
+    if (hit.collider.GetComponent<AxeController>())
     {
     SpawnExplotion(hit.point);
     Stack();
@@ -314,7 +314,7 @@ public class ArrowControllerD : MonoBehaviour {
     if (isStack)
     return;
 
-    if ((bool)hit.collider.GetComponent<HelmetController>() && hit.collider.GetComponent<HelmetController>().is_on_player)
+    if (hit.collider.GetComponent<HelmetController>() && hit.collider.GetComponent<HelmetController>().is_on_player)
     {
       if (tag == "Arrow")
       {
@@ -381,7 +381,7 @@ public class ArrowControllerD : MonoBehaviour {
     if (isStack)
     return;
 
-    if ((bool)hit.collider.GetComponent<DestructBlock>())
+    if (hit.collider.GetComponent<DestructBlock>())
     {
        hit.collider.GetComponent<DestructBlock>().Destructible(damage);
 
@@ -417,7 +417,7 @@ public class ArrowControllerD : MonoBehaviour {
     return;
 
     SpawnExplotion(hit.point);
-    if ((bool)hit.collider.GetComponent<Shield>())
+    if (hit.collider.GetComponent<Shield>())
     {
       if (isSpear)
       if (hit.collider.GetComponent<Shield>().hp <= damage*2)
@@ -428,7 +428,7 @@ public class ArrowControllerD : MonoBehaviour {
       }
     }
     else
-    if ((bool)hit.collider.GetComponent<Shield_Controller_Viking>())
+    if (hit.collider.GetComponent<Shield_Controller_Viking>())
       if (isSpear)
       if (hit.collider.GetComponent<Shield_Controller_Viking>().hp <= damage*2)
       {
@@ -448,7 +448,7 @@ public class ArrowControllerD : MonoBehaviour {
         SoundEffects.instance.PlayMetalImpactSounds();
         blade_spr_rnd.sortingOrder = 8;
 
-        if ((bool)hit.collider.GetComponent<Shield_Controller_Viking>())
+        if (hit.collider.GetComponent<Shield_Controller_Viking>())
         hit.collider.GetComponent<Shield_Controller_Viking>().TakeHit(damage_type, damage);
 
         Effects.instance.SpawnSparks(hit.point);
@@ -462,13 +462,13 @@ public class ArrowControllerD : MonoBehaviour {
 
     if (isSpear)
     {
-      if ((bool)hit.collider.GetComponent<Shield>())
+      if (hit.collider.GetComponent<Shield>())
       hit.collider.GetComponent<Shield>().TakeHit(damage_type, damage*2);
       else
       hit.collider.GetComponent<Shield_Controller_Viking>().TakeHit(damage_type, damage*2);
     }
     else
-    if ((bool)hit.collider.GetComponent<Shield>())
+    if (hit.collider.GetComponent<Shield>())
     hit.collider.GetComponent<Shield>().TakeHit(damage_type, damage);
     else
     hit.collider.GetComponent<Shield_Controller_Viking>().TakeHit(damage_type, damage);
@@ -568,7 +568,7 @@ public class ArrowControllerD : MonoBehaviour {
 
   public IEnumerator HandleContact(GameObject pl)
   {
-    if ((bool)pl.GetComponent<DetectPlayer>())
+    if (pl.GetComponent<DetectPlayer>())
     {
       if (player!= pl.GetComponent<DetectPlayer>().Player())
       {
