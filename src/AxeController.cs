@@ -335,11 +335,11 @@ public class AxeController : MonoBehaviour
             rgb.velocity = Vector2.zero;
             if (isSpear)
             {
-                rgb.AddTorque(UnityEngine.Random.Range(-100f, 100f));
+                rgb.AddTorque(Random.Range(-100f, 100f));
             }
             else
             {
-                rgb.AddTorque(UnityEngine.Random.Range(-500f, 500f));
+                rgb.AddTorque(Random.Range(-500f, 500f));
             }
         }
         else
@@ -351,10 +351,10 @@ public class AxeController : MonoBehaviour
             rgb.velocity = Vector2.zero;
             if (isSpear)
             {
-                rgb.AddTorque(UnityEngine.Random.Range(100f, 100f));
+                rgb.AddTorque(Random.Range(100f, 100f));
             } else
             {
-                rgb.AddTorque(UnityEngine.Random.Range(500f, 500f));
+                rgb.AddTorque(Random.Range(500f, 500f));
             }
         }
         Effects.instance.SpawnSparks(hit.transform.position);
@@ -389,11 +389,11 @@ public class AxeController : MonoBehaviour
             rgb.velocity = Vector2.zero;
             if (isSpear)
             {
-                rgb.AddTorque(UnityEngine.Random.Range(-100f, 100f));
+                rgb.AddTorque(Random.Range(-100f, 100f));
             }
             else
             {
-                rgb.AddTorque(UnityEngine.Random.Range(-500f, 500f));
+                rgb.AddTorque(Random.Range(-500f, 500f));
             }
         }
         else
@@ -405,10 +405,10 @@ public class AxeController : MonoBehaviour
             rgb.velocity = Vector2.zero;
             if (isSpear)
             {
-                rgb.AddTorque(UnityEngine.Random.Range(100f, 100f));
+                rgb.AddTorque(Random.Range(100f, 100f));
             } else
             {
-                rgb.AddTorque(UnityEngine.Random.Range(500f, 500f));
+                rgb.AddTorque(Random.Range(500f, 500f));
             }
         }
         Effects.instance.SpawnSparks(hit.transform.position);
@@ -495,14 +495,14 @@ public class AxeController : MonoBehaviour
             if(hit.GetComponent<Shield>())
             {
                 rgb.velocity = Vector2.zero;
-                rgb.AddTorque(UnityEngine.Random.Range(-500f, 500f));
+                rgb.AddTorque(Random.Range(-500f, 500f));
                 hit.GetComponent<Shield>().TakeHit(damage_type, damage * 2f);
                 Effects.instance.SpawnBigWoodChips(transform.position);
                 return;
             } else if (hit.GetComponent<Shield_Controller_Viking>())
             {
                 rgb.velocity = Vector2.zero;
-                rgb.AddTorque(UnityEngine.Random.Range(-500f, 500f));
+                rgb.AddTorque(Random.Range(-500f, 500f));
                 hit.GetComponent<Shield_Controller_Viking>().TakeHit(damage_type, damage * 2f);
                 Effects.instance.SpawnBigWoodChips(transform.position);
                 return;
@@ -513,7 +513,7 @@ public class AxeController : MonoBehaviour
         if (hit.tag == "shield_indestructible")
         {
             rgb.velocity = Vector2.zero;
-            rgb.AddTorque(UnityEngine.Random.Range(-500f, 500f));
+            rgb.AddTorque(Random.Range(-500f, 500f));
             SoundEffects.instance.PlayMetalImpactSounds();
             blade_spr_rnd.sortingOrder = 8;
             Effects.instance.SpawnSparks(transform.position);
@@ -686,7 +686,7 @@ public class AxeController : MonoBehaviour
                 isHandle = true;
                     Stack();
                 rgb.velocity = Vector2.zero;
-                rgb.AddTorque(UnityEngine.Random.Range(100f, 100f));
+                rgb.AddTorque(Random.Range(100f, 100f));
             }
         }
         else
@@ -694,7 +694,7 @@ public class AxeController : MonoBehaviour
             isHandle = true;
             Stack();
             rgb.velocity = Vector2.zero;
-            rgb.AddTorque(UnityEngine.Random.Range(100f, 100f));
+            rgb.AddTorque(Random.Range(100f, 100f));
             
         }
         yield return null;
