@@ -112,11 +112,11 @@ public partial class AimTips : MonoBehaviour
 			// in multiplayer.
 			if (use_red_line)
 			{
-				dot = Instantiate(TrajectoryPointPrefeb_red) as GameObject;
+				dot = Instantiate(TrajectoryPointPrefeb_red);
 			}
 			else
 			{
-				dot = Instantiate(TrajectoryPointPrefeb) as GameObject;
+				dot = Instantiate(TrajectoryPointPrefeb);
 				if (!enable)
 				{
 					dot.GetComponent<SpriteRenderer>().color = new Color32(0,0,0,0);

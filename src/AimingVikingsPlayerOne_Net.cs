@@ -449,11 +449,11 @@ public partial class AimingVikingsPlayerOne_Net : NetworkBehaviour
         GameObject spear_instance = null;
         if (IsPlayerOne)
         {
-            spear_instance = Instantiate(spear_bullet, new Vector3(-15.45503f, 6.127208f, 0f), spear.transform.rotation) as GameObject;
+            spear_instance = Instantiate(spear_bullet, new Vector3(-15.45503f, 6.127208f, 0f), spear.transform.rotation);
         }
         else
         {
-            spear_instance = Instantiate(spear_bullet, new Vector3(15.45503f, 6.127208f, 0f), spear.transform.rotation) as GameObject;
+            spear_instance = Instantiate(spear_bullet, new Vector3(15.45503f, 6.127208f, 0f), spear.transform.rotation);
         }
 
         spear.SetActive(false);
@@ -643,7 +643,7 @@ public partial class AimingVikingsPlayerOne_Net : NetworkBehaviour
         if (PlayerInventory.current_spear_id < 10) return;
         power_bullet = Resources.Load<GameObject>("Prefabs/Spears/PowerSpears/p_spear_" + PlayerInventory.current_spear_id);
 
-        power_arrow_activate_effect = (Instantiate(Resources.Load<ParticleSystem>("Prefabs/Spears/Effects/PAAE_" + PlayerInventory.current_spear_id), arrow.transform)) as ParticleSystem;
+        power_arrow_activate_effect = Instantiate(Resources.Load<ParticleSystem>("Prefabs/Spears/Effects/PAAE_" + PlayerInventory.current_spear_id), arrow.transform);
         power_arrow_activate_effect.transform.localPosition = Vector2.zero;
 
         power_arrow_sound = Resources.Load<AudioClip>("Prefabs/PowerArrowEffects/Sounds/PAS_" + 1);
