@@ -315,7 +315,7 @@ public partial class AimingVikingsPlayerOne : MonoBehaviour {
         win_Player.SetActive(true);
     }
 
-    void aew()
+    void DestroyAndSpawnNext()
     {
         Destroy(gameObject, 1.0f);
         Multi_Spawn_Controller.Instance.SpawnOne(1f);

@@ -663,7 +663,7 @@ public partial class AimingVikingsPlayerOne_Net : NetworkBehaviour
 
     }
 
-    void aex()
+    void RespawnAfterDeath()
     {
         Respawn(player_Id);
     }

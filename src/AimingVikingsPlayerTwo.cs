@@ -313,7 +313,7 @@ public partial class AimingVikingsPlayerTwo : MonoBehaviour
         win_Player.SetActive(true);
     }
 
-    private void aey()
+    private void DestroyAndSpawnNext()
     {
         Destroy(gameObject, 1f);
         Multi_Spawn_Controller.Instance.SpawnTwo(1f);

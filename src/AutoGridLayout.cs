@@ -17,27 +17,25 @@ public class AutoGridLayout : GridLayoutGroup
     {
         base.CalculateLayoutInputHorizontal();
 
-        float count = -1, count2 = -1;
+        float columns = -1, rows = -1;
         if (m_IsColumn)
         {
-            count = m_Column;
-            if (count <= 0)
-                count = 1;
-            count2 = Mathf.CeilToInt(transform.childCount / count);
+            columns = m_Column;
+            if (columns <= 0)
+                columns = 1;
+            rows = Mathf.CeilToInt(transform.childCount / columns);
         }
         else
         {
-            count2 = m_Row;
-            if (count2 <= 0)
-                count2 = 1;
-            count = Mathf.CeilToInt(transform.childCount / count2);
+            rows = m_Row;
+            if (rows <= 0)
+                rows = 1;
+            columns = Mathf.CeilToInt(transform.childCount / rows);
         }
 
-        float h = this.rectTransform.rect.height - (count2 - 1) * this.spacing.y - (padding.top + padding.bottom);
-        float w = this.rectTransform.rect.width - (count - 1) * this.spacing.x - (padding.right + padding.left);
+        float h = this.rectTransform.rect.height - (rows - 1) * this.spacing.y - (padding.top + padding.bottom);
+        float w = this.rectTransform.rect.width - (columns - 1) * this.spacing.x - (padding.right + padding.left);
 
-        var cellSize = new Vector2(w / count, h / count2);
-
-        this.cellSize = cellSize;
+        cellSize = new Vector2(w / columns, h / rows);
     }
 }
