@@ -8,115 +8,115 @@ public class AxeController_Net : NetworkBehaviour
 {
 	private void Start()
 	{
-		if (!this.isAxe)
+		if (!isAxe)
 		{
-			this.rgb = base.GetComponent<Rigidbody2D>();
-			this.bulletRigidbody = base.GetComponent<Rigidbody2D>();
+			rgb = GetComponent<Rigidbody2D>();
+			bulletRigidbody = GetComponent<Rigidbody2D>();
 		}
-		if (this.isAxe)
+		if (isAxe)
 		{
-			this.timer = AimTips.instance.TimeAxeFlying();
+			timer = AimTips.instance.TimeAxeFlying();
 		}
 	}
 
 	private void FixedUpdate()
 	{
-		if (this.isStack)
+		if (isStack)
 		{
 			return;
 		}
-		if (this.isFollowTrajectory && this.rgb.velocity.magnitude != 0f && this.bulletRigidbody.velocity.magnitude != 0f)
+		if (isFollowTrajectory && rgb.velocity.magnitude != 0f && bulletRigidbody.velocity.magnitude != 0f)
 		{
-			float z = Mathf.Atan2(this.bulletRigidbody.velocity.y, this.bulletRigidbody.velocity.x) * 57.29578f;
-			this.bulletRigidbody.MoveRotation(z);
+			float z = Mathf.Atan2(bulletRigidbody.velocity.y, bulletRigidbody.velocity.x) * 57.29578f;
+			bulletRigidbody.MoveRotation(z);
 		}
 	}
 
 	private void Update()
 	{
-		if (!this.isAxe)
+		if (!isAxe)
 		{
 			return;
 		}
-		if (this.isHandle)
+		if (isHandle)
 		{
 			return;
 		}
-		if (this.isStack)
+		if (isStack)
 		{
 			return;
 		}
-		if (this.timer <= 0.15f)
+		if (timer <= 0.15f)
 		{
 			return;
 		}
-		if (this.timer <= 0.5f)
+		if (timer <= 0.5f)
 		{
-			this.tr.Rotate(new Vector3(0f, 0f, this.angleBlade / this.timer * Time.deltaTime));
+			tr.Rotate(new Vector3(0f, 0f, angleBlade / timer * Time.deltaTime));
 			return;
 		}
-		this.tr.Rotate(new Vector3(0f, 0f, this.angleBlade * 2f / this.timer * Time.deltaTime));
+		tr.Rotate(new Vector3(0f, 0f, angleBlade * 2f / timer * Time.deltaTime));
 	}
 
 	private void OnTriggerEnter2D(Collider2D other)
 	{
-		if (this.isHandle)
+		if (isHandle)
 		{
 			return;
 		}
-		if (other.GetComponent<DetectPlayer>() && other.GetComponent<DetectPlayer>().Player() == this.player)
+		if (other.GetComponent<DetectPlayer>() && other.GetComponent<DetectPlayer>().Player() == player)
 		{
 			return;
 		}
-		if (this.isStack)
+		if (isStack)
 		{
 			return;
 		}
 		if (other.tag == "Ground")
 		{
-			if (!this.isStack)
+			if (!isStack)
 			{
-				this.isStack = true;
-				this.isFollowTrajectory = false;
+				isStack = true;
+				isFollowTrajectory = false;
 			}
-			base.GetComponentInChildren<Collider2D>().enabled = false;
-			this.rgb.simulated = false;
-			this.blade_spr_rnd.sortingOrder = -10;
+			GetComponentInChildren<Collider2D>().enabled = false;
+			rgb.simulated = false;
+			blade_spr_rnd.sortingOrder = -10;
 		}
 		if (other.tag == "helmet")
 		{
-			this.CollideWithHelmet(other);
+			CollideWithHelmet(other);
 			return;
 		}
 		if (other.tag == "Arrow" || other.tag == "e_arrow")
 		{
 			if (other.GetComponent<AxeController_Net>() && other.GetComponent<AxeController_Net>().isAxe)
 			{
-				this.CollideWithAxe(other);
+				CollideWithAxe(other);
 				return;
 			}
 		}
 		else if (other.tag == "shield" || other.tag == "shield_indestructible")
 		{
-			this.CollideWithShield(other);
+			CollideWithShield(other);
 			return;
 		}
 		if (other.tag == "block")
 		{
-			this.CollideWithBlock(other);
+			CollideWithBlock(other);
 			return;
 		}
 		if (other.tag == "Enemy")
 		{
-			if (base.tag == "Arrow" || base.tag == "e_arrow")
+			if (tag == "Arrow" || tag == "e_arrow")
 			{
-				this.CollideWithEnemy(other);
+				CollideWithEnemy(other);
 				return;
 			}
 		}
-		else if (other.tag == "Player" && (base.tag == "Arrow" || base.tag == "e_arrow"))
+		else if (other.tag == "Player" && (tag == "Arrow" || tag == "e_arrow"))
 		{
-			this.CollideWithPlayer(other);
+			CollideWithPlayer(other);
 		}
 	}
 
@@ -124,12 +124,12 @@ public class AxeController_Net : NetworkBehaviour
 	{
 		if (other.tag == "helmet")
 		{
-			this.ImpactWithHelmet(other);
+			ImpactWithHelmet(other);
 			return;
 		}
 		if (other.tag == "Player")
 		{
-			this.ImpactWithFlesh(other, true);
+			ImpactWithFlesh(other, true);
 		}
 	}
 
@@ -137,68 +137,68 @@ public class AxeController_Net : NetworkBehaviour
 	{
 		if (other.tag == "helmet")
 		{
-			this.ImpactWithHelmet(other);
+			ImpactWithHelmet(other);
 			return;
 		}
 		if (other.tag == "shield" || other.tag == "shield_indestructible")
 		{
-			this.ImpactWithShield(other);
+			ImpactWithShield(other);
 			return;
 		}
 		if (other.tag == "Enemy")
 		{
-			this.ImpactWithFlesh(other, false);
+			ImpactWithFlesh(other, false);
 		}
 	}
 
 	public void Stack()
 	{
-		this.isStack = true;
-		this.isFollowTrajectory = false;
-		base.GetComponentInChildren<Collider2D>().enabled = false;
+		isStack = true;
+		isFollowTrajectory = false;
+		GetComponentInChildren<Collider2D>().enabled = false;
 	}
 
 	private void ImpactWithFlesh(Collider2D hit, bool isPlayer)
 	{
-		if (this.isStack)
+		if (isStack)
 		{
 			return;
 		}
-		if (this.damage_type == 4)
+		if (damage_type == 4)
 		{
-			this.SpawnExplotion(hit.transform.position);
+			SpawnExplotion(hit.transform.position);
 			return;
 		}
-		if (this.damage_type != 6)
+		if (damage_type != 6)
 		{
-			this.Stack();
-			this.rgb.simulated = false;
-			this.blade_spr_rnd.sortingOrder = -10;
-			if (this.isSpear)
+			Stack();
+			rgb.simulated = false;
+			blade_spr_rnd.sortingOrder = -10;
+			if (isSpear)
 			{
-				this.blade_spr_rnd.sortingOrder = -10;
+				blade_spr_rnd.sortingOrder = -10;
 			}
-			if (this.isAxe)
+			if (isAxe)
 			{
-				this.handle.transform.SetParent(base.transform);
+				handle.transform.SetParent(transform);
 			}
-			base.transform.SetParent(hit.transform);
-			base.StartCoroutine(this.TransferArrowImpact(hit.transform.GetComponent<Rigidbody2D>(), this.rgb.velocity * 30f, hit.name, isPlayer));
-			this.DeleteSmoke();
+			transform.SetParent(hit.transform);
+			StartCoroutine(TransferArrowImpact(hit.transform.GetComponent<Rigidbody2D>(), rgb.velocity * 30f, hit.name, isPlayer));
+			DeleteSmoke();
 		}
 		if (isPlayer)
 		{
-			hit.GetComponent<PlayerCriticalPointD>().TakeHit(this.blade, this.rgb.rotation, this.damage);
+			hit.GetComponent<PlayerCriticalPointD>().TakeHit(blade, rgb.rotation, damage);
 			return;
 		}
-		hit.GetComponent<E_criticalPoint>().TakeHit(this.blade, this.rgb.rotation, this.damage_type, this.damage);
+		hit.GetComponent<E_criticalPoint>().TakeHit(blade, rgb.rotation, damage_type, damage);
 	}
 
 	private void CollideWithHelmet(Collider2D other)
 	{
 		if (other.tag == "helmet")
 		{
-			this.ImpactWithHelmet(other);
+			ImpactWithHelmet(other);
 		}
 	}
 
@@ -210,107 +210,107 @@ public class AxeController_Net : NetworkBehaviour
 		}
 		if (other.tag == "Arrow" || other.tag == "e_arrow")
 		{
-			this.ImpactWithAxe(other);
+			ImpactWithAxe(other);
 		}
 	}
 
 	public void ImpactWithAxe(Collider2D hit)
 	{
-		if (this.isStack)
+		if (isStack)
 		{
 			return;
 		}
 		if (hit.GetComponent<AxeController_Net>())
 		{
-			this.SpawnExplotion(hit.transform.position);
-			this.Stack();
-			base.StartCoroutine(this.TransferArrowImpact(hit.transform.GetComponent<Rigidbody2D>(), this.rgb.velocity * 30f, hit.name));
-			this.rgb.velocity = Vector2.zero;
-			if (this.isSpear)
+			SpawnExplotion(hit.transform.position);
+			Stack();
+			StartCoroutine(TransferArrowImpact(hit.transform.GetComponent<Rigidbody2D>(), rgb.velocity * 30f, hit.name));
+			rgb.velocity = Vector2.zero;
+			if (isSpear)
 			{
-				this.rgb.AddTorque(UnityEngine.Random.Range(-100f, 100f));
+				rgb.AddTorque(UnityEngine.Random.Range(-100f, 100f));
 			}
 			else
 			{
-				this.rgb.AddTorque(UnityEngine.Random.Range(-500f, 500f));
+				rgb.AddTorque(UnityEngine.Random.Range(-500f, 500f));
 			}
 		}
 		else
 		{
-			this.SpawnExplotion(hit.transform.position);
-			this.Stack();
+			SpawnExplotion(hit.transform.position);
+			Stack();
 			hit.GetComponent<HelmetController>().TakeHit();
-			base.StartCoroutine(this.TransferArrowImpact(hit.transform.GetComponent<Rigidbody2D>(), this.rgb.velocity * 30f, hit.name));
-			this.rgb.velocity = Vector2.zero;
-			if (this.isSpear)
+			StartCoroutine(TransferArrowImpact(hit.transform.GetComponent<Rigidbody2D>(), rgb.velocity * 30f, hit.name));
+			rgb.velocity = Vector2.zero;
+			if (isSpear)
 			{
-				this.rgb.AddTorque(UnityEngine.Random.Range(100f, 100f));
+				rgb.AddTorque(UnityEngine.Random.Range(100f, 100f));
 			}
 			else
 			{
-				this.rgb.AddTorque(UnityEngine.Random.Range(500f, 500f));
+				rgb.AddTorque(UnityEngine.Random.Range(500f, 500f));
 			}
 		}
 		Effects.instance.SpawnSparks(hit.transform.position);
-		UnityEngine.Object.Destroy(base.gameObject, 4f);
+		Destroy(gameObject, 4f);
 	}
 
 	public void ImpactWithHelmet(Collider2D hit)
 	{
 		Debug.Log("ImpactWithHelmet");
-		if (this.damage_type == 6)
+		if (damage_type == 6)
 		{
 			return;
 		}
-		if (this.isStack)
+		if (isStack)
 		{
 			return;
 		}
 		if (hit.GetComponent<HelmetController>() && hit.GetComponent<HelmetController>().is_on_player)
 		{
-			if (base.tag == "Arrow")
+			if (tag == "Arrow")
 			{
 				Debug.Log("player spear collider with player helmet");
 			}
-			this.SpawnExplotion(hit.transform.position);
-			this.Stack();
+			SpawnExplotion(hit.transform.position);
+			Stack();
 			hit.GetComponent<HelmetController>().TakeHit();
-			base.StartCoroutine(this.TransferArrowImpact(hit.transform.GetComponent<Rigidbody2D>(), this.rgb.velocity * 30f, hit.name));
-			this.rgb.velocity = Vector2.zero;
-			if (this.isSpear)
+			StartCoroutine(TransferArrowImpact(hit.transform.GetComponent<Rigidbody2D>(), rgb.velocity * 30f, hit.name));
+			rgb.velocity = Vector2.zero;
+			if (isSpear)
 			{
-				this.rgb.AddTorque(UnityEngine.Random.Range(-100f, 100f));
+				rgb.AddTorque(UnityEngine.Random.Range(-100f, 100f));
 			}
 			else
 			{
-				this.rgb.AddTorque(UnityEngine.Random.Range(-500f, 500f));
+				rgb.AddTorque(UnityEngine.Random.Range(-500f, 500f));
 			}
 		}
 		else
 		{
-			this.SpawnExplotion(hit.transform.position);
-			this.Stack();
+			SpawnExplotion(hit.transform.position);
+			Stack();
 			hit.GetComponent<HelmetController>().TakeHit();
-			base.StartCoroutine(this.TransferArrowImpact(hit.transform.GetComponent<Rigidbody2D>(), this.rgb.velocity * 30f, hit.name));
-			this.rgb.velocity = Vector2.zero;
-			if (this.isSpear)
+			StartCoroutine(TransferArrowImpact(hit.transform.GetComponent<Rigidbody2D>(), rgb.velocity * 30f, hit.name));
+			rgb.velocity = Vector2.zero;
+			if (isSpear)
 			{
-				this.rgb.AddTorque(UnityEngine.Random.Range(100f, 100f));
+				rgb.AddTorque(UnityEngine.Random.Range(100f, 100f));
 			}
 			else
 			{
-				this.rgb.AddTorque(UnityEngine.Random.Range(500f, 500f));
+				rgb.AddTorque(UnityEngine.Random.Range(500f, 500f));
 			}
 		}
 		Effects.instance.SpawnSparks(hit.transform.position);
-		UnityEngine.Object.Destroy(base.gameObject, 4f);
+		Destroy(gameObject, 4f);
 	}
 
 	private void CollideWithShield(Collider2D other)
 	{
 		if (other.tag == "shield" || other.tag == "shield_indestructible")
 		{
-			this.ImpactWithShield(other);
+			ImpactWithShield(other);
 		}
 	}
 
@@ -318,147 +318,147 @@ public class AxeController_Net : NetworkBehaviour
 	{
 		if (other.tag == "block")
 		{
-			this.ImpactWithBlock(other);
+			ImpactWithBlock(other);
 		}
 	}
 
 	private void ImpactWithBlock(Collider2D hit)
 	{
-		if (this.damage_type == 6)
+		if (damage_type == 6)
 		{
 			return;
 		}
-		this.SpawnExplotion(hit.transform.position);
-		if (this.isStack)
+		SpawnExplotion(hit.transform.position);
+		if (isStack)
 		{
 			return;
 		}
-		this.Stack();
-		this.rgb.velocity = Vector2.zero;
+		Stack();
+		rgb.velocity = Vector2.zero;
 		if (hit.GetComponent<DestructBlock>())
 		{
-			hit.GetComponent<DestructBlock>().Destructible(this.damage);
-			if (hit.GetComponent<DestructBlock>().hp_block - this.damage >= 0f)
+			hit.GetComponent<DestructBlock>().Destructible(damage);
+			if (hit.GetComponent<DestructBlock>().hp_block - damage >= 0f)
 			{
-				this.Stack();
-				this.rgb.simulated = false;
-				base.GetComponent<SpriteRenderer>().sortingOrder = 8;
-				this.blade_spr_rnd.sortingOrder = -10;
-				if (this.isAxe)
+				Stack();
+				rgb.simulated = false;
+				GetComponent<SpriteRenderer>().sortingOrder = 8;
+				blade_spr_rnd.sortingOrder = -10;
+				if (isAxe)
 				{
-					this.handle.transform.SetParent(base.transform);
+					handle.transform.SetParent(transform);
 				}
-				base.transform.SetParent(hit.transform);
-				this.DeleteSmoke();
+				transform.SetParent(hit.transform);
+				DeleteSmoke();
 				return;
 			}
-			this.Stack();
-			base.GetComponent<SpriteRenderer>().sortingOrder = 8;
-			this.blade_spr_rnd.sortingOrder = -10;
-			if (this.isAxe)
+			Stack();
+			GetComponent<SpriteRenderer>().sortingOrder = 8;
+			blade_spr_rnd.sortingOrder = -10;
+			if (isAxe)
 			{
-				this.handle.transform.SetParent(base.transform);
+				handle.transform.SetParent(transform);
 			}
-			this.DeleteSmoke();
+			DeleteSmoke();
 		}
 	}
 
 	private void ImpactWithShield(Collider2D hit)
 	{
-		if (this.damage_type == 6)
+		if (damage_type == 6)
 		{
 			return;
 		}
-		this.SpawnExplotion(base.transform.position);
-		this.Stack();
+		SpawnExplotion(transform.position);
+		Stack();
 		if (hit.tag == "shield")
 		{
 			if (hit.GetComponent<Shield>())
 			{
-				this.rgb.velocity = Vector2.zero;
-				this.rgb.AddTorque(UnityEngine.Random.Range(-500f, 500f));
-				hit.GetComponent<Shield>().TakeHit(this.damage_type, this.damage * 2f);
-				Effects.instance.SpawnBigWoodChips(base.transform.position);
+				rgb.velocity = Vector2.zero;
+				rgb.AddTorque(UnityEngine.Random.Range(-500f, 500f));
+				hit.GetComponent<Shield>().TakeHit(damage_type, damage * 2f);
+				Effects.instance.SpawnBigWoodChips(transform.position);
 				return;
 			}
 			if (hit.GetComponent<Shield_Controller_Viking>())
 			{
-				this.rgb.velocity = Vector2.zero;
-				this.rgb.AddTorque(UnityEngine.Random.Range(-500f, 500f));
-				hit.GetComponent<Shield_Controller_Viking>().TakeHit(this.damage_type, this.damage * 2f);
-				Effects.instance.SpawnBigWoodChips(base.transform.position);
+				rgb.velocity = Vector2.zero;
+				rgb.AddTorque(UnityEngine.Random.Range(-500f, 500f));
+				hit.GetComponent<Shield_Controller_Viking>().TakeHit(damage_type, damage * 2f);
+				Effects.instance.SpawnBigWoodChips(transform.position);
 				return;
 			}
 		}
 		if (hit.tag == "shield_indestructible")
 		{
-			this.rgb.velocity = Vector2.zero;
-			this.rgb.AddTorque(UnityEngine.Random.Range(-500f, 500f));
+			rgb.velocity = Vector2.zero;
+			rgb.AddTorque(UnityEngine.Random.Range(-500f, 500f));
 			SoundEffects.instance.PlayMetalImpactSounds();
-			this.blade_spr_rnd.sortingOrder = 8;
-			Effects.instance.SpawnSparks(base.transform.position);
+			blade_spr_rnd.sortingOrder = 8;
+			Effects.instance.SpawnSparks(transform.position);
 			if (hit.GetComponent<Shield_Controller_Viking>())
 			{
-				hit.GetComponent<Shield_Controller_Viking>().TakeHit(this.damage_type, this.damage);
+				hit.GetComponent<Shield_Controller_Viking>().TakeHit(damage_type, damage);
 			}
 			return;
 		}
-		if (this.isSpear)
+		if (isSpear)
 		{
-			Effects.instance.SpawnBigWoodChips(base.transform.position);
+			Effects.instance.SpawnBigWoodChips(transform.position);
 		}
 		else
 		{
-			Effects.instance.SpawnSmallWoodChips(base.transform.position);
+			Effects.instance.SpawnSmallWoodChips(transform.position);
 		}
-		if (this.isSpear)
+		if (isSpear)
 		{
-			hit.GetComponent<Shield>().TakeHit(this.damage_type, this.damage * 2f);
+			hit.GetComponent<Shield>().TakeHit(damage_type, damage * 2f);
 		}
 		else if (hit.GetComponent<Shield>())
 		{
-			hit.GetComponent<Shield>().TakeHit(this.damage_type, this.damage);
+			hit.GetComponent<Shield>().TakeHit(damage_type, damage);
 		}
 		else
 		{
-			hit.GetComponent<Shield_Controller_Viking>().TakeHit(this.damage_type, this.damage);
+			hit.GetComponent<Shield_Controller_Viking>().TakeHit(damage_type, damage);
 		}
-		this.rgb.simulated = false;
-		base.GetComponent<SpriteRenderer>().sortingOrder = 8;
-		this.blade_spr_rnd.sortingOrder = -10;
-		if (this.isAxe)
+		rgb.simulated = false;
+		GetComponent<SpriteRenderer>().sortingOrder = 8;
+		blade_spr_rnd.sortingOrder = -10;
+		if (isAxe)
 		{
-			this.handle.transform.SetParent(base.transform);
+			handle.transform.SetParent(transform);
 		}
-		base.transform.SetParent(hit.transform);
-		this.DeleteSmoke();
+		transform.SetParent(hit.transform);
+		DeleteSmoke();
 	}
 
 	public void SetStack(bool value)
 	{
-		this.isStack = value;
+		isStack = value;
 	}
 
 	private void SpawnExplotion(Vector2 pos)
 	{
-		if (this.damage_type != 4 || this.isStack)
+		if (damage_type != 4 || isStack)
 		{
 			return;
 		}
-		UnityEngine.Object.Instantiate<GameObject>(this.explosion, pos, base.transform.rotation);
-		this.isStack = true;
-		UnityEngine.Object.Destroy(base.gameObject);
+		Instantiate(explosion, pos, transform.rotation);
+		isStack = true;
+		Destroy(gameObject);
 	}
 
 	private void DeleteSmoke()
 	{
-		if (this.delete_smoke_after_stack)
+		if (delete_smoke_after_stack)
 		{
-			this.smoke.SetActive(false);
+			smoke.SetActive(false);
 		}
-		if (this.damage_type == 1)
+		if (damage_type == 1)
 		{
-			this.particle_on_arrow.Play();
+			particle_on_arrow.Play();
 		}
 	}
 
@@ -469,7 +469,7 @@ public class AxeController_Net : NetworkBehaviour
 	public IEnumerator TransferArrowImpact(Rigidbody2D hit_body_rgb, Vector3 arrow_velocity_vector, string hit_name, bool isPlayer)
 	{
 		yield return new WaitForEndOfFrame();
-		if (this.isSpear)
+		if (isSpear)
 		{
 			if (!isPlayer)
 			{
@@ -487,7 +487,7 @@ public class AxeController_Net : NetworkBehaviour
 					{
 						hit_body_rgb.AddForce(arrow_velocity_vector * 1.5f);
 					}
-					Effects.instance.SpawnBloodFromSpear(hit_body_rgb.transform, this.blade, base.transform.rotation.z);
+					Effects.instance.SpawnBloodFromSpear(hit_body_rgb.transform, blade, transform.rotation.z);
 				}
 			}
 			else
@@ -500,8 +500,8 @@ public class AxeController_Net : NetworkBehaviour
 				{
 					hit_body_rgb.AddForce(arrow_velocity_vector * 1.5f);
 				}
-				base.GetComponent<SpriteRenderer>().sortingOrder = -10;
-				Effects.instance.SpawnBloodFromSpear(hit_body_rgb.transform, this.blade, base.transform.rotation.z);
+				GetComponent<SpriteRenderer>().sortingOrder = -10;
+				Effects.instance.SpawnBloodFromSpear(hit_body_rgb.transform, blade, transform.rotation.z);
 			}
 		}
 		else
@@ -514,7 +514,7 @@ public class AxeController_Net : NetworkBehaviour
 	public IEnumerator TransferArrowImpact(Rigidbody2D hit_body_rgb, Vector3 arrow_velocity_vector, string hit_name)
 	{
 		yield return new WaitForEndOfFrame();
-		if (this.isSpear)
+		if (isSpear)
 		{
 			hit_body_rgb.AddForce(arrow_velocity_vector * 2f);
 		}
@@ -527,7 +527,7 @@ public class AxeController_Net : NetworkBehaviour
 
 	private void OnDestroy()
 	{
-		if (base.tag == "Arrow" && !this.isStack)
+		if (tag == "Arrow" && !isStack)
 		{
 			Player_statistics.ArrowHit(false, false, false);
 		}
@@ -537,36 +537,36 @@ public class AxeController_Net : NetworkBehaviour
 	{
 		Debug.Log(pl.name);
 		yield return new WaitForSeconds(0.005f);
-		if (this.isStack)
+		if (isStack)
 		{
 			yield break;
 		}
 		if (pl.GetComponent<DetectPlayer>())
 		{
-			if (this.player != pl.GetComponent<DetectPlayer>().Player())
+			if (player != pl.GetComponent<DetectPlayer>().Player())
 			{
-				this.isHandle = true;
+				isHandle = true;
 				Debug.Log(string.Concat(new object[]
 				{
 					"HandleContact ",
 					pl.tag,
 					" ",
-					this.player,
+					player,
 					"  ",
 					pl.GetComponent<DetectPlayer>().Player()
 				}));
-				this.Stack();
-				this.rgb.velocity = Vector2.zero;
-				this.rgb.AddTorque(UnityEngine.Random.Range(100f, 100f));
+				Stack();
+				rgb.velocity = Vector2.zero;
+				rgb.AddTorque(UnityEngine.Random.Range(100f, 100f));
 			}
 		}
 		else
 		{
-			this.isHandle = true;
+			isHandle = true;
 			Debug.Log("HandleContact " + pl.tag + " " + pl.name);
-			this.Stack();
-			this.rgb.velocity = Vector2.zero;
-			this.rgb.AddTorque(UnityEngine.Random.Range(100f, 100f));
+			Stack();
+			rgb.velocity = Vector2.zero;
+			rgb.AddTorque(UnityEngine.Random.Range(100f, 100f));
 		}
 		yield return null;
 	}
