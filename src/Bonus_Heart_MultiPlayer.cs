@@ -5,7 +5,7 @@ public class Bonus_Heart_MultiPlayer : MonoBehaviour
 {
 	private void Awake()
 	{
-		Bonus_Heart_MultiPlayer.Instance = this;
+		Instance = this;
 	}
 
 	private void Start()
@@ -18,11 +18,11 @@ public class Bonus_Heart_MultiPlayer : MonoBehaviour
 
 	public void VisibleHeart()
 	{
-		if (!base.GetComponent<Collider2D>().enabled)
+		if (!GetComponent<Collider2D>().enabled)
 		{
-			base.transform.position = new Vector2(UnityEngine.Random.Range(5f, -5f), UnityEngine.Random.Range(8f, 12f));
-			base.GetComponent<Collider2D>().enabled = true;
-			base.GetComponent<SpriteRenderer>().enabled = true;
+			transform.position = new Vector2(UnityEngine.Random.Range(5f, -5f), UnityEngine.Random.Range(8f, 12f));
+			GetComponent<Collider2D>().enabled = true;
+			GetComponent<SpriteRenderer>().enabled = true;
 		}
 	}
 
@@ -30,29 +30,29 @@ public class Bonus_Heart_MultiPlayer : MonoBehaviour
 	{
 		if (other.tag == "Arrow")
 		{
-			int num = UnityEngine.Random.Range(0, this.impactSounds.Length);
+			int soundIndex = UnityEngine.Random.Range(0, impactSounds.Length);
 			if (GlobalVariables.sound)
 			{
-				AudioSource.PlayClipAtPoint(this.impactSounds[num], base.transform.position);
+				AudioSource.PlayClipAtPoint(impactSounds[soundIndex], transform.position);
 			}
 			SoundEffects.instance.PlayBonusHPSound();
-			UnityEngine.Object.Instantiate<ParticleSystem>(this.bonusHP_Particle, base.transform.position, this.bonusHP_Particle.transform.rotation);
-			base.GetComponent<Collider2D>().enabled = false;
-			base.GetComponent<SpriteRenderer>().enabled = false;
+			Instantiate(bonusHP_Particle, transform.position, bonusHP_Particle.transform.rotation);
+			GetComponent<Collider2D>().enabled = false;
+			GetComponent<SpriteRenderer>().enabled = false;
 			Multi_Score_Conroller.Instance.AddHeart("two");
 			return;
 		}
 		if (other.tag == "e_arrow")
 		{
-			int num2 = UnityEngine.Random.Range(0, this.impactSounds.Length);
+			int soundIndex = UnityEngine.Random.Range(0, impactSounds.Length);
 			if (GlobalVariables.sound)
 			{
-				AudioSource.PlayClipAtPoint(this.impactSounds[num2], base.transform.position);
+				AudioSource.PlayClipAtPoint(impactSounds[soundIndex], transform.position);
 			}
 			SoundEffects.instance.PlayBonusHPSound();
-			UnityEngine.Object.Instantiate<ParticleSystem>(this.bonusHP_Particle, base.transform.position, this.bonusHP_Particle.transform.rotation);
-			base.GetComponent<Collider2D>().enabled = false;
-			base.GetComponent<SpriteRenderer>().enabled = false;
+			Instantiate(bonusHP_Particle, transform.position, bonusHP_Particle.transform.rotation);
+			GetComponent<Collider2D>().enabled = false;
+			GetComponent<SpriteRenderer>().enabled = false;
 			Multi_Score_Conroller.Instance.AddHeart("one");
 		}
 	}
