@@ -85,7 +85,7 @@ public class Bonus_K : MonoBehaviour
         {
             if (number == 0)
             {
-                energy_shield_One_Player.GetComponent<Energy_Shield_K>().Activate(5f);
+                energy_shield_One_Player.GetComponent<Energy_Shield_K>().Activate(Energy_Shield_K.life_time);
             }
             else if (number == 1)
             {
@@ -106,7 +106,7 @@ public class Bonus_K : MonoBehaviour
         {
             if (number == 0)
             {
-                energy_shield_Two_Player.GetComponent<Energy_Shield_K>().Activate(5f);
+                energy_shield_Two_Player.GetComponent<Energy_Shield_K>().Activate(Energy_Shield_K.life_time);
             }
             else if (number == 1)
             {
