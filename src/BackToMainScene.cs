@@ -10,7 +10,7 @@ public class BackToMainScene : MonoBehaviour
 	{
 		if (Input.GetKeyDown(KeyCode.Escape))
 		{
-			this.buttonSound.PlaySoundAndLoadScene("MainMenu");
+			buttonSound.PlaySoundAndLoadScene("MainMenu");
 		}
 	}
 

@@ -10,7 +10,7 @@ public class Block_Controller : MonoBehaviour
 	{
 	}
 
-	public Block_Controller.blocks block;
+	public blocks block;
 
 	public enum blocks
 	{

@@ -157,7 +157,7 @@ public class CheckValue : MonoBehaviour
     public void Processjson(string json)
     {
         Debug.Log(json);
-        JsonUtility.FromJsonOverwrite(json, this.myPlayerStatsList);
+        JsonUtility.FromJsonOverwrite(json, myPlayerStatsList);
         // Each entry overwrites the flags, so with several entries the last one wins; an empty
         // list leaves them as they were.
         foreach (fields fields in myPlayerStatsList.fields)

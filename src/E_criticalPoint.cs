@@ -23,7 +23,7 @@ public class E_criticalPoint : MonoBehaviour
         {
             damage *= damage_multiplier;
         }        
-        hp.TakeDamage(this.transform, blade, arrow_z, damage, damage_type);                    
+        hp.TakeDamage(transform, blade, arrow_z, damage, damage_type);                    
     }
 
     public void TakeExplosionDamage()
