@@ -97,10 +97,10 @@ public class Multi_Score_Conroller : MonoBehaviour
         {
             if (!AimingVikingsPlayerTwo.Instance && !AimingVikingsPlayerOne.Instance)
             {
-                GameObject third = Instantiate(Multi_Spawn_Controller.Instance.Player_One, new Vector2(Random.Range(-21, -11), -21), Quaternion.identity);
-                Multi_Spawn_Controller.Instance.SetNewPosition(third, 1);
-                GameObject fourth = Instantiate(Multi_Spawn_Controller.Instance.Player_Two, new Vector2(Random.Range(21, 11), -21), Quaternion.identity);
-                Multi_Spawn_Controller.Instance.SetNewPosition(fourth, 2);
+                GameObject first = Instantiate(Multi_Spawn_Controller.Instance.Player_One, new Vector2(Random.Range(-21, -11), -21), Quaternion.identity);
+                Multi_Spawn_Controller.Instance.SetNewPosition(first, 1);
+                GameObject second = Instantiate(Multi_Spawn_Controller.Instance.Player_Two, new Vector2(Random.Range(21, 11), -21), Quaternion.identity);
+                Multi_Spawn_Controller.Instance.SetNewPosition(second, 2);
                 yield return new WaitForSeconds(2f);
             }
             AimingVikingsPlayerOne.Instance.Winner();
