@@ -18,7 +18,7 @@ public class Multiplayer_Spawner : NetworkBehaviour {
 
     public override bool OnSerialize(NetworkWriter writer, bool forceAll)
     {
-        bool wrote = new bool();
+        bool wrote = false;
 
         return wrote;
     }
