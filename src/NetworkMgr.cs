@@ -205,7 +205,7 @@ public class NetworkMgr : NetworkManager {
 			PlayerPrefs.SetString("CloudNetworkingId", "YOUR_CLOUD_NETWORKING_ID");
 
 			StartMatchMaker();
-			matchMaker.ListMatches( 0, 20, string.Empty, true, 0, 0, this.OnMatchList);
+			matchMaker.ListMatches( 0, 20, string.Empty, true, 0, 0, OnMatchList);
 		}
 	}
 
@@ -262,7 +262,7 @@ public class NetworkMgr : NetworkManager {
 			string.Empty,
 			0,
 			0,
-			this.OnMatchCreate);
+			OnMatchCreate);
 	}
 
     public override void OnMatchList( bool success, string extendedInfo, List<MatchInfoSnapshot> matches )
@@ -342,7 +342,7 @@ public class NetworkMgr : NetworkManager {
     private void OnHostConnected(NetworkMessage msg) //server
     {
         Debug.Log("Host connected to own server");
-        ClientScene.AddPlayer(msg.conn, (short)0);
+        ClientScene.AddPlayer(msg.conn, 0);
     }
 
     
@@ -435,7 +435,7 @@ public class NetworkMgr : NetworkManager {
     
     public override void OnClientConnect(NetworkConnection conn)
     {
-        ClientScene.AddPlayer(conn, (short)0);
+        ClientScene.AddPlayer(conn, 0);
     }
     #endregion
     
