@@ -294,7 +294,7 @@ public partial class PlayerAimingBow : MonoBehaviour
             return;
         if (current_arrow_holding_time > 0)
         {
-            current_arrow_holding_time -= UnityEngine.Time.deltaTime;
+            current_arrow_holding_time -= Time.deltaTime;
         }
         else
         {
@@ -306,7 +306,7 @@ public partial class PlayerAimingBow : MonoBehaviour
     {
         if (second_current_arrow_holding_time > 0)
         {
-            second_current_arrow_holding_time -= UnityEngine.Time.deltaTime;
+            second_current_arrow_holding_time -= Time.deltaTime;
         }
         else
         {

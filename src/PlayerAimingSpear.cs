@@ -220,7 +220,7 @@ public partial class PlayerAimingSpear : MonoBehaviour
             return;
         if (current_arrow_holding_time > 0)
         {
-            current_arrow_holding_time -= UnityEngine.Time.deltaTime;
+            current_arrow_holding_time -= Time.deltaTime;
         }
         else
         {
@@ -232,7 +232,7 @@ public partial class PlayerAimingSpear : MonoBehaviour
     {
         if (second_current_arrow_holding_time > 0)
         {
-            second_current_arrow_holding_time -= UnityEngine.Time.deltaTime;
+            second_current_arrow_holding_time -= Time.deltaTime;
         }
         else
         {
