@@ -276,7 +276,7 @@ public partial class PlayerAimingD : MonoBehaviour
 
     protected virtual void LaunchSimpleArrow()
     {
-        bulletInstance = Instantiate(bullets[CurrentWeapon.instance.current_weapon_id], arrow.transform.position, arrow.transform.rotation) as GameObject;
+        bulletInstance = Instantiate(bullets[CurrentWeapon.instance.current_weapon_id], arrow.transform.position, arrow.transform.rotation);
         force = directionVector * vDistance.magnitude * power;
         bulletInstance.GetComponent<Rigidbody2D>().AddForce(force);
 
@@ -287,8 +287,8 @@ public partial class PlayerAimingD : MonoBehaviour
 
         if (CurrentWeapon.instance.current_weapon_id == 5) //3 стрелы
         {
-            GameObject bulletInstance_1 = Instantiate(bullets[CurrentWeapon.instance.current_weapon_id], arrow.transform.position, arrow.transform.rotation) as GameObject;
-            GameObject bulletInstance_2 = Instantiate(bullets[CurrentWeapon.instance.current_weapon_id], arrow.transform.position, arrow.transform.rotation) as GameObject;
+            GameObject bulletInstance_1 = Instantiate(bullets[CurrentWeapon.instance.current_weapon_id], arrow.transform.position, arrow.transform.rotation);
+            GameObject bulletInstance_2 = Instantiate(bullets[CurrentWeapon.instance.current_weapon_id], arrow.transform.position, arrow.transform.rotation);
             bulletInstance_1.GetComponent<Rigidbody2D>().AddForce(new Vector2(force.x, force.y + 400f));
             bulletInstance_2.GetComponent<Rigidbody2D>().AddForce(new Vector2(force.x, force.y - 400f));
 
@@ -310,7 +310,7 @@ public partial class PlayerAimingD : MonoBehaviour
 
     private void LaunchPowerArrow()
     {
-        bulletInstance = Instantiate(power_bullets[(PlayerInventory.current_bow_id - 1)], arrow.transform.position, arrow.transform.rotation) as GameObject; //Выстрелить силовую стрелу
+        bulletInstance = Instantiate(power_bullets[(PlayerInventory.current_bow_id - 1)], arrow.transform.position, arrow.transform.rotation); //Выстрелить силовую стрелу
         force = directionVector * vDistance.magnitude * power;
         bulletInstance.GetComponent<Rigidbody2D>().AddForce(force);
 
@@ -321,18 +321,18 @@ public partial class PlayerAimingD : MonoBehaviour
 
         if (PlayerInventory.current_bow_id == 1) //Выстрелить силовую стрелу - Тройной выстрел
         {
-            GameObject bulletInstance_1 = Instantiate(power_bullets[(PlayerInventory.current_bow_id - 1)], arrow.transform.position, arrow.transform.rotation) as GameObject; //Выстрелить силовую стрелу
-            GameObject bulletInstance_2 = Instantiate(power_bullets[(PlayerInventory.current_bow_id - 1)], arrow.transform.position, arrow.transform.rotation) as GameObject; //Выстрелить силовую стрелу
+            GameObject bulletInstance_1 = Instantiate(power_bullets[(PlayerInventory.current_bow_id - 1)], arrow.transform.position, arrow.transform.rotation); //Выстрелить силовую стрелу
+            GameObject bulletInstance_2 = Instantiate(power_bullets[(PlayerInventory.current_bow_id - 1)], arrow.transform.position, arrow.transform.rotation); //Выстрелить силовую стрелу
             bulletInstance_1.GetComponent<Rigidbody2D>().AddForce(new Vector2(force.x, force.y + 400f));
             bulletInstance_2.GetComponent<Rigidbody2D>().AddForce(new Vector2(force.x, force.y - 400f));
         }
 
         if (PlayerInventory.current_bow_id == 5) //Ещё четыре стрелы
         {
-            GameObject bulletInstance_1 = Instantiate(power_bullets[(PlayerInventory.current_bow_id - 1)], arrow.transform.position, arrow.transform.rotation) as GameObject; //Выстрелить верхнюю силовую стрелу
-            GameObject bulletInstance_2 = Instantiate(power_bullets[(PlayerInventory.current_bow_id - 1)], arrow.transform.position, arrow.transform.rotation) as GameObject; //Выстрелить нижнюю силовую стрелу
-            GameObject bulletInstance_3 = Instantiate(power_bullets[(PlayerInventory.current_bow_id - 1)], arrow.transform.position, arrow.transform.rotation) as GameObject; //Выстрелить удаленную верхнюю силовую стрелу
-            GameObject bulletInstance_4 = Instantiate(power_bullets[(PlayerInventory.current_bow_id - 1)], arrow.transform.position, arrow.transform.rotation) as GameObject; //Выстрелить удаленную нижнюю силовую стрелу
+            GameObject bulletInstance_1 = Instantiate(power_bullets[(PlayerInventory.current_bow_id - 1)], arrow.transform.position, arrow.transform.rotation); //Выстрелить верхнюю силовую стрелу
+            GameObject bulletInstance_2 = Instantiate(power_bullets[(PlayerInventory.current_bow_id - 1)], arrow.transform.position, arrow.transform.rotation); //Выстрелить нижнюю силовую стрелу
+            GameObject bulletInstance_3 = Instantiate(power_bullets[(PlayerInventory.current_bow_id - 1)], arrow.transform.position, arrow.transform.rotation); //Выстрелить удаленную верхнюю силовую стрелу
+            GameObject bulletInstance_4 = Instantiate(power_bullets[(PlayerInventory.current_bow_id - 1)], arrow.transform.position, arrow.transform.rotation); //Выстрелить удаленную нижнюю силовую стрелу
             bulletInstance_1.GetComponent<Rigidbody2D>().AddForce(new Vector2(force.x, force.y + 250f));
             bulletInstance_2.GetComponent<Rigidbody2D>().AddForce(new Vector2(force.x, force.y - 250f));
             bulletInstance_3.GetComponent<Rigidbody2D>().AddForce(new Vector2(force.x, force.y + 450f));
@@ -341,7 +341,7 @@ public partial class PlayerAimingD : MonoBehaviour
 
         if (PlayerInventory.current_bow_id == 2 || PlayerInventory.current_bow_id == 3) //Выстрелить силовую стрелу - Двойной выстрел со случайным разлетом
         {
-            GameObject bulletInstance_1 = Instantiate(power_bullets[(PlayerInventory.current_bow_id - 1)], arrow.transform.position, arrow.transform.rotation) as GameObject; //Выстрелить силовую стрелу
+            GameObject bulletInstance_1 = Instantiate(power_bullets[(PlayerInventory.current_bow_id - 1)], arrow.transform.position, arrow.transform.rotation); //Выстрелить силовую стрелу
 
             if (Random.value > 0.5f)
             {

@@ -60,7 +60,7 @@ public partial class PlayerEquipment : MonoBehaviour
     }
     private void PutHatOnHead()
     {
-        var helmet_item = (GameObject)Instantiate(player_helmet, new Vector2(-20, -20), transform.rotation, player_head);
+        var helmet_item = Instantiate(player_helmet, new Vector2(-20, -20), transform.rotation, player_head);
         helmet_item.transform.localPosition = player_helmet_coords;
         helmet_item.GetComponent<HelmetController>().is_on_player = true;
         player_hp.helmet = helmet_item.GetComponent<HelmetController>();
@@ -92,7 +92,7 @@ public partial class PlayerEquipment : MonoBehaviour
         {
             Destroy(shield);
         }
-        shield = (GameObject)Instantiate(Resources.Load<GameObject>("Prefabs/Shield/shield_" + PlayerInventory.current_shield_id));
+        shield = Instantiate(Resources.Load<GameObject>("Prefabs/Shield/shield_" + PlayerInventory.current_shield_id));
         shield.transform.parent = player_aiming_spear.shieldController.transform;
         shield.transform.localPosition = new Vector3(-2.33f, -0.17f, 0);
         shield.transform.localRotation = Quaternion.identity;
@@ -120,7 +120,7 @@ public partial class PlayerEquipment : MonoBehaviour
             {
                 if(!winter)
                 {
-                    winter = (GameObject)Instantiate(snow);
+                    winter = Instantiate(snow);
                 }
             }
             else if(winter)

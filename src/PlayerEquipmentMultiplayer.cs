@@ -98,7 +98,7 @@ public partial class PlayerEquipmentMultiplayer : NetworkBehaviour
 
             player_helmet = helmetPrefab;
             player_helmet_coords = player_helmet.transform.position;
-            helmet = Instantiate (player_helmet, new Vector2 (-20f, -20f), transform.rotation, player_head) as GameObject;
+            helmet = Instantiate (player_helmet, new Vector2 (-20f, -20f), transform.rotation, player_head);
             helmet.transform.localPosition = player_helmet_coords;
             helmet.GetComponent<HelmetController> ().is_on_player = true;
             player_hp.helmet = helmet.GetComponent<HelmetController> ();
@@ -116,7 +116,7 @@ public partial class PlayerEquipmentMultiplayer : NetworkBehaviour
             Destroy (shield);
         }
         // Instantiate
-        shield = Instantiate (shieldPrefab) as GameObject;
+        shield = Instantiate (shieldPrefab);
         // Put on player
         if (player_aiming_one) {
             shield.transform.parent = player_aiming_one.shieldController.transform;
@@ -135,7 +135,7 @@ public partial class PlayerEquipmentMultiplayer : NetworkBehaviour
                 if (PlayerInventory.current_helmet_id == 35) {
                     
                     if (!winter) {
-                        winter = Instantiate (snow) as GameObject;
+                        winter = Instantiate (snow);
                     }
                 }
                 else {
