@@ -29,11 +29,11 @@ public class PlayerCriticalPointD : MonoBehaviour
         SpawnBlood(point, arrow_z);
     }
 
-    private void SpawnBlood(Vector2 blade, float arrow_z)
+    private void SpawnBlood(Vector2 point, float arrow_z)
     {
-        GameObject blood = Instantiate(blood_particles[Random.Range(0, blood_particles.Length)], blade, transform.rotation) as GameObject;
+        GameObject blood = Instantiate(blood_particles[Random.Range(0, blood_particles.Length)], point, transform.rotation);
         blood.transform.rotation = Quaternion.Euler(new Vector3(arrow_z, -90f, 0f));
-        blood.transform.SetParent(this.transform);
+        blood.transform.SetParent(transform);
     }
 
     public void TakeExplosionDamage()
