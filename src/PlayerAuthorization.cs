@@ -10,7 +10,7 @@ public class PlayerAuthorization : NetworkBehaviour
     // Use this for initialization
     void Start()
     {
-        DontDestroyOnLoad(this.gameObject);
+        DontDestroyOnLoad(gameObject);
         if (isLocalPlayer)
         {
             GameObject netGameobject = GameObject.Find("Network");
@@ -42,7 +42,7 @@ public class PlayerAuthorization : NetworkBehaviour
         Debug.Log("Starting game");
         network.OnGameStarted();
         network.ChangeToGameScene();
-        Destroy(this.gameObject);
+        Destroy(gameObject);
         CmdReplacePlayer();
     }
 
