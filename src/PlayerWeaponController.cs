@@ -24,7 +24,7 @@ public partial class PlayerWeaponController : MonoBehaviour
 
     bool first_weapon_was_saved;
 
-    bool qqq;
+    bool switch_pending;
 
     public Transform body;
     public Transform head;
@@ -65,14 +65,14 @@ public partial class PlayerWeaponController : MonoBehaviour
                 
                 isAiming = true;
             }
-            Vector3 aaa = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-            pos1 = new Vector2(aaa.x, aaa.y);
+            Vector3 world_point = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            pos1 = new Vector2(world_point.x, world_point.y);
         }
 
         if (Input.GetMouseButton(0) && isAiming)
         {
-            Vector3 aaa = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-            pos2 = new Vector2(aaa.x, aaa.y);
+            Vector3 world_point = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            pos2 = new Vector2(world_point.x, world_point.y);
 
             if (current_weapon_type == weapons_type.bow)
             {
@@ -131,8 +131,8 @@ public partial class PlayerWeaponController : MonoBehaviour
                         
                         isAiming = true;
                     }
-                    Vector3 aaa = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
-                    pos1 = new Vector2(aaa.x, aaa.y);
+                    Vector3 world_point = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
+                    pos1 = new Vector2(world_point.x, world_point.y);
                     pos2 = pos1;
 
                     if (current_weapon_type == weapons_type.bow)
@@ -155,8 +155,8 @@ public partial class PlayerWeaponController : MonoBehaviour
                 {
                     if (Input.GetTouch(i).fingerId == f_id)
                     {
-                        Vector3 aaa = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
-                        pos2 = new Vector2(aaa.x, aaa.y);
+                        Vector3 world_point = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
+                        pos2 = new Vector2(world_point.x, world_point.y);
                         if (current_weapon_type == weapons_type.bow)
                         {
                             player_aiming_bow.RotateAimingBlog(pos1, pos2);
@@ -179,8 +179,8 @@ public partial class PlayerWeaponController : MonoBehaviour
                 {
                     if (Input.GetTouch(i).fingerId == f_id)
                     {
-                        Vector3 aaa = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
-                        pos2 = new Vector2(aaa.x, aaa.y);
+                        Vector3 world_point = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
+                        pos2 = new Vector2(world_point.x, world_point.y);
                         if (current_weapon_type == weapons_type.bow)
                         {
                             player_aiming_bow.RotateAimingBlog(pos1, pos2);
@@ -266,7 +266,7 @@ public partial class PlayerWeaponController : MonoBehaviour
         
         if (!can_change_weapon_type)
         {
-            qqq = true;
+            switch_pending = true;
             current_weapon_type = weapons_type.spear;
             return;
         }
@@ -370,9 +370,9 @@ public partial class PlayerWeaponController : MonoBehaviour
 
         can_change_weapon_type = true;
 
-        if (qqq)
+        if (switch_pending)
         {
-            qqq = false;
+            switch_pending = false;
             SwitchWeapon();
         }
     }

@@ -21,7 +21,7 @@ public class PlayerWeaponControllerNet : NetworkBehaviour
 
     bool first_weapon_was_saved;
 
-    bool qqq;
+    bool switch_pending;
 
     public Transform body;
     public Transform head;
@@ -62,14 +62,14 @@ public class PlayerWeaponControllerNet : NetworkBehaviour
                 
                 isAiming = true;
             }
-            Vector3 aaa = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-            pos1 = new Vector2(aaa.x, aaa.y);
+            Vector3 world_point = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            pos1 = new Vector2(world_point.x, world_point.y);
         }
 
         if (Input.GetMouseButton(0) && isAiming)
         {
-            Vector3 aaa = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-            pos2 = new Vector2(aaa.x, aaa.y);
+            Vector3 world_point = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            pos2 = new Vector2(world_point.x, world_point.y);
 
            
            
@@ -119,8 +119,8 @@ public class PlayerWeaponControllerNet : NetworkBehaviour
                         
                         isAiming = true;
                     }
-                    Vector3 aaa = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
-                    pos1 = new Vector2(aaa.x, aaa.y);
+                    Vector3 world_point = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
+                    pos1 = new Vector2(world_point.x, world_point.y);
                     pos2 = pos1;
 
                     
@@ -137,8 +137,8 @@ public class PlayerWeaponControllerNet : NetworkBehaviour
                 {
                     if (Input.GetTouch(i).fingerId == f_id)
                     {
-                        Vector3 aaa = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
-                        pos2 = new Vector2(aaa.x, aaa.y);
+                        Vector3 world_point = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
+                        pos2 = new Vector2(world_point.x, world_point.y);
                        
                             player_aiming_spear.RotationPlayer(pos1, pos2);
                             player_aiming_spear.PowerArrorTimer();
@@ -155,8 +155,8 @@ public class PlayerWeaponControllerNet : NetworkBehaviour
                 {
                     if (Input.GetTouch(i).fingerId == f_id)
                     {
-                        Vector3 aaa = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
-                        pos2 = new Vector2(aaa.x, aaa.y);
+                        Vector3 world_point = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
+                        pos2 = new Vector2(world_point.x, world_point.y);
                        
                             player_aiming_spear.RotationPlayer(pos1, pos2);
                             player_aiming_spear.PowerArrorTimer();
@@ -248,7 +248,7 @@ public class PlayerWeaponControllerNet : NetworkBehaviour
         
         if (!can_change_weapon_type)
         {
-            qqq = true;
+            switch_pending = true;
             current_weapon_type = weapons_type.bow;
             return;
         }
@@ -268,7 +268,7 @@ public class PlayerWeaponControllerNet : NetworkBehaviour
 
         if (first_weapon_was_saved)
         {
-            qqq = false;
+            switch_pending = false;
             first_weapon_was_saved = false;
 
             if (current_weapon_type != first_weapons_type)
@@ -317,9 +317,9 @@ public class PlayerWeaponControllerNet : NetworkBehaviour
 
         can_change_weapon_type = true;
 
-        if (qqq)
+        if (switch_pending)
         {
-            qqq = false;
+            switch_pending = false;
             SwitchWeapon();
         }
     }

@@ -32,7 +32,7 @@ public partial class PlayerWeaponController_0 : MonoBehaviour
 
 	bool first_weapon_was_saved  = false;
 
-	bool qqq = false;
+	bool switch_pending = false;
 
 	public Transform  body;
 	public Transform  head;
@@ -78,8 +78,8 @@ public partial class PlayerWeaponController_0 : MonoBehaviour
 				}
 				/////////////////
 
-				Vector3 fff = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-				pos1 = new Vector2(fff.x, fff.y);  
+				Vector3 world_point = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+				pos1 = new Vector2(world_point.x, world_point.y);  
 			}
 		}
 
@@ -88,8 +88,8 @@ public partial class PlayerWeaponController_0 : MonoBehaviour
 			// Проверяем, что никаких UI элементов не затронули
 			if(!EventSystem.current.IsPointerOverGameObject())
 			{
-				Vector3 fff = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-				pos2 = new Vector2(fff.x, fff.y); 
+				Vector3 world_point = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+				pos2 = new Vector2(world_point.x, world_point.y); 
 
 				if(current_weapon_type ==  weapons_type.bow)
 				{
@@ -156,8 +156,8 @@ public partial class PlayerWeaponController_0 : MonoBehaviour
 						}
 						/////////////////
 
-						Vector3 fff = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
-						pos1 = new Vector2(fff.x, fff.y); 
+						Vector3 world_point = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
+						pos1 = new Vector2(world_point.x, world_point.y); 
 						pos2 = pos1;
 
 						if(current_weapon_type ==  weapons_type.bow)
@@ -178,8 +178,8 @@ public partial class PlayerWeaponController_0 : MonoBehaviour
 				{
 					if(!EventSystem.current.IsPointerOverGameObject(Input.GetTouch(i).fingerId))
 					{
-						Vector3 fff = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
-						pos2 = new Vector2(fff.x, fff.y); 
+						Vector3 world_point = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
+						pos2 = new Vector2(world_point.x, world_point.y); 
 
 						if(current_weapon_type ==  weapons_type.bow)
 						{
@@ -199,8 +199,8 @@ public partial class PlayerWeaponController_0 : MonoBehaviour
 				{
 					if(!EventSystem.current.IsPointerOverGameObject(Input.GetTouch(i).fingerId))
 					{
-						Vector3 fff = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
-						pos2 = new Vector2(fff.x, fff.y); 
+						Vector3 world_point = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
+						pos2 = new Vector2(world_point.x, world_point.y); 
 
 						if(current_weapon_type ==  weapons_type.bow)
 						{
@@ -282,7 +282,7 @@ public partial class PlayerWeaponController_0 : MonoBehaviour
 	{
 		if(!can_change_weapon_type)
 		{
-			qqq = true;
+			switch_pending = true;
 
 			current_weapon_type = weapons_type.bow;
 			return;	
@@ -297,7 +297,7 @@ public partial class PlayerWeaponController_0 : MonoBehaviour
 	{
 		if(!can_change_weapon_type)
 		{
-			qqq = true;
+			switch_pending = true;
 
 			current_weapon_type = weapons_type.spear;
 			return;	
@@ -314,7 +314,7 @@ public partial class PlayerWeaponController_0 : MonoBehaviour
 		//========
 		if(first_weapon_was_saved)
 		{
-			qqq = false;
+			switch_pending = false;
 
 			first_weapon_was_saved = false;
 
@@ -417,9 +417,9 @@ public partial class PlayerWeaponController_0 : MonoBehaviour
 	{
 		can_change_weapon_type = true;
 
-		if(qqq)
+		if(switch_pending)
 		{
-			qqq = false;
+			switch_pending = false;
 			SwitchWeapon();
 		}
 	}
