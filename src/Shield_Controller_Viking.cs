@@ -106,15 +106,15 @@ public partial class Shield_Controller_Viking : MonoBehaviour
         // The two halves are placed 0.5 units left and right of the shield's centre, at its
         // rotation.
         Vector2 pos_part = new Vector2(transform.position.x-0.5f, transform.position.y);
-        GameObject New = Instantiate(part_1, pos_part, transform.rotation) as GameObject;
+        GameObject half = Instantiate(part_1, pos_part, transform.rotation);
 
         // The fire is parented to the half, so it moves and disappears with it.
-        Instantiate(Effects.instance.small_fire, New.transform.position, New.transform.rotation, New.transform);
+        Instantiate(Effects.instance.small_fire, half.transform.position, half.transform.rotation, half.transform);
 
         pos_part = new Vector2(transform.position.x + 0.5f, transform.position.y);
-        New= Instantiate(part_2, pos_part, transform.rotation) as GameObject;
+        half= Instantiate(part_2, pos_part, transform.rotation);
 
-        Instantiate(Effects.instance.small_fire, New.transform.position, New.transform.rotation, New.transform);
+        Instantiate(Effects.instance.small_fire, half.transform.position, half.transform.rotation, half.transform);
 
         // The shield is deactivated rather than destroyed; its halves are independent objects.
         gameObject.SetActive(false);
