@@ -50,7 +50,7 @@ public partial class PlayerEquipmentTwoPlayersMode : MonoBehaviour
 
     void PutHatOnHead ()
     {
-        GameObject helmet = Instantiate (player_helmet, new Vector2(-20f, -20f), transform.rotation, player_head) as GameObject;
+        GameObject helmet = Instantiate (player_helmet, new Vector2(-20f, -20f), transform.rotation, player_head);
         helmet.transform.localPosition = player_helmet_coords;
         helmet.GetComponent<HelmetController>().is_on_player = true;
         player_hp.helmet = helmet.GetComponent<HelmetController>();
@@ -75,7 +75,7 @@ public partial class PlayerEquipmentTwoPlayersMode : MonoBehaviour
             Destroy (shield);
         }
         // Instantiate
-        shield = Instantiate (Resources.Load<GameObject> ("Prefabs/Shield/shield_" + PlayerInventory.current_shield_id)) as GameObject;
+        shield = Instantiate (Resources.Load<GameObject> ("Prefabs/Shield/shield_" + PlayerInventory.current_shield_id));
         // Put on player
         if (player_aiming_one) {
             shield.transform.parent = player_aiming_one.shieldController.transform;
@@ -113,7 +113,7 @@ public partial class PlayerEquipmentTwoPlayersMode : MonoBehaviour
 
                     if (!winter)
                     {
-                        winter = Instantiate(snow) as GameObject;
+                        winter = Instantiate(snow);
                     }
                 }
                 else
