@@ -115,7 +115,7 @@ public class E_dead : MonoBehaviour
         }
         for (int i = 0; i < rgd_bodies.Length; i++)
         {           
-            rgd_bodies[i].transform.SetParent(this.transform);
+            rgd_bodies[i].transform.SetParent(transform);
         }
         
     }

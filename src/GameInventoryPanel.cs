@@ -77,7 +77,7 @@ public class GameInventoryPanel : MonoBehaviour
 
     public void Hide()
     {
-        this.gameObject.SetActive(false);
+        gameObject.SetActive(false);
     }
 
     public void DoubleCoins() {
