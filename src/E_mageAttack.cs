@@ -143,14 +143,14 @@ public class E_mageAttack : MonoBehaviour
 
         float cos_a = Mathf.Cos(angle * Mathf.Deg2Rad);
         float sin_a = Mathf.Sin(angle * Mathf.Deg2Rad);
-        GameObject f_ball = Instantiate(fireball, fireball_spawn_point.position, fireball_spawn_point.rotation) as GameObject;
+        GameObject f_ball = Instantiate(fireball, fireball_spawn_point.position, fireball_spawn_point.rotation);
         power += GetPowerOffset();
         Vector2 start_velocity = new Vector2(cos_a * 90 * power, sin_a * 90 * power);
         f_ball.GetComponent<Rigidbody2D>().AddForce(start_velocity);
 
         if (make_two_shots)
         {
-            GameObject f_ball2 = Instantiate(fireball, fireball_spawn_point.position, fireball_spawn_point.rotation) as GameObject;
+            GameObject f_ball2 = Instantiate(fireball, fireball_spawn_point.position, fireball_spawn_point.rotation);
             Vector2 start_velocity2 = new Vector2(start_velocity.x, start_velocity.y + 400);
             f_ball2.GetComponent<Rigidbody2D>().AddForce(start_velocity2);
         }

@@ -38,8 +38,8 @@ public class FlyingEnemy_1 : MonoBehaviour
     void MoveFlyingEnemy()
     {
         Vector2 new_pos = GetTargetPos();
-        float m = Vector2.Distance(transform.position, new_pos) / 8;
-        transform.DOMove(new_pos, m).SetEase(Ease.Linear).OnComplete(NextMove);
+        float move_time = Vector2.Distance(transform.position, new_pos) / 8;
+        transform.DOMove(new_pos, move_time).SetEase(Ease.Linear).OnComplete(NextMove);
     }
 
     Vector2 GetTargetPos()
@@ -77,7 +77,7 @@ public class FlyingEnemy_1 : MonoBehaviour
     {
         float cos_a = Mathf.Cos(angle * Mathf.Deg2Rad);
         float sin_a = Mathf.Sin(angle * Mathf.Deg2Rad);
-        GameObject f_ball = Instantiate(fireball, fireball_spawn_point.position, fireball_spawn_point.rotation) as GameObject;
+        GameObject f_ball = Instantiate(fireball, fireball_spawn_point.position, fireball_spawn_point.rotation);
         power += GetPowerOffset();
         Vector2 start_velocity = new Vector2(cos_a * 90 * power, sin_a * 90 * power);
         f_ball.GetComponent<Rigidbody2D>().AddForce(start_velocity);

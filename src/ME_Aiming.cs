@@ -131,7 +131,7 @@ public class ME_Aiming : MonoBehaviour {
 		float cos = Mathf.Cos(angle * Mathf.Deg2Rad);
 		float sin = Mathf.Sin(angle * Mathf.Deg2Rad);
 		power += Random.Range (-4, 4);
-		GameObject arrowObj = (GameObject)Instantiate (bullet, arrow.transform.position, arrow.transform.rotation);
+		GameObject arrowObj = Instantiate (bullet, arrow.transform.position, arrow.transform.rotation);
 		Vector2 v2 = new Vector2 (cos*195*power, sin*195*power);
 		arrowObj.GetComponent<Rigidbody2D> ().AddForce (v2);
 		if (GlobalVariables.sound)
