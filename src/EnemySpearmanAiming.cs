@@ -61,7 +61,7 @@ public partial class EnemySpearmanAiming : MonoBehaviour
             return;
         }
 
-        time_between_shots = UnityEngine.Random.Range(minShotDelay, maxShotDelay);
+        time_between_shots = Random.Range(minShotDelay, maxShotDelay);
         Invoke("FindAngleAndPower", time_between_shots);
     }
 
@@ -89,11 +89,11 @@ public partial class EnemySpearmanAiming : MonoBehaviour
         // required_angle 0 the angle is drawn from −60 to −15.
         if(GlobalVariables.deaths_from_first_enemy_count >= 2)
         {
-            angle = UnityEngine.Random.Range(-60, required_angle - 15f);
+            angle = Random.Range(-60, required_angle - 15f);
         }
         else
         {
-            angle = UnityEngine.Random.Range(-60, required_angle - 5f);
+            angle = Random.Range(-60, required_angle - 5f);
         }
 
 
