@@ -77,7 +77,7 @@ public class Energy_Shield_K : MonoBehaviour
      void GetAngle(Vector3 target)
     {
         Vector3 dir = transform.InverseTransformPoint(target);
-        float angle = Vector3.Angle(dir, new Vector3(1, 0, 0));
+        float angle = Vector3.Angle(dir, Vector3.right);
         if (dir.y > 0) { angle *= -1; }
         EffectOnCollision.startRotation = angle * Mathf.Deg2Rad;
         Instantiate(EffectOnCollision, transform.position, EffectOnCollision.transform.rotation, transform);
