@@ -4,7 +4,6 @@
  * state, or the dirty mask followed by the value when bit 1 is set. OnDeserialize reads in the
  * same order.
  */
-using System.Runtime.InteropServices;
 using UnityEngine;
 using UnityEngine.Networking;
 
@@ -24,7 +23,7 @@ public partial class SyncAxe : NetworkBehaviour {
     public Vector3 NetworksyncPos
     {
         get {return syncPos; }
-        [param: In]set {SetSyncVar(value, ref syncPos, 1u); }
+        set {SetSyncVar(value, ref syncPos, 1u); }
     }
 
     /// <summary>
@@ -38,21 +37,21 @@ public partial class SyncAxe : NetworkBehaviour {
             writer.Write(syncPos);
             return true;
         }
-        bool flag = false;
-        if((base.syncVarDirtyBits& 1u) != 0u)
+        bool wroteMask = false;
+        if((syncVarDirtyBits& 1u) != 0u)
         {
-            if (!flag)
+            if (!wroteMask)
             {
-                writer.WritePackedUInt32(base.syncVarDirtyBits);
-                flag = true;
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                wroteMask = true;
             }
             writer.Write(syncPos);
         }
-        if (!flag)
+        if (!wroteMask)
         {
-            writer.WritePackedUInt32(base.syncVarDirtyBits);
+            writer.WritePackedUInt32(syncVarDirtyBits);
         }
-        return flag;
+        return wroteMask;
 
     }
 
@@ -65,8 +64,8 @@ public partial class SyncAxe : NetworkBehaviour {
         }
         // The mask is read first because the writer puts it ahead of the value in every
         // non-initial update.
-        int num = (int)reader.ReadPackedUInt32();
-        if((num &1) != 0)
+        int dirtyMask = (int)reader.ReadPackedUInt32();
+        if((dirtyMask &1) != 0)
         {
             syncPos = reader.ReadVector3();
         }

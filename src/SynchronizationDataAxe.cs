@@ -5,7 +5,6 @@
  * mirroring axes that spawn on the right half of the scene. Every peer destroys the axe 8 seconds
  * after its Start.
  */
-using System.Runtime.InteropServices;
 using UnityEngine;
 using UnityEngine.Networking;
 
@@ -77,7 +76,7 @@ public partial class SynchronizationDataAxe : NetworkBehaviour
     public Vector2 Networkforce
     {
         get { return force; }
-        [param: In]set { SetSyncVar(value, ref force, 1u); }
+        set { SetSyncVar(value, ref force, 1u); }
     }
 
     
@@ -85,7 +84,7 @@ public partial class SynchronizationDataAxe : NetworkBehaviour
     public int NetworkplayerId
     {
         get { return playerId; }
-        [param: In]set { SetSyncVar(value, ref playerId, 2u); }
+        set { SetSyncVar(value, ref playerId, 2u); }
     }
 
 
@@ -102,32 +101,32 @@ public partial class SynchronizationDataAxe : NetworkBehaviour
             writer.WritePackedUInt32((uint)playerId);
             return true;
         }
-        bool flag = false;
-        if ((base.syncVarDirtyBits & 1u) != 0u)
+        bool wroteMask = false;
+        if ((syncVarDirtyBits & 1u) != 0u)
         {
-            if (!flag)
+            if (!wroteMask)
             {
-                writer.WritePackedUInt32(base.syncVarDirtyBits);
-                flag = true;
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                wroteMask = true;
             }
             writer.Write(force);
         }
-        if ((base.syncVarDirtyBits & 2u) != 0u)
+        if ((syncVarDirtyBits & 2u) != 0u)
         {
-            if (!flag)
+            if (!wroteMask)
             {
-                writer.WritePackedUInt32(base.syncVarDirtyBits);
-                flag = true;
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                wroteMask = true;
             }
             writer.WritePackedUInt32((uint)playerId);
         }
        
         // With nothing dirty the mask 0 is still written and false is returned.
-        if (!flag)
+        if (!wroteMask)
         {
-            writer.WritePackedUInt32(base.syncVarDirtyBits);
+            writer.WritePackedUInt32(syncVarDirtyBits);
         }
-        return flag;
+        return wroteMask;
 
     }
 
@@ -141,12 +140,12 @@ public partial class SynchronizationDataAxe : NetworkBehaviour
         }
         // Fields are read in the writer's order, force before playerId, and only when their bit is
         // set in the mask.
-        int num = (int)reader.ReadPackedUInt32();
-        if ((num & 1) != 0)
+        int dirtyMask = (int)reader.ReadPackedUInt32();
+        if ((dirtyMask & 1) != 0)
         {
             force = reader.ReadVector2();
         }
-        if ((num & 2) != 0)
+        if ((dirtyMask & 2) != 0)
         {
             playerId = (int)reader.ReadPackedUInt32();
         }
