@@ -546,15 +546,7 @@ public class AxeController_Net : NetworkBehaviour
 			if (player != pl.GetComponent<DetectPlayer>().Player())
 			{
 				isHandle = true;
-				Debug.Log(string.Concat(new object[]
-				{
-					"HandleContact ",
-					pl.tag,
-					" ",
-					player,
-					"  ",
-					pl.GetComponent<DetectPlayer>().Player()
-				}));
+				Debug.Log("HandleContact " + pl.tag + " " + player + "  " + pl.GetComponent<DetectPlayer>().Player());
 				Stack();
 				rgb.velocity = Vector2.zero;
 				rgb.AddTorque(UnityEngine.Random.Range(100f, 100f));

@@ -82,7 +82,7 @@ public class Energy_Shield_K : MonoBehaviour
         EffectOnCollision.startRotation = angle * Mathf.Deg2Rad;
         Instantiate(EffectOnCollision, transform.position, EffectOnCollision.transform.rotation, transform);
     }
-    void agf()
+    void LifeTimeOver()
     {
         Deactivate();
     }

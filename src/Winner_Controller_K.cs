@@ -17,7 +17,7 @@ public partial class Winner_Controller_K : MonoBehaviour {
     public GameObject Canvas;
     public GameObject Canvas_2;
     public GameObject GameOverCanvas;
-    public bool qqqq=false;
+    public bool gameOver=false;
 
     // Use this for initialization
     void Start () {
@@ -27,7 +27,7 @@ public partial class Winner_Controller_K : MonoBehaviour {
 
    public void Winner()
    {
-        qqqq = true;
+        gameOver = true;
         // Both score texts must hold plain integers for int.Parse, e.g. "7" against "5" makes
         // player one the winner.
         if (int.Parse(Score_Controller_K.instance.score_text_player_one.text) > int.Parse(Score_Controller_K.instance.score_text_player_two.text))
