@@ -27,7 +27,7 @@ public class AxeController_Net : NetworkBehaviour
 		}
 		if (isFollowTrajectory && rgb.velocity.magnitude != 0f && bulletRigidbody.velocity.magnitude != 0f)
 		{
-			float z = Mathf.Atan2(bulletRigidbody.velocity.y, bulletRigidbody.velocity.x) * 57.29578f;
+			float z = Mathf.Atan2(bulletRigidbody.velocity.y, bulletRigidbody.velocity.x) * Mathf.Rad2Deg;
 			bulletRigidbody.MoveRotation(z);
 		}
 	}

@@ -118,7 +118,7 @@ public partial class PlayerAimingBow : MonoBehaviour
 
     private void Rotating(Vector2 pos2)
     {
-        angle = Mathf.Atan2(fingerVector.y, fingerVector.x) * 57.29578f;
+        angle = Mathf.Atan2(fingerVector.y, fingerVector.x) * Mathf.Rad2Deg;
 
         if (angle > 65)
         {
@@ -143,7 +143,7 @@ public partial class PlayerAimingBow : MonoBehaviour
         }
         R_arm.rotation = Quaternion.AngleAxis(angle + 90, Vector3.forward);
         D = k * Mathf.Sin(angle * 0.01745329f);
-        deg = Mathf.Asin(D) * 57.29578f;
+        deg = Mathf.Asin(D) * Mathf.Rad2Deg;
         required_angle = 180 - deg - angle;
         required_angle = required_angle + 90;
         L_arm.rotation = Quaternion.AngleAxis(-required_angle, Vector3.forward);

@@ -101,7 +101,7 @@ public partial class PlayerAimingSpear : MonoBehaviour
 
     private void Rotating(Vector2 pos2)
     {
-        angle = Mathf.Atan2(fingerVector.y, fingerVector.x) * 57.29578f;
+        angle = Mathf.Atan2(fingerVector.y, fingerVector.x) * Mathf.Rad2Deg;
 
         if (angle > 65)
         {
