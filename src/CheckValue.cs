@@ -113,8 +113,7 @@ public class CheckValue : MonoBehaviour
         // check.
         if (timeLeft <= TimeSpan.Zero || permit)
         {
-            string url = UrlJson;
-            WWW www = new WWW(url);
+            WWW www = new WWW(UrlJson);
             yield return www;
             if (www.error == null)
             {

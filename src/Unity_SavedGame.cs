@@ -243,17 +243,14 @@ public class Unity_SavedGame : MonoBehaviour
 
 	private byte[] Send_DATA(float count_coins = 77444)
 	{
-		float count_c = count_coins;
-
 		var data = new System.Collections.Generic.List<byte>(length_save);
 
 		data.Add(SaveGame_protocolVersion); // [0]
 		data.Add((byte) 'A'); // [1]
 
-		data.AddRange(BitConverter.GetBytes(count_c));
+		data.AddRange(BitConverter.GetBytes(count_coins));
 
-		var d = data.ToArray();
-		return d;
+		return data.ToArray();
 	}
 
 	private void Get_DATA(byte[] data)
